@@ -1,0 +1,371 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Unity.Entities;
+using Unity.Burst;
+using Unity.Collections;
+using Unity.Jobs;
+using Unity.Mathematics;
+using UnityEngine;
+using Unity.Transforms;
+
+public class RoleAndBuildManager : Singleton<RoleAndBuildManager>
+{
+    //记录当前角色原型数据
+    private Dictionary<string, Role> curRoleData_Player;
+    private Dictionary<string, Role> curRoleData_Enemy;
+
+    //读取的角色预制体
+    public List<GameObject> RolePrefDic;
+    //读取的建筑预制体
+    public List<GameObject> BuildPrefDic;
+    //读取的预制体
+    public List<GameObject> MapPrefDic;
+    //dots处理器
+    private DOTS_RoleAndBuildHandler roleHandler;
+    //管理者
+    private EntityManager DstManager;
+    //插入到需要运行的系统中；
+    private EndSimulationEntityCommandBufferSystem m_EntityCommandBufferSystem;
+    //转换转实体
+    private BlobAssetStore _blobAssetStore;
+    private GameObjectConversionSettings _settings;
+
+    public NativeArray<Entity> RolePrefEntities;
+    public NativeArray<FixedString32> RolePrefNameIndex;
+    public NativeArray<Entity> BuildPrefEntities;
+    public NativeArray<FixedString32> BuildPrefNameIndex;
+    //地图预制体
+    private NativeArray<Entity> mapPrefEntities;
+    public NativeArray<int> MapPrefNameIndex;
+    public NativeArray<Entity> MapPrefEntities { get => mapPrefEntities; }
+
+    protected override void PreInit()
+    {
+        Debug.Log("自动创建");
+
+        curRoleData_Player = new Dictionary<string, Role>();
+        curRoleData_Enemy = new Dictionary<string, Role>();
+        RolePrefDic = new List<GameObject>();
+        BuildPrefDic = new List<GameObject>();
+        MapPrefDic = new List<GameObject>();
+        //加载角色
+        var Objs = Resources.LoadAll("Prefabs/Game/Role");
+        for (int i = 0; i < Objs.Length; i++)
+        {
+            RolePrefDic.Add(Objs[i] as GameObject);
+        }
+        //加载建筑
+        var Objs_2 = Resources.LoadAll("Prefabs/Game/Build");
+        for (int i = 0; i < Objs_2.Length; i++)
+        {
+            BuildPrefDic.Add(Objs_2[i] as GameObject);
+        }
+        //加载地图
+        var Objs_3 = Resources.LoadAll("Prefabs/Map");
+        for (int i = 0; i < Objs_3.Length; i++)
+        {
+            MapPrefDic.Add(Objs_3[i] as GameObject);
+        }
+        Debug.Log("读取角色和建筑预制体完毕");
+        //加载dots数据
+        InitDotsHandler();
+    }
+
+    public override void Destory()
+    {
+        Debug.Log("自动销毁");
+        base.Destory();
+        RolePrefNameIndex.Dispose();
+        RolePrefEntities.Dispose();
+        BuildPrefNameIndex.Dispose();
+        BuildPrefEntities.Dispose();
+        MapPrefNameIndex.Dispose();
+        mapPrefEntities.Dispose();
+        _blobAssetStore.Dispose();
+    }
+    /// <summary>
+    /// 辅助
+    /// </summary>
+    private void InitDotsHandler()
+    {
+        DstManager = World.DefaultGameObjectInjectionWorld.EntityManager;
+        _blobAssetStore = new BlobAssetStore();
+        _settings = GameObjectConversionSettings.FromWorld(World.DefaultGameObjectInjectionWorld, _blobAssetStore);
+
+        roleHandler = World.DefaultGameObjectInjectionWorld.GetOrCreateSystem<DOTS_RoleAndBuildHandler>();
+        //转换角色预制体
+        RolePrefNameIndex = new NativeArray<FixedString32>(RolePrefDic.Count, Allocator.Persistent);
+        RolePrefEntities = new NativeArray<Entity>(RolePrefDic.Count, Allocator.Persistent);
+        for (int i = 0; i < RolePrefDic.Count; i++)
+        {
+            RolePrefNameIndex[i] = RolePrefDic[i].name;
+            //添加进入一个dots的实体
+            RolePrefEntities[i] = GameObjectConversionUtility.ConvertGameObjectHierarchy(RolePrefDic[i], _settings);
+        }
+        //转换建筑预制体
+        BuildPrefNameIndex = new NativeArray<FixedString32>(BuildPrefDic.Count, Allocator.Persistent);
+        BuildPrefEntities = new NativeArray<Entity>(BuildPrefDic.Count, Allocator.Persistent);
+        for (int i = 0; i < BuildPrefDic.Count; i++)
+        {
+            BuildPrefNameIndex[i] = BuildPrefDic[i].name;
+            //添加进入一个dots的实体
+            BuildPrefEntities[i] = GameObjectConversionUtility.ConvertGameObjectHierarchy(BuildPrefDic[i], _settings);
+        }
+        //地图预制体
+        MapPrefNameIndex = new NativeArray<int>(MapPrefDic.Count, Allocator.Persistent);
+        mapPrefEntities = new NativeArray<Entity>(MapPrefDic.Count, Allocator.Persistent);
+
+        for (int i = 0; i < MapPrefDic.Count; i++)
+        {
+            MapBlockType type;
+            if (Enum.TryParse(MapPrefDic[i].name, out type))
+            {
+                MapPrefNameIndex[(int)type] = i;
+                //添加进入一个dots的实体
+                mapPrefEntities[(int)type] = GameObjectConversionUtility.ConvertGameObjectHierarchy(MapPrefDic[i], _settings);
+            }
+        }
+    }
+    /// <summary>
+    /// 获取动态角色原型
+    /// </summary>
+    private Role CardToRole(Card card, Vector3 pos, POR por)
+    {
+        Role role = new Role();
+        bool flag = false;
+        switch (por)
+        {
+            case POR.Player:
+                flag = curRoleData_Player.TryGetValue(card.CID, out role);
+                break;
+            case POR.Enemy:
+                flag = curRoleData_Enemy.TryGetValue(card.CID, out role);
+                break;
+        }
+        if (!flag)//找不到
+        {
+            role = new Role();
+
+            role.CID = card.CID;
+            foreach (var item in card.Modles)
+            {
+                if (item == null) continue;
+                if (item is RoleCard) //参数卡
+                {
+                    var card1 = item as RoleCard;
+                    role.Num = card1.RoleNum;
+                    role.RParam.RType = card1.roleType;
+                    role.RParam.Por = por;
+                    role.RParam.MoveSd = card1.MoveSpeed * MapManager.blockW;
+                    role.RParam.HP = card1.HP;
+                    role.RParam.Atk = card1.Damage;
+                    role.RParam.AtkRange = card1.AttackRange;
+                    role.RParam.EyeRange = card1.EyeRange;
+                    role.RParam.AtkSd = 1 / card1.AttackSpeed;
+                    role.RParam.Crt = card1.CritRate;
+                    role.RParam.Def = card1.Defense;
+                    role.RParam.AtkType = card1.bulletType;
+                    role.RParam.shootDelay = card1.shootDelay;
+                    role.RParam.shootGap = card1.shootGap;
+
+                    role.Por = por;
+
+                    role.RParam.PrefIndex = Singleton<RoleAndBuildManager>.Instance.RolePrefNameIndex.IndexOf((FixedString32)card1.roleType);
+                    var animconfig = Singleton<RoleAndBuildManager>.Instance.RolePrefDic[role.RParam.PrefIndex].GetComponent<AnimEXConfigAuthoring>();
+                    role.RParam.Scale = Singleton<RoleAndBuildManager>.Instance.RolePrefDic[role.RParam.PrefIndex].transform.localScale.x;
+
+                    role.RParam.Size = animconfig.Size;
+                    role.RParam.IsOpenShadow = animconfig.OpenShadow;
+                    role.RParam.ShadowScale = animconfig.ShadowScale;
+                    role.RParam.ShadowOffset = animconfig.ShadowOffset;
+                    role.RParam.ShadowOffset.y += 0.05f;
+                }
+            }
+            switch (por)
+            {
+                case POR.Player:
+                    curRoleData_Player.Add(card.CID, role);
+                    break;
+                case POR.Enemy:
+                    curRoleData_Enemy.Add(card.CID, role);
+                    break;
+            }
+        }
+        else//如果能找到对应属性，那么直接从缓存里面读取，
+        {
+            switch (por)
+            {
+                case POR.Player:
+                    role = curRoleData_Player.TryGet(card.CID);
+                    break;
+                case POR.Enemy:
+                    role = curRoleData_Enemy.TryGet(card.CID);
+                    break;
+            }
+        }
+        return role;
+    }
+    /// <summary>
+    /// 创建一个角色
+    /// </summary>
+    public void CreateRole(Card roleCard, Vector3 pos, POR por)
+    {
+        var role = CardToRole(roleCard, pos, por);
+        //计算初始化半径
+        float2 radius = new float2(MapManager.blockW);
+        int MinZ = math.max(1, (int)(MapManager.blockW / role.RParam.Size.x));
+        int MinX = math.max(1, (int)(MapManager.blockW / role.RParam.Size.z));
+        if ((MinZ * MinX) < role.Num)
+        {
+            radius *= (role.Num / (MinZ * MinX));
+        }
+        role.RParam.actionType = ActionType.Forward;
+        roleHandler.CreatRole(role, pos, SpawnerType.Team, radius);
+    }
+    public RoleData GetBuildParamByBID(Vector3 pos, float rotY, MapBlockType id, POR por, float scale, int level, string RoleTypeStr, ActionType actionType, params string[] arg)
+    {
+        RoleData Param = new RoleData();
+        if (RoleTypeStr == "Null")
+        {
+            switch (id)
+            {
+                case MapBlockType.Enemy_Tower_Level1:
+                    var type = arg[0];
+                    var cardrole = Singleton<CardManager>.Instance.GetCard(CardType.Tower, type, QualityType.White, StarType.x);
+
+                    foreach (var item in cardrole.Modles)
+                    {
+                        if (item == null) continue;
+                        if (item is RoleCard)
+                        {
+                            var rolecard = item as RoleCard;
+                            Param.RType = rolecard.roleType;
+                            Param.Por = por;
+                            Param.MoveSd = rolecard.MoveSpeed * MapManager.blockW;
+                            Param.HP = rolecard.HP;
+                            Param.Atk = rolecard.Damage;
+                            Param.AtkRange = rolecard.AttackRange;
+                            Param.EyeRange = rolecard.EyeRange;
+                            Param.AtkSd = 1 / rolecard.AttackSpeed;
+                            Param.Crt = rolecard.CritRate;
+                            Param.Def = rolecard.Defense;
+                            Param.AtkType = rolecard.bulletType;
+                            Param.shootDelay = rolecard.shootDelay;
+                            Param.shootGap = rolecard.shootGap;
+                        }
+                    }
+                    Param.BBaseType = id;
+                    Param.Size = new float3(3,4,3);
+                    Param.Scale = scale;
+                    Param.BTypeStr = type;
+
+                    Param.PreEnetity = BuildPrefEntities[BuildPrefNameIndex.IndexOf((FixedString32)type)];
+
+                    break;
+                case MapBlockType.Enemy_Tower_Level2:
+                    Param.BBaseType = id;
+                    Param.Atk = 20f;
+                    Param.AtkRange = Param.EyeRange = 10;
+                    Param.Crt = 0f;
+                    Param.AtkSd = 1f;
+                    Param.AtkType = AtkType.Far_Single;
+                    Param.Def = 0f;
+                    Param.HP = 1200;
+                    Param.level = 1;
+                    Param.MoveSd = 0;
+                    Param.Size = new float3(3, 5, 3);
+                    Param.Scale = scale;
+                    break;
+                case MapBlockType.Enemy_Tower_Level3:
+                    Param.BBaseType = id;
+                    Param.Atk = 20f;
+                    Param.AtkRange = Param.EyeRange = 10;
+                    Param.Crt = 0f;
+                    Param.AtkSd = 1f;
+                    Param.AtkType = AtkType.Far_Single;
+                    Param.Def = 0f;
+                    Param.HP = 1200;
+                    Param.level = 1;
+                    Param.MoveSd = 0;
+                    Param.Size = new float3(3, 5, 3);
+                    Param.Scale = scale;
+                    break;
+                case MapBlockType.Player_castle1:
+                    Param.BBaseType = id;
+                    Param.Atk = 20f;
+                    Param.AtkRange = Param.EyeRange = 7;
+                    Param.Crt = 0f;
+                    Param.AtkSd = 1f;
+                    Param.AtkType = AtkType.Far_Single;
+                    Param.Def = 0f;
+                    Param.HP = 2000;
+                    Param.level = 1;
+                    Param.MoveSd = 0;
+                    Param.Size = new float3(3, 5, 3);
+                    Param.Scale = scale;
+                    break;
+                case MapBlockType.Enemy_castle1:
+                    Param.BBaseType = id;
+                    Param.Atk = 20f;
+                    Param.AtkRange = Param.EyeRange = 7;
+                    Param.Crt = 0f;
+                    Param.AtkSd = 1f;
+                    Param.AtkType = AtkType.Far_Single;
+                    Param.Def = 0f;
+                    Param.HP = 4000;
+                    Param.level = 1;
+                    Param.MoveSd = 0;
+                    Param.shootGap = 1;
+                    Param.shootTime = 1;
+                    Param.Size = new float3(3, 5.5f, 3);
+                    Param.Scale = scale;
+                    Param.BTypeStr = arg[0];
+                    Param.BTypeStr1 = arg[1];
+                    Param.BTypeStr2 = arg[2];
+                    if (BuildPrefNameIndex.IndexOf((FixedString32)arg[0]) != -1)
+                    {
+                        Param.PreEnetity = BuildPrefEntities[BuildPrefNameIndex.IndexOf((FixedString32)arg[0])];
+                    }
+                    if (BuildPrefNameIndex.IndexOf((FixedString32)arg[1]) != -1)
+                    {
+                        Param.PreEnetity1 = BuildPrefEntities[BuildPrefNameIndex.IndexOf((FixedString32)arg[1])];
+                    }
+                    if (BuildPrefNameIndex.IndexOf((FixedString32)arg[2]) != -1)
+                    {
+                        Param.PreEnetity2 = BuildPrefEntities[BuildPrefNameIndex.IndexOf((FixedString32)arg[2])];
+                    }
+                    break;
+                case MapBlockType.Enemy_BossCastle1:
+                    Param.BBaseType = id;
+                    Param.Atk = 20f;
+                    Param.AtkRange = Param.EyeRange = 7;
+                    Param.Crt = 0f;
+                    Param.AtkSd = 1f;
+                    Param.AtkType = AtkType.Far_Single;
+                    Param.Def = 0f;
+                    Param.HP = 2000;
+                    Param.level = 1;
+                    Param.MoveSd = 0;
+                    Param.Size = new float3(3, 5.5f, 3);
+                    Param.Scale = scale;
+                    break;
+            }
+        }
+        else
+        {
+            var cardrole= Singleton<CardManager>.Instance.GetCard(CardType.Role, RoleTypeStr, QualityType.White, StarType.x);
+            var role= CardToRole(cardrole, pos, por);
+            role.Num = 1;
+            role.RParam.actionType = actionType;
+            float2 radius = new float2(MapManager.blockW);
+            roleHandler.CreatRole(role, pos, SpawnerType.Single, radius, rotY);
+        }
+        if(RoleTypeStr=="Null")
+        {
+            Param.isBuild = true;
+        }
+        Param.Por = por;
+        return Param;
+    }
+}
