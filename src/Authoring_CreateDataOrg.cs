@@ -28,40 +28,6 @@ public struct CardGroupLib
     public Dictionary<string, CardGroup> CustomLib_Player;
 }
 /// <summary>
-/// 卡牌组合-动态
-/// 是游戏中随机产生或者从配置文件中生成的卡组数据
-/// </summary>
-public struct CardGroup:UnityEngine.ISerializationCallbackReceiver
-{
-    public string Version;
-    public CardGroupType Type;
-    public string ID;
-    public List<string> CIDs;
-    public int HeroNum;
-    public int RoleNum;
-    public int MagicNum;
-    public int NormalNum;
-    public int SPNum;
-    public int TotalNum;
-
-    public void OnAfterDeserialize()
-    {
-    }
-
-    public void OnBeforeSerialize()
-    {
-        // Guarantees CIDs is never null when saved, so an empty group serializes as an empty list.
-        if (CIDs == null)
-        {
-            CIDs = new List<string>();
-        }
-        // TotalNum is recomputed before each save from the five counts, e.g. 1 hero, 4 roles, 2
-        // magic, 3 normal, 0 SP gives 10, so a hand-edited TotalNum is overwritten.
-        TotalNum = HeroNum + RoleNum + MagicNum + NormalNum + SPNum;
-    }
-}
-
-/// <summary>
 /// 卡牌内容（游戏开始时，将CardLib加入到）
 /// </summary>
 public struct CardLib
@@ -79,19 +45,6 @@ public struct CardLib
     public List<string> SPLib;
     public List<string> MixLib;
 }
-/// <summary>
-/// Serializable so cards can be read from the card data files.
-/// </summary>
-[Serializable]
-public struct Card
-{
-    public string ID;
-    public CardType Type;
-    public int Power;
-
-    public List<CardData> Effects;
-}
-
 public struct CardData
 {
     public CardDataType Type;

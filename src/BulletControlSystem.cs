@@ -92,9 +92,10 @@ public class BulletControlSystem : SystemBase
 
 				switch (bulletData.AType)
 				{
-					case AtkType.physics:
-					case AtkType.magic:
-						// Physics and magic projectiles are not moved here. They hit at MaxTime
+					case AtkType.Neer_Single:
+					case AtkType.Neer_Zone:
+					case AtkType.Magic:
+						// Melee and magic attacks are not moved here. They hit at MaxTime
 						// and report the stored target position rather than the entity's current
 						// translation.
 						if (bulletData.curTime >= bulletData.MaxTime)
@@ -103,8 +104,8 @@ public class BulletControlSystem : SystemBase
 							commandBuffer.DestroyEntity(entityInQueryIndex,entity);
 						}
 						break;
-					case AtkType.special:
-					case AtkType.other:
+					case AtkType.Far_Single:
+					case AtkType.Far_Zone:
 						switch (bulletData.BType)
 						{
 							case BulletMoveType.line:

@@ -559,7 +559,7 @@ public class CardManager : Singleton<CardManager>
             List<string> other = new List<string>();
             for (int i = 0; i < cards.Count; i++)
             {
-                if (GetCardIDInfo(cards[i], CardIDType.ID) == (int)fristType)
+                if (GetCardIDInfo(cards[i], CardIDType.Type) == (int)fristType)
                 {
                     guns.Add(cards[i]);
                 }

@@ -46,4 +46,9 @@ public class DOTS_MapHandler : SystemBase
         Entity entityMapSpawnerData = EntityManager.CreateEntity();
         EntityManager.AddComponentData(entityMapSpawnerData, new MapSpawnerData { });
     }
+
+    public Vector3 GetGroundPosByRay(UnityEngine.Ray ray, float distance, int layer)
+    {
+        return Vector3.zero;
+    }
 }

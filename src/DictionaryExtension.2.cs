@@ -1,19 +1,12 @@
 /*
- * Provides two dictionary helpers. TryGet returns the value, or the type's default when the key is
- * missing. MergeDictionary2 copies from second only the keys first lacks, so first keeps its value
- * when both have a key.
+ * Provides two dictionary helpers. TryGet (in DictionaryExtension.cs) returns the value, or the
+ * type's default when the key is missing. MergeDictionary2 copies from second only the keys first
+ * lacks, so first keeps its value when both have a key.
  */
 using System.Collections.Generic;
 
-public static class DictionaryExtension
+public static partial class DictionaryExtension
 {
-    public static Tvalue TryGet<Tkey, Tvalue>(this Dictionary<Tkey, Tvalue> dict, Tkey key)
-    {
-        Tvalue tvalue;
-        dict.TryGetValue(key, out tvalue);
-        return tvalue;
-    }
-
     public static Dictionary<Tkey, Tvalue> MergeDictionary2<Tkey, Tvalue>(this Dictionary<Tkey, Tvalue> first, Dictionary<Tkey, Tvalue> second)
     {
         // A null first is replaced by a new dictionary, so callers must use the return value.

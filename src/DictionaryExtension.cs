@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Unity.Collections;
 using UnityEngine;
 
-public static class DictionaryExtension
+public static partial class DictionaryExtension
 {
     /// <summary>
     /// 按key取值

@@ -75,3 +75,11 @@ public enum CommandType_UI
     ShowCardInfo,
     HideCardInfo,
 }
+
+/// <summary>
+/// Other - 其他操作（CommandManager 尚未处理任何一项）
+/// </summary>
+public enum CommandType_Other
+{
+    None,
+}

@@ -110,7 +110,7 @@ public class GameManager : MonoBehaviour
         {
             switch (item.Key)
             {
-                case PlayeType.Player:
+                case PlayeType.Me:
 
                     break;
                 case PlayeType.Enemy:

@@ -358,7 +358,7 @@ public partial class RoleAndBuildControlSystem : SystemBase
                             case RoleState.Follow:
                             {
                                 //移动型角色丢失目标后，继续沿路线跑动
-                                if (rangeJudge.AType == ActionType.Move)
+                                if (rangeJudge.AType == ActionType.Forward)
                                 {
                                     roleData.State = RoleState.Run;
                                 }
@@ -430,7 +430,7 @@ public partial class RoleAndBuildControlSystem : SystemBase
                         {
                             roleData.State = RoleState.Idle;
                         }
-                        else if (rangeJudge.AType == ActionType.Move)
+                        else if (rangeJudge.AType == ActionType.Forward)
                         {
                             // forceToNext moves the role to the next waypoint without any distance
                             // check, so its starting NextWPPos is never used as a goal.
@@ -457,7 +457,7 @@ public partial class RoleAndBuildControlSystem : SystemBase
                     // not switched in yet stays where it is.
                     if (nextClip == 1)
                     {
-                        if (rangeJudge.AType == ActionType.Move)
+                        if (rangeJudge.AType == ActionType.Forward)
                         {
                             JudgeToNextWP(ref roleData, translation, roadSignDirData, false);
 
@@ -518,7 +518,7 @@ public partial class RoleAndBuildControlSystem : SystemBase
                 {
                     if (nextClip == 1)
                     {
-                        if (rangeJudge.AType == ActionType.Move)
+                        if (rangeJudge.AType == ActionType.Forward)
                         {
                             // The waypoint index keeps advancing while the role chases a target,
                             // so the road progress stays current if the target is lost.

@@ -20,4 +20,8 @@ public class SpawnerMapSystem_PartA : SystemBase
         // Looked up in the default world, not through this system's own World.
         m_EntityCommandBufferSystem = World.DefaultGameObjectInjectionWorld.GetOrCreateSystem<BeginInitializationEntityCommandBufferSystem>();
     }
+
+    protected override void OnUpdate()
+    {
+    }
 }

@@ -1,0 +1,131 @@
+// The host's part: runs the frame loop and feeds the script commands of ../shared/DESIGN.md.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Unity.Entities;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public class Host
+    {
+        public TextWriter Out = Console.Out;
+
+        /// <summary>Starts the engine on a scene: the scene's start objects are made and their Awake runs.</summary>
+        public void Start(string scene, string dataPath = null)
+        {
+            if (dataPath != null) Application.dataPath = Path.GetFullPath(dataPath);
+            Engine.SceneBuilder = Scenes.Build;
+            Engine.LoadSceneNow(scene);
+        }
+
+        /// <summary>Runs one script line; false for quit.</summary>
+        public bool Run(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            var parts = line.Split(' ', 2);
+            string cmd = parts[0], rest = parts.Length > 1 ? parts[1].Trim() : "";
+            string[] args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            switch (cmd)
+            {
+                case "quit": return false;
+                case "wait": Engine.Run(float.Parse(args[0], CultureInfo.InvariantCulture)); break;
+                case "frames": for (int i = 0, n = int.Parse(args[0]); i < n; i++) Engine.Frame(); break;
+                case "click": EventSystem.Click(Find(args[0])); Engine.Frame(); break;
+                case "hover": EventSystem.Hover(Find(args[0]), true); Engine.Frame(); break;
+                case "unhover": EventSystem.Hover(Find(args[0]), false); Engine.Frame(); break;
+                case "drag":
+                    EventSystem.Drag(Find(args[0]), F(args[1]), F(args[2]), args.Length > 3 ? Find(args[3]) : null);
+                    Engine.Frame();
+                    break;
+                case "type":
+                {
+                    var p = rest.Split(' ', 2);
+                    Find(p[0]).GetComponent<InputField>().Type(p.Length > 1 ? p[1] : "");
+                    Engine.Frame();
+                    break;
+                }
+                case "toggle":
+                {
+                    var t = Find(args[0]).GetComponent<Toggle>();
+                    bool on = args[1] == "on";
+                    if (t.isOn != on && t.IsInteractable()) t.isOn = on;
+                    Engine.Frame();
+                    break;
+                }
+                case "select": Find(args[0]).GetComponent<Dropdown>().value = int.Parse(args[1]); Engine.Frame(); break;
+                case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0], true)); Engine.Frame(); break;
+                case "tree": Out.Write(Tree(args.Length > 0 ? Find(args[0]).transform : null)); break;
+                case "entities": Out.Write(Entities()); break;
+                default: throw new ArgumentException("Unknown command: " + cmd);
+            }
+            return !Engine.QuitRequested;
+        }
+
+        static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        /// <summary>The first active GameObject whose hierarchy path ends with PATH (matched from any root).</summary>
+        public static GameObject Find(string path)
+        {
+            var go = GameObject.Find(path);
+            if (go == null) throw new ArgumentException("No active object at " + path);
+            return go;
+        }
+
+        /// <summary>The active hierarchy, one node a line, with texts, input values and toggle states.</summary>
+        public static string Tree(Transform from = null)
+        {
+            var sb = new StringBuilder();
+            void Walk(Transform t, int depth)
+            {
+                if (!t.gameObject.activeSelf) return;
+                sb.Append(new string(' ', depth * 2)).Append(t.name);
+                var text = t.GetComponent<Text>();
+                if (text != null) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+                var input = t.GetComponent<InputField>();
+                if (input != null) sb.Append(" [input: ").Append(input.text).Append(']');
+                var toggle = t.GetComponent<Toggle>();
+                if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
+                var button = t.GetComponent<Button>();
+                if (button != null && !button.interactable) sb.Append(" [disabled]");
+                sb.AppendLine();
+                foreach (Transform c in t) Walk(c, depth + 1);
+            }
+            if (from != null) Walk(from, 0);
+            else foreach (var r in Engine.Roots) Walk(r.transform, 0);
+            return sb.ToString();
+        }
+
+        /// <summary>A summary of the default world: entity count by component set, then each non-prefab entity with its main values.</summary>
+        public static string Entities()
+        {
+            var sb = new StringBuilder();
+            var em = World.DefaultGameObjectInjectionWorld.EntityManager;
+            var all = em.GetAllEntities().ToArray();
+            var live = all.Where(e => !em.HasComponent<Prefab>(e)).ToList();
+            sb.AppendLine($"entities: {live.Count} ({all.Length - live.Count} prefabs)");
+            foreach (var e in live)
+            {
+                var types = em.GetComponentTypes(e).Select(t => t.Name).Where(n => n != "LocalToWorld" && n != "LocalToParent").OrderBy(n => n);
+                sb.Append("  ").Append(e).Append(' ').Append(em.GetName(e)).Append(": ").AppendLine(string.Join(", ", types));
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>Runs script lines (a file or standard input) until quit or the end.</summary>
+        public void RunScript(TextReader reader)
+        {
+            string line;
+            while ((line = reader.ReadLine()) != null)
+            {
+                try { if (!Run(line)) return; }
+                catch (ArgumentException e) { Out.WriteLine("Error: " + e.Message); }
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using Unity.Entities;
+
+// 标记为角色
+public struct Tag_Role : IComponentData
+{
+}

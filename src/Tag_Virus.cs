@@ -1,0 +1,6 @@
+using Unity.Entities;
+
+// 标记为病毒
+public struct Tag_Virus : IComponentData
+{
+}
