@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,9 +22,28 @@ public abstract class TestWorld : IDisposable
         Environment.SetEnvironmentVariable("GAME_SAVE_DIR", SaveDir);
         Engine.Reset();
         TinyTeam.UI.TTUIRoot.Clear();
+        ResetSingletons();
         GameDataManager.gameParam = null;
         Debug.Output = null;
         Debug.Lines.Clear();
+    }
+
+    /// <summary>Forgets every plain singleton of the game (they are made again on first use).</summary>
+    static void ResetSingletons()
+    {
+        foreach (var t in typeof(GameDataManager).Assembly.GetTypes())
+            for (var b = t.BaseType; b != null; b = b.BaseType)
+                if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Singleton<>))
+                    b.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+    }
+
+    /// <summary>Starts a scene as the Player does, and runs its first frame.</summary>
+    protected PlayerHost.Host Start(string scene)
+    {
+        var host = new PlayerHost.Host { Out = new StringWriter() };
+        host.Start(scene);
+        Engine.Frame();
+        return host;
     }
 
     public virtual void Dispose()

@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-namespace Player
+namespace PlayerHost
 {
     public class Host
     {
@@ -91,6 +91,8 @@ namespace Player
                 if (input != null) sb.Append(" [input: ").Append(input.text).Append(']');
                 var toggle = t.GetComponent<Toggle>();
                 if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
+                var scroll = t.GetComponent<ScrollRect>();
+                if (scroll != null) sb.Append($" [scroll {scroll.horizontalNormalizedPosition:F2}, {scroll.verticalNormalizedPosition:F2}]");
                 var button = t.GetComponent<Button>();
                 if (button != null && !button.interactable) sb.Append(" [disabled]");
                 sb.AppendLine();

@@ -2,7 +2,7 @@
 using System;
 using System.IO;
 
-namespace Player
+namespace PlayerHost
 {
     public static class Program
     {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Player
+namespace PlayerHost
 {
     public static class Scenes
     {

@@ -104,7 +104,7 @@ namespace DG.Tweening
             elapsed += dt;
             while (active)
             {
-                if (elapsed < duration || duration <= 0 && completedLoops > 0 && loops < 0)
+                if (elapsed < duration - 1e-5f || duration <= 0 && completedLoops > 0 && loops < 0)
                 {
                     Apply(elapsed, false);
                     onUpdate?.Invoke();
@@ -120,7 +120,7 @@ namespace DG.Tweening
                     Finish();
                     return;
                 }
-                elapsed -= duration;
+                elapsed = Math.Max(0, elapsed - duration);
                 NextLoop();
                 if (duration <= 0) { if (loops < 0) return; }
             }

@@ -210,6 +210,8 @@ namespace UnityEngine
             if (type == typeof(Vector4)) { var a = (JArray)value; return new Vector4(F(a, 0), F(a, 1), F(a, 2), F(a, 3)); }
             if (type == typeof(Color)) { var a = (JArray)value; return new Color(F(a, 0), F(a, 1), F(a, 2), a.Count > 3 ? F(a, 3) : 1); }
             if (type == typeof(Quaternion)) { var a = (JArray)value; return Quaternion.Euler(F(a, 0), F(a, 1), F(a, 2)); }
+            if (type == typeof(Unity.Mathematics.float3)) { var a = (JArray)value; return new Unity.Mathematics.float3(F(a, 0), F(a, 1), F(a, 2)); }
+            if (type == typeof(Unity.Mathematics.float2)) { var a = (JArray)value; return new Unity.Mathematics.float2(F(a, 0), F(a, 1)); }
             if (type.IsEnum && value.Type == JTokenType.String) return Enum.Parse(type, (string)value);
             if (current != null && value is JObject jo && !type.IsValueType)
             {
@@ -218,7 +220,7 @@ namespace UnityEngine
             }
             return value.ToObject(type, JsonSerializer.Create(UnitySerializer.Settings));
         }
-        static bool IsVectorLike(Type t) => t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Color);
+        static bool IsVectorLike(Type t) => t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Color) || t == typeof(Unity.Mathematics.float3);
 
         static Object ResolveTarget(GameObject root, JObject l)
         {
