@@ -30,7 +30,9 @@ namespace PlayerHost
             if (line.Length == 0 || line.StartsWith("#")) return true;
             var parts = line.Split(' ', 2);
             string cmd = parts[0], rest = parts.Length > 1 ? parts[1].Trim() : "";
-            string[] args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string[] args = Tokens(rest);
+            // a single-path command takes the whole rest of the line, so paths may hold spaces
+            if (cmd == "click" || cmd == "hover" || cmd == "unhover" || cmd == "tree") args = rest.Length == 0 ? args : new[] { rest.Trim('"') };
             switch (cmd)
             {
                 case "quit": return false;
@@ -45,7 +47,7 @@ namespace PlayerHost
                     break;
                 case "type":
                 {
-                    var p = rest.Split(' ', 2);
+                    var p = rest.StartsWith("\"") ? new[] { args[0], rest.Substring(rest.IndexOf('"', 1) + 1).Trim() } : rest.Split(' ', 2);
                     Find(p[0]).GetComponent<InputField>().Type(p.Length > 1 ? p[1] : "");
                     Engine.Frame();
                     break;
@@ -67,14 +69,35 @@ namespace PlayerHost
             return !Engine.QuitRequested;
         }
 
+        /// <summary>Space-separated words; "double quotes" keep a path with spaces together.</summary>
+        static string[] Tokens(string s)
+        {
+            var list = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < s.Length;)
+            {
+                if (s[i] == ' ') { i++; continue; }
+                int end;
+                if (s[i] == '"') { end = s.IndexOf('"', i + 1); if (end < 0) end = s.Length; list.Add(s.Substring(i + 1, end - i - 1)); i = end + 1; }
+                else { end = s.IndexOf(' ', i); if (end < 0) end = s.Length; list.Add(s.Substring(i, end - i)); i = end; }
+            }
+            return list.ToArray();
+        }
+
         static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
         /// <summary>The first active GameObject whose hierarchy path ends with PATH (matched from any root).</summary>
         public static GameObject Find(string path)
         {
-            var go = GameObject.Find(path);
-            if (go == null) throw new ArgumentException("No active object at " + path);
-            return go;
+            var parts = path.Trim('/').Split('/');
+            foreach (var go in Engine.AllObjects())
+            {
+                if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) continue;
+                var t = go.transform;
+                int i = parts.Length - 1;
+                while (i > 0 && t.parent != null && t.parent.name == parts[i - 1]) { t = t.parent; i--; }
+                if (i == 0) return go;
+            }
+            throw new ArgumentException("No active object at " + path);
         }
 
         /// <summary>The active hierarchy, one node a line, with texts, input values and toggle states.</summary>
