@@ -129,3 +129,39 @@ public class MenuTests : TestWorld
         Assert.Equal(5, GameDataManager.gameParam.cardsGame.Count);
     }
 }
+
+public class SaveTests : TestWorld
+{
+    static void StartMain(bool clear)
+    {
+        var go = new GameObject("MainManager");
+        go.SetActive(false);
+        go.AddComponent<MainManager>().isClearData = clear;
+        go.SetActive(true);
+        Engine.Frame();
+    }
+
+    [Fact]
+    public void Restart_KeepsTheSaveUnlessClearedAndCountsDays()
+    {
+        StartMain(false);
+        Assert.Equal(1, GameDataManager.gameParam.dayNum);
+        GameDataManager.gameParam.cardsAtk.Add("0-1-0-0");
+        GameDataManager.gameParam.dayNum = 7;
+        GameDataManager.gameParam.playTime = 9;
+        GameDataManager.gameParam.curGiftTime = System.DateTime.Now.AddHours(-25).ToString();
+        GameDataManager.Instance.writeData();
+
+        Engine.Reset();
+        GameDataManager.gameParam = null;
+        StartMain(false);
+        Assert.Equal(new[] { "0-1-0-0" }, GameDataManager.gameParam.cardsAtk);
+        Assert.Equal(1, GameDataManager.gameParam.dayNum);
+        Assert.Equal(0, GameDataManager.gameParam.playTime);
+
+        Engine.Reset();
+        GameDataManager.gameParam = null;
+        StartMain(true);
+        Assert.Empty(GameDataManager.gameParam.cardsAtk);
+    }
+}
