@@ -118,7 +118,7 @@ public class MenuTests : TestWorld
         Assert.Equal(GameDataManager.gameParam.cardsAtk, Saved("game"));
         Assert.NotSame(GameDataManager.gameParam.cardsAtk, GameDataManager.gameParam.cardsGame);
         Assert.False(GameObject.Find("MainPanel_New"));
-        Assert.True(TinyTeam.UI.TTUIPage.GetPage<LevelSelectPanel>() != null);
+        Assert.NotNull(GameObject.Find("LevelSelectPanel/Scroll View/Viewport/Content/scene1/levels"));
 
         // a restart keeps the run and the button offers to continue it
         Engine.Reset();

@@ -15,6 +15,11 @@ namespace PlayerHost
                 MainCamera();
                 new GameObject("MainManager").AddComponent<MainManager>();
             },
+            ["Game"] = () =>
+            {
+                MainCamera();
+                new GameObject("GameManager").AddComponent<GameManager>();
+            },
             ["Loading"] = () =>
             {
                 MainCamera();
