@@ -18,6 +18,16 @@ namespace PlayerHost
             ["Game"] = () =>
             {
                 MainCamera();
+                // the objects the battle scene held for conversion into the ECS world
+                var state = Converted("GameStateData");
+                state.AddComponent<GameStateDataAuthoring>().state = GameState.Playing;
+                state.SetActive(true);
+                var sp = Converted("SPPrefData");
+                var prefs = sp.AddComponent<SPPrefDataAuthoring>();
+                prefs.Shadow = Resources.Load<GameObject>("Prefabs/Game/SP/Shadow");
+                prefs.HP_Green = Resources.Load<GameObject>("Prefabs/Game/SP/HP_Green");
+                prefs.HP_Red = Resources.Load<GameObject>("Prefabs/Game/SP/HP_Red");
+                sp.SetActive(true);
                 new GameObject("GameManager").AddComponent<GameManager>();
             },
             ["Loading"] = () =>
@@ -26,6 +36,16 @@ namespace PlayerHost
                 new GameObject("LoaderCallback").AddComponent<LoaderCallback>();
             },
         };
+
+        /// <summary>An inactive object that converts itself into an entity (tagged Tag_Inited, so a battle's teardown removes it) once activated.</summary>
+        static GameObject Converted(string name)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.AddComponent<Unity.Entities.ConvertToEntity>();
+            go.AddComponent<Tag_InitedAuthoring>();
+            return go;
+        }
 
         public static Camera MainCamera()
         {
