@@ -137,7 +137,25 @@ namespace PlayerHost
             foreach (var e in live)
             {
                 var types = em.GetComponentTypes(e).Select(t => t.Name).Where(n => n != "LocalToWorld" && n != "LocalToParent").OrderBy(n => n);
-                sb.Append("  ").Append(e).Append(' ').Append(em.GetName(e)).Append(": ").AppendLine(string.Join(", ", types));
+                sb.Append("  ").Append(e).Append(' ').Append(em.GetName(e)).Append(": ").Append(string.Join(", ", types));
+                if (em.HasComponent<RoleData>(e))
+                {
+                    var r = em.GetComponentData<RoleData>(e);
+                    sb.Append($" | {r.Por} HP {r.HP:0.#}/{r.MaxHP:0.#} {r.State}");
+                    if (em.HasComponent<SimpleAnimData>(e)) sb.Append($" clip {em.GetComponentData<SimpleAnimData>(e).ClipIndex}");
+                    if (em.HasComponent<RangeJudgeData>(e)) sb.Append($" {em.GetComponentData<RangeJudgeData>(e).Type}");
+                }
+                if (em.HasComponent<Unity.Transforms.Translation>(e))
+                {
+                    var p = em.GetComponentData<Unity.Transforms.Translation>(e).Value;
+                    sb.Append($" @({p.x:0.#}, {p.y:0.#}, {p.z:0.#})");
+                }
+                if (em.HasComponent<RoadSignDirData>(e))
+                {
+                    var d = em.GetComponentData<RoadSignDirData>(e);
+                    sb.Append($" | signs {d.roadSign1Dir} {d.roadSign2Dir}");
+                }
+                sb.AppendLine();
             }
             return sb.ToString();
         }

@@ -180,6 +180,8 @@ namespace Unity.Entities
         sealed class Recorder
         {
             public readonly List<Action<EntityManager, Dictionary<Entity, Entity>>> commands = new List<Action<EntityManager, Dictionary<Entity, Entity>>>();
+            // entity references to entities the buffer creates later in the same playback are fixed up at its end
+            public readonly List<(Entity entity, Type type)> written = new List<(Entity, Type)>();
             public int nextPlaceholder = -1;
         }
         Recorder rec;
@@ -204,8 +206,8 @@ namespace Unity.Entities
         public void DestroyEntity(Entity e) => Add((m, map) => m.DestroyEntity(R(map, e)));
         public void AddComponent<T>(Entity e) where T : struct => Add((m, map) => m.AddComponent<T>(R(map, e)));
         public void AddComponent(Entity e, ComponentType t) => Add((m, map) => m.AddComponent(R(map, e), t));
-        public void AddComponent<T>(Entity e, T value) where T : struct, IComponentData => Add((m, map) => m.AddComponentData(R(map, e), RV(map, value)));
-        public void SetComponent<T>(Entity e, T value) where T : struct, IComponentData => Add((m, map) => m.SetComponentData(R(map, e), RV(map, value)));
+        public void AddComponent<T>(Entity e, T value) where T : struct, IComponentData { var r = rec; Add((m, map) => { var x = R(map, e); m.AddComponentData(x, RV(map, value)); r.written.Add((x, typeof(T))); }); }
+        public void SetComponent<T>(Entity e, T value) where T : struct, IComponentData { var r = rec; Add((m, map) => { var x = R(map, e); m.SetComponentData(x, RV(map, value)); r.written.Add((x, typeof(T))); }); }
         public void RemoveComponent<T>(Entity e) => Add((m, map) => m.RemoveComponent<T>(R(map, e)));
         public void RemoveComponent(Entity e, ComponentType t) => Add((m, map) => m.RemoveComponent(R(map, e), t));
         public void AddSharedComponent<T>(Entity e, T value) where T : struct, ISharedComponentData => Add((m, map) => m.AddSharedComponentData(R(map, e), value));
@@ -215,7 +217,8 @@ namespace Unity.Entities
         public DynamicBuffer<T> SetBuffer<T>(Entity e) where T : struct, IBufferElementData
         {
             var list = new List<T>();
-            Add((m, map) => { var b = m.AddBuffer<T>(R(map, e)); foreach (var x in list) b.Add(RV(map, x)); });
+            var r = rec;
+            Add((m, map) => { var ent = R(map, e); var b = m.AddBuffer<T>(ent); foreach (var x in list) b.Add(RV(map, x)); r.written.Add((ent, typeof(T))); });
             return new DynamicBuffer<T>(list);
         }
         public void AppendToBuffer<T>(Entity e, T element) where T : struct, IBufferElementData =>
@@ -231,6 +234,13 @@ namespace Unity.Entities
                 try { c(manager, map); }
                 catch (ArgumentException ex) { UnityEngine.Debug.LogError("EntityCommandBuffer: " + ex.Message); }
             }
+            foreach (var (entity, type) in rec.written)
+                if (manager.Exists(entity) && manager.HasComponent(entity, type))
+                {
+                    var comps = manager.store.Get(entity).components;
+                    comps[type] = EntityManager.RemapEntities(comps[type], map);
+                }
+            rec.written.Clear();
         }
         public void Dispose() { }
         public ParallelWriter AsParallelWriter() => new ParallelWriter { buffer = this };

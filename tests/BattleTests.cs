@@ -1,0 +1,149 @@
+using System.Linq;
+using Unity.Entities;
+using Unity.Transforms;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The battle's jobs from the level-select click on, as the Player runs them.</summary>
+public class BattleTests : TestWorld
+{
+    static EntityManager Em => World.DefaultGameObjectInjectionWorld.EntityManager;
+    static Entity[] With<T>() => Em.CreateEntityQuery(typeof(T)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray();
+    static RoleData Castle(MapBlockType type) => With<Tag_Build>().Select(e => Em.GetComponentData<RoleData>(e)).First(r => r.BBaseType == type);
+    static Player Me => PlayerManager.Instance.GetMe();
+
+    PlayerHost.Host StartBattle(int level = 1, params string[] deck)
+    {
+        GameDataManager.Instance.loadData();
+        GameDataManager.gameParam.curLevel = level;
+        GameDataManager.gameParam.cardsAtk.AddRange(deck.Length > 0 ? deck : new[] { "0-1-0-0", "0-2-0-0", "0-3-0-0", "0-4-0-0", "0-5-0-0" });
+        GameDataManager.Instance.writeData();
+        GameDataManager.gameParam = null;
+        var host = Start("Main");
+        host.Run("wait 1");
+        host.Run("click Page_Battle/Button_game");
+        host.Run("click LevelSelectPanel/Scroll View/Viewport/Content/scene1/levels/levelIcon(Clone)");
+        host.Run("wait 1.5");
+        Assert.Equal("Game", Engine.CurrentSceneName);
+        return host;
+    }
+
+    [Fact]
+    public void Battle_BuildsTheMapDealsHandsAndPlaysACard()
+    {
+        var host = StartBattle();
+        Assert.Equal(2, With<Tag_Build>().Length);
+        Assert.Equal("Ground,Ground,Ground", string.Join(",", With<Unity.Physics.PhysicsCollider>().Select(e => Em.GetName(e)).Where(n => n == "Ground")));
+        Assert.Single(With<RoadSignDirData>());
+        Assert.Empty(With<MapSpawnerData>());
+        Assert.Equal(4000, Castle(MapBlockType.Enemy_castle1).MaxHP);
+        Assert.Equal(4, Me.HandCards.Count);
+        var enemyPlayer = PlayerManager.Instance.GetPlayer(PlayeType.Enemy);
+        Assert.True(enemyPlayer.HandCards.GroupBy(c => c.CID).All(g => g.Count() <= enemyPlayer.AtkCardLib.Count(c => c.CID == g.Key)));
+        Assert.Equal("03:00", PlayerHost.Host.Find("GamePanel/Top/Time_Text").GetComponent<Text>().text);
+        host.Run("wait 1");
+        Assert.Equal("02:59", PlayerHost.Host.Find("GamePanel/Top/Time_Text").GetComponent<Text>().text);
+
+        host.Run("click GamePanel/Bottom/Button_Resend");
+        Assert.Equal(4, Me.HandCards.Count);
+        host.Run("wait 5");
+        float power = Me.CurPower;
+        var card = Me.HandCards.First(c => c.Consume <= power);
+        host.Run($"drag GamePanel/CardRoot/{card.CardObj.name} 0 400");
+        Assert.Equal(power - card.Consume, Me.CurPower, 1);
+        Assert.Equal(4, Me.HandCards.Count);
+        host.Run("frames 3");
+        Assert.Contains(With<Tag_Role>(), e => Em.GetComponentData<RoleData>(e).Por == POR.Player);
+    }
+
+    [Fact]
+    public void PowerAndDrawRules()
+    {
+        StartBattle();
+        Me.AddPower(100);
+        Assert.Equal(10, Me.CurPower);
+        Me.AddPower(-8);
+        var hand = Me.HandCards.ToList();
+        Assert.False(Me.PlayOneCard(hand.FindIndex(c => c.Consume > 2)));
+        Me.ResendCard(3);
+        Assert.Equal(2, Me.CurPower, 3);
+        Assert.Equal(hand, Me.HandCards);
+        Me.AddPower(1);
+        Me.ResendCard(3);
+        Assert.Equal(0, Me.CurPower, 3);
+        // a duplicate is dealt only while the deck holds more copies than the hand
+        Assert.True(Me.HandCards.GroupBy(c => c.CID).All(g => g.Count() <= Me.AtkCardLib.Count(c => c.CID == g.Key)));
+    }
+
+    [Fact]
+    public void PlayedUnits_WalkTheRoadFightAndDamageTheEnemySide()
+    {
+        var host = StartBattle(1, "0-6-3-4", "0-6-3-4", "0-6-3-4", "0-6-3-4", "0-6-3-4");
+        for (int i = 0; i < 6; i++)
+        {
+            Me.AddPower(10);
+            Me.PlayOneCard(0);
+            host.Run("wait 3");
+        }
+        host.Run("wait 30");
+        var enemy = Castle(MapBlockType.Enemy_castle1);
+        Assert.True(enemy.HP < enemy.MaxHP || GameObject.Find("ScorePanel") != null);
+        Assert.True(Debug.Lines.Count(l => l.StartsWith("Error")) == 0, string.Join("\n", Debug.Lines.Where(l => l.StartsWith("Error"))));
+    }
+
+    [Fact]
+    public void FallenCastle_EndsTheBattleAndRestartWalksBackToTheMap()
+    {
+        var host = StartBattle();
+        var enemyCastle = With<Tag_Build>().First(e => Em.GetComponentData<RoleData>(e).BBaseType == MapBlockType.Enemy_castle1);
+        var data = Em.GetComponentData<RoleData>(enemyCastle);
+        data.HP = 0;
+        Em.SetComponentData(enemyCastle, data);
+        host.Run("frames 3");
+        Assert.True(PlayerHost.Host.Find("ScorePanel/Panel_Win").activeSelf);
+        Assert.Equal(2, GameDataManager.gameParam.curLevel);
+        Assert.Equal(1, GameDataManager.gameParam.countPass);
+        host.Run("click ScorePanel/Panel_Win/Button_3");
+        Assert.Equal(200, GameDataManager.gameParam.curGolden);
+        host.Run("click ScorePanel/Button_ReStart");
+        Assert.NotNull(GameObject.Find("LevelSelectPanel"));
+        Assert.Null(GameObject.Find("ScorePanel"));
+    }
+
+    [Fact]
+    public void FallenPlayerCastle_LosesAndClearsTheRun()
+    {
+        var host = StartBattle();
+        var castle = With<Tag_Build>().First(e => Em.GetComponentData<RoleData>(e).BBaseType == MapBlockType.Player_castle1);
+        var data = Em.GetComponentData<RoleData>(castle);
+        data.HP = 0;
+        Em.SetComponentData(castle, data);
+        host.Run("frames 3");
+        Assert.True(PlayerHost.Host.Find("ScorePanel/Panel_Lose").activeSelf);
+        Assert.Equal(1, GameDataManager.gameParam.countLost);
+        host.Run("click ScorePanel/Button_ReStart");
+        host.Run("wait 1");
+        Assert.Equal("Main", Engine.CurrentSceneName);
+        Assert.Empty(GameDataManager.gameParam.cardsGame);
+        Assert.DoesNotContain(With<Tag_Inited>(), e => Em.HasComponent<Tag_Build>(e));
+    }
+
+    [Fact]
+    public void StarUp_RaisesOneQualifyingCardElseGivesGold()
+    {
+        var host = StartBattle(1, "0-1-0-0", "0-2-1-1", "0-3-3-4", "0-4-2-3", "0-5-0-1");
+        GameDataManager.gameParam.curLevel = 5;
+        GameDataManager.gameParam.cardsGame = new System.Collections.Generic.List<string> { "0-3-3-4", "0-4-2-3", "0-5-0-1", "0-1-0-0" };
+        var castle = With<Tag_Build>().First(e => Em.GetComponentData<RoleData>(e).BBaseType == MapBlockType.Enemy_castle1);
+        var data = Em.GetComponentData<RoleData>(castle);
+        data.HP = 0;
+        Em.SetComponentData(castle, data);
+        host.Run("frames 3");
+        Assert.Equal(1, GameDataManager.gameParam.curLevel);
+        host.Run("click ScorePanel/Panel_Win/Button_1");
+        Assert.Contains("0-1-0-1", GameDataManager.gameParam.cardsGame);
+        Assert.DoesNotContain("0-1-0-0", GameDataManager.gameParam.cardsGame);
+        Assert.Equal(0, GameDataManager.gameParam.curGolden);
+    }
+}
