@@ -47,8 +47,30 @@ public class DOTS_MapHandler : SystemBase
         EntityManager.AddComponentData(entityMapSpawnerData, new MapSpawnerData { });
     }
 
+    /// <summary>
+    /// Casts the ray into the physics world (colliders on the given layer). A road sign hit is
+    /// armed: its entity becomes its own trigger target with coolingTime 0, so RoadSignControlSystem
+    /// turns it. Returns the point hit, or Vector3.zero when nothing is hit.
+    /// </summary>
     public Vector3 GetGroundPosByRay(UnityEngine.Ray ray, float distance, int layer)
     {
-        return Vector3.zero;
+        var input = new RaycastInput
+        {
+            Start = ray.origin,
+            End = ray.origin + ray.direction * distance,
+            Filter = new CollisionFilter { BelongsTo = ~0u, CollidesWith = 1u << layer },
+        };
+        if (!m_BuildPhysicsWorldSystem.PhysicsWorld.CollisionWorld.CastRay(input, out var hit))
+        {
+            return Vector3.zero;
+        }
+        if (HasComponent<Tag_RoadSign1>(hit.Entity) && HasComponent<Component_InitRoadSign1>(hit.Entity))
+        {
+            var sign = GetComponent<Component_InitRoadSign1>(hit.Entity);
+            sign.entity = hit.Entity;
+            sign.coolingTime = 0;
+            SetComponent(hit.Entity, sign);
+        }
+        return hit.Position;
     }
 }

@@ -34,7 +34,9 @@ public class BattleTests : TestWorld
     {
         var host = StartBattle();
         Assert.Equal(2, With<Tag_Build>().Length);
-        Assert.Equal("Ground,Ground,Ground", string.Join(",", With<Unity.Physics.PhysicsCollider>().Select(e => Em.GetName(e)).Where(n => n == "Ground")));
+        // map0: start, six turn blocks and end; one road sign
+        Assert.Equal(8, With<Unity.Physics.PhysicsCollider>().Count(e => Em.GetName(e) == "Ground"));
+        Assert.Single(With<Tag_RoadSign1>());
         Assert.Single(With<RoadSignDirData>());
         Assert.Empty(With<MapSpawnerData>());
         Assert.Equal(4000, Castle(MapBlockType.Enemy_castle1).MaxHP);

@@ -62,6 +62,7 @@ namespace PlayerHost
                 }
                 case "select": Find(args[0]).GetComponent<Dropdown>().value = int.Parse(args[1]); Engine.Frame(); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0], true)); Engine.Frame(); break;
+                case "tap": Tap(new Vector2(F(args[0]), F(args[1]))); Engine.Frame(); break;
                 case "tree": Out.Write(Tree(args.Length > 0 ? Find(args[0]).transform : null)); break;
                 case "entities": Out.Write(Entities()); break;
                 default: throw new ArgumentException("Unknown command: " + cmd);
@@ -81,6 +82,14 @@ namespace PlayerHost
                 else { end = s.IndexOf(' ', i); if (end < 0) end = s.Length; list.Add(s.Substring(i, end - i)); i = end; }
             }
             return list.ToArray();
+        }
+
+        /// <summary>A tap at a screen point: a click with that position on the topmost active object that takes clicks over the whole screen (an EventTrigger, as the battle panel's root has).</summary>
+        static void Tap(Vector2 screen)
+        {
+            var target = Engine.AllObjects().Where(g => g.activeInHierarchy && g.GetComponent<EventTrigger>() != null).LastOrDefault();
+            if (target == null) throw new ArgumentException("Nothing takes taps here");
+            EventSystem.Click(target, screen);
         }
 
         static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
@@ -149,6 +158,11 @@ namespace PlayerHost
                 {
                     var p = em.GetComponentData<Unity.Transforms.Translation>(e).Value;
                     sb.Append($" @({p.x:0.#}, {p.y:0.#}, {p.z:0.#})");
+                }
+                if (em.HasComponent<Component_InitRoadSign1>(e) && Camera.main != null)
+                {
+                    var p = Camera.main.WorldToScreenPoint(em.GetComponentData<Unity.Transforms.Translation>(e).Value);
+                    sb.Append($" | sign {em.GetComponentData<Component_InitRoadSign1>(e).dirStr} screen ({p.x:0}, {p.y:0})");
                 }
                 if (em.HasComponent<RoadSignDirData>(e))
                 {

@@ -17,7 +17,10 @@ namespace PlayerHost
             },
             ["Game"] = () =>
             {
-                MainCamera();
+                // the battle camera looks down at the map from the player's side
+                var camera = MainCamera().transform;
+                camera.position = new Vector3(0, 28, -22);
+                camera.LookAt(Vector3.zero);
                 // the objects the battle scene held for conversion into the ECS world
                 var state = Converted("GameStateData");
                 state.AddComponent<GameStateDataAuthoring>().state = GameState.Playing;

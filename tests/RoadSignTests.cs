@@ -1,0 +1,57 @@
+using System.Linq;
+using Unity.Entities;
+using Unity.Transforms;
+using UnityEngine;
+using Xunit;
+
+public class RoadSignTests : TestWorld
+{
+    static EntityManager Em => World.DefaultGameObjectInjectionWorld.EntityManager;
+    static Entity Sign => Em.CreateEntityQuery(typeof(Tag_RoadSign1)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray().Single();
+    static string Dir => Em.GetComponentData<Component_InitRoadSign1>(Sign).dirStr.ToString();
+    static DirState SignDir => Em.CreateEntityQuery(typeof(RoadSignDirData)).GetSingleton<RoadSignDirData>().roadSign1Dir;
+
+    [Fact]
+    public void TappedSign_TurnsToTheNextAllowedDirectionAndUnitsTakeThatFork()
+    {
+        GameDataManager.Instance.loadData();
+        GameDataManager.gameParam.cardsAtk.AddRange(new[] { "0-1-0-0", "0-1-0-0", "0-1-0-0", "0-1-0-0", "0-1-0-0" });
+        GameDataManager.Instance.writeData();
+        GameDataManager.gameParam = null;
+        var host = Start("Main");
+        host.Run("wait 1");
+        host.Run("click Page_Battle/Button_game");
+        host.Run("click LevelSelectPanel/Scroll View/Viewport/Content/scene1/levels/levelIcon(Clone)");
+        host.Run("wait 2");
+        Assert.Equal("2010", Dir);
+        Assert.Equal(DirState.Right, SignDir);
+
+        var screen = Camera.main.WorldToScreenPoint(Em.GetComponentData<Translation>(Sign).Value);
+        host.Run($"tap {screen.x} {screen.y}");
+        host.Run("wait 0.5");
+        Assert.Equal("1020", Dir);
+        Assert.Equal(DirState.Left, SignDir);
+        Assert.Equal(Quaternion.Euler(0, 180, 0), (Quaternion)Em.GetComponentData<Rotation>(Sign).Value);
+        // cooling down: the sign turns once a tap
+        host.Run("wait 1");
+        Assert.Equal("1020", Dir);
+        // a tap outside the map hits nothing
+        Assert.Equal(Vector3.zero, MapManager.Instance.GetPosByScreenXY(new Vector2(5, 5)));
+
+        var me = PlayerManager.Instance.GetMe();
+        me.AddPower(10);
+        me.PlayOneCard(0);
+        bool tookLeft = false;
+        for (int i = 0; i < 40 && !tookLeft; i++)
+        {
+            host.Run("wait 0.5");
+            tookLeft = Em.CreateEntityQuery(typeof(Tag_Role)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray()
+                .Select(e => Em.GetComponentData<RoleData>(e)).Any(r => r.Por == POR.Player && r.RoadIndex == RoadIndex.fork03);
+        }
+        Assert.True(tookLeft);
+
+        host.Run($"tap {screen.x} {screen.y}");
+        host.Run("wait 0.5");
+        Assert.Equal("2010", Dir);
+    }
+}
