@@ -63,6 +63,7 @@ namespace PlayerHost
                 case "select": Find(args[0]).GetComponent<Dropdown>().value = int.Parse(args[1]); Engine.Frame(); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0], true)); Engine.Frame(); break;
                 case "tap": Tap(new Vector2(F(args[0]), F(args[1]))); Engine.Frame(); break;
+                case "press": GUI.Press(rest); Engine.Frame(); break;
                 case "tree": Out.Write(Tree(args.Length > 0 ? Find(args[0]).transform : null)); break;
                 case "entities": Out.Write(Entities()); break;
                 default: throw new ArgumentException("Unknown command: " + cmd);
@@ -130,8 +131,14 @@ namespace PlayerHost
                 sb.AppendLine();
                 foreach (Transform c in t) Walk(c, depth + 1);
             }
+            void Gui()
+            {
+                if (GUI.DrawnBoxes.Count + GUI.DrawnButtons.Count == 0) return;
+                sb.Append("GUI: ").Append(string.Join(" ", GUI.DrawnBoxes.Select(b => "\"" + b + "\"")));
+                sb.Append(' ').AppendLine(string.Join(" ", GUI.DrawnButtons.Select(b => "[" + b + "]")));
+            }
             if (from != null) Walk(from, 0);
-            else foreach (var r in Engine.Roots) Walk(r.transform, 0);
+            else { foreach (var r in Engine.Roots) Walk(r.transform, 0); Gui(); }
             return sb.ToString();
         }
 

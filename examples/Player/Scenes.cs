@@ -15,23 +15,18 @@ namespace PlayerHost
                 MainCamera();
                 new GameObject("MainManager").AddComponent<MainManager>();
             },
-            ["Game"] = () =>
+            ["Game"] = () => Game(),
+            // the battle scene with the debug panels: a MainManager for the tuning values GameManager
+            // reads (its main panel closed), the battle's objects, and a UIRoot entering DebugPanel
+            ["Debug"] = () =>
             {
-                // the battle camera looks down at the map from the player's side
-                var camera = MainCamera().transform;
-                camera.position = new Vector3(0, 28, -22);
-                camera.LookAt(Vector3.zero);
-                // the objects the battle scene held for conversion into the ECS world
-                var state = Converted("GameStateData");
-                state.AddComponent<GameStateDataAuthoring>().state = GameState.Playing;
-                state.SetActive(true);
-                var sp = Converted("SPPrefData");
-                var prefs = sp.AddComponent<SPPrefDataAuthoring>();
-                prefs.Shadow = Resources.Load<GameObject>("Prefabs/Game/SP/Shadow");
-                prefs.HP_Green = Resources.Load<GameObject>("Prefabs/Game/SP/HP_Green");
-                prefs.HP_Red = Resources.Load<GameObject>("Prefabs/Game/SP/HP_Red");
-                sp.SetActive(true);
-                new GameObject("GameManager").AddComponent<GameManager>();
+                new GameObject("MainManager").AddComponent<MainManager>();
+                TinyTeam.UI.TTUIPage.ClosePage<MainPanel>();
+                Game();
+                var canvas = new GameObject("Canvas", typeof(RectTransform));
+                canvas.SetActive(false);
+                canvas.AddComponent<UIRoot>().type = UIPanelType.DebugPanel;
+                canvas.SetActive(true);
             },
             ["Loading"] = () =>
             {
@@ -39,6 +34,25 @@ namespace PlayerHost
                 new GameObject("LoaderCallback").AddComponent<LoaderCallback>();
             },
         };
+
+        static void Game()
+        {
+            // the battle camera looks down at the map from the player's side
+            var camera = MainCamera().transform;
+            camera.position = new Vector3(0, 28, -22);
+            camera.LookAt(Vector3.zero);
+            // the objects the battle scene held for conversion into the ECS world
+            var state = Converted("GameStateData");
+            state.AddComponent<GameStateDataAuthoring>().state = GameState.Playing;
+            state.SetActive(true);
+            var sp = Converted("SPPrefData");
+            var prefs = sp.AddComponent<SPPrefDataAuthoring>();
+            prefs.Shadow = Resources.Load<GameObject>("Prefabs/Game/SP/Shadow");
+            prefs.HP_Green = Resources.Load<GameObject>("Prefabs/Game/SP/HP_Green");
+            prefs.HP_Red = Resources.Load<GameObject>("Prefabs/Game/SP/HP_Red");
+            sp.SetActive(true);
+            new GameObject("GameManager").AddComponent<GameManager>();
+        }
 
         /// <summary>An inactive object that converts itself into an entity (tagged Tag_Inited, so a battle's teardown removes it) once activated.</summary>
         static GameObject Converted(string name)

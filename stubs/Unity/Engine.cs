@@ -309,6 +309,7 @@ namespace UnityEngine
             pendingScene = null; CurrentSceneName = ""; QuitRequested = false;
             OnReset?.Invoke();
             Time.Reset();
+            AudioSource.Played.Clear();
         }
     }
 

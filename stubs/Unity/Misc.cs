@@ -315,6 +315,21 @@ namespace UnityEngine
         public bool HasProperty(string n) => props.ContainsKey(n);
     }
     public class Mesh : Object { public Bounds bounds; }
+    /// <summary>A sound asset (.wav, .mp3, .ogg under Resources); nothing is decoded.</summary>
+    public class AudioClip : Object { public float length; }
+    /// <summary>Plays nothing aloud: it records each clip it plays, in order, and logs it.</summary>
+    public class AudioSource : Behaviour
+    {
+        public static readonly List<string> Played = new List<string>();
+        public AudioClip clip;
+        public float volume = 1;
+        public bool loop, mute, playOnAwake = true;
+        public bool isPlaying { get; private set; }
+        public void Play() { if (clip != null) { isPlaying = true; Record(clip); } }
+        public void PlayOneShot(AudioClip c, float volumeScale = 1) { if (c != null) Record(c); }
+        public void Stop() => isPlaying = false;
+        static void Record(AudioClip c) { Played.Add(c.name); Debug.Log("AudioSource: " + c.name); }
+    }
     public struct Bounds
     {
         public Vector3 center, extents;

@@ -28,7 +28,7 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             string basePath = Path.Combine(Root, path);
-            foreach (var ext in new[] { ".prefab", ".png", ".jpg", ".mat", ".json", ".txt", ".bytes" })
+            foreach (var ext in new[] { ".prefab", ".png", ".jpg", ".mat", ".wav", ".mp3", ".ogg", ".json", ".txt", ".bytes" })
             {
                 string file = basePath + ext;
                 if (!File.Exists(file)) continue;
@@ -61,6 +61,7 @@ namespace UnityEngine
             if (textExt.Contains(ext)) asset = new TextAsset(name, File.ReadAllBytes(file));
             else if (ext == ".png" || ext == ".jpg") asset = new Sprite { name = name };
             else if (ext == ".mat") asset = new Material { name = name };
+            else if (ext == ".wav" || ext == ".mp3" || ext == ".ogg") asset = new AudioClip { name = name };
             else if (ext == ".prefab")
             {
                 cache[file] = null;
@@ -262,6 +263,13 @@ namespace UnityEngine
             if (t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
             return true;
         }
+        protected override Newtonsoft.Json.Serialization.JsonObjectContract CreateObjectContract(Type objectType)
+        {
+            var c = base.CreateObjectContract(objectType);
+            if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(objectType))
+                c.OnDeserializedCallbacks.Add((o, ctx) => ((ISerializationCallbackReceiver)o).OnAfterDeserialize());
+            return c;
+        }
         protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
         {
             var p = base.CreateProperty(member, memberSerialization);
@@ -279,14 +287,11 @@ namespace UnityEngine
         public static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;
-            var obj = JsonConvert.DeserializeObject(json, type, UnitySerializer.Settings);
-            if (obj is ISerializationCallbackReceiver r) r.OnAfterDeserialize();
-            return obj;
+            return JsonConvert.DeserializeObject(json, type, UnitySerializer.Settings);
         }
         public static void FromJsonOverwrite(string json, object target)
         {
             JsonConvert.PopulateObject(json, target, UnitySerializer.Settings);
-            if (target is ISerializationCallbackReceiver r) r.OnAfterDeserialize();
         }
     }
 }
