@@ -122,6 +122,68 @@ public class CommandManager : Singleton<CommandManager>
             case CommandType_Game.CreateMap:
                 MapManager.Instance.CreateMapByCurData();
                 break;
+            case CommandType_Game.CreateMagic:
+                // Expects args as Card, Vector3, POR, like CreateRole.
+                CreateMagic((Card)args[0], (Vector3)args[1], (POR)args[2]);
+                break;
+            case CommandType_Game.ShowMask_Zone:
+                // args: position, range (then the card type and side, which the marker does not use).
+                HideMaskZone();
+                maskZone = VFXManager.Instance.PlayVFX("MaskZone", (Vector3)args[0], Unity.Mathematics.quaternion.identity, Convert.ToSingle(args[1]));
+                break;
+            case CommandType_Game.MoveMask_Zone:
+                if (maskZone != null) maskZone.transform.position = (Vector3)args[0];
+                break;
+            case CommandType_Game.HideMask_Zone:
+                HideMaskZone();
+                break;
+        }
+    }
+
+    // 范围选择蒙板：玩家选择施放位置时看到的范围标记
+    private GameObject maskZone;
+
+    private void HideMaskZone()
+    {
+        if (maskZone != null) UnityEngine.Object.Destroy(maskZone);
+        maskZone = null;
+    }
+
+    /// <summary>
+    /// Applies each MagicData of the card's MagicCard models: hand and energy effects on the
+    /// caster's player, unit stats through SkillSpawnerSystem.
+    /// </summary>
+    private void CreateMagic(Card card, Vector3 pos, POR por)
+    {
+        Player caster = PlayerManager.Instance.GetPlayer(por == POR.Player ? PlayeType.Me : PlayeType.Enemy);
+        foreach (var item in card.Modles)
+        {
+            if (!(item is MagicCard magic) || magic.MagicDatas == null) continue;
+            foreach (MagicData data in magic.MagicDatas)
+            {
+                switch (data.DataType)
+                {
+                    case CardDataType.ResendCard:
+                        caster.ResendCard(0);
+                        break;
+                    case CardDataType.TakeOneCard:
+                        // The player's hand has four slots; the played card still holds one here.
+                        if (por != POR.Player || caster.HandCards.Count < 4) caster.SendOneCard();
+                        break;
+                    case CardDataType.Power:
+                        caster.AddPower(data.CurVaule);
+                        break;
+                    case CardDataType.PowerResume:
+                        if (por == POR.Player && GameManager.Instance != null) GameManager.Instance.AddPlayerPowerSpeed(data.CurVaule);
+                        break;
+                    case CardDataType.PowerMaxNum:
+                        // Player.AddPower caps energy at a fixed 10; there is no cap to raise.
+                        break;
+                    default:
+                        SkillSpawnerSystem.Instance.ApplyMagic(data, pos, por);
+                        break;
+                }
+            }
         }
     }
 

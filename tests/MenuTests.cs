@@ -36,16 +36,17 @@ public class MenuTests : TestWorld
     public void DeckBuilding_FiltersDeploysReturnsAndShowsTheBigCard()
     {
         var host = OpenCards();
-        Assert.Equal(8, GameDataManager.gameParam.cardsLib.Count);
-        Assert.Equal("我的牌库（8/8）", TextAt("Page_Card/Text_CardNum"));
+        Assert.Equal(10, GameDataManager.gameParam.cardsLib.Count);
+        Assert.Equal("我的牌库（8/10）", TextAt("Page_Card/Text_CardNum"));
         host.Run("toggle Page_Card/TogglePanel/Toggle_Magic on");
-        Assert.Equal("我的牌库（0/8）", TextAt("Page_Card/Text_CardNum"));
+        Assert.Equal("我的牌库（2/10）", TextAt("Page_Card/Text_CardNum"));
+        Assert.Equal("1-1-0-0", PlayerHost.Host.Find("Page_Card/Scroll View/Viewport/Content").transform.GetChild(0).GetChild(0).name);
         host.Run("toggle Page_Card/TogglePanel/Toggle_Role on");
 
         DeployFirst(host, "0-3-0-0");
         Assert.Equal(new[] { "0-3-0-0" }, GameDataManager.gameParam.cardsAtk);
         Assert.Equal(new[] { "0-3-0-0" }, Saved("atk"));
-        Assert.Equal(7, Saved("lib").Count);
+        Assert.Equal(9, Saved("lib").Count);
         Assert.Equal("0-3-0-0", PlayerHost.Host.Find("Page_Card/Panel_AtkCards").transform.GetChild(0).GetChild(0).name);
 
         host.Run("click Page_Card/Panel_AtkCards/Grid_Atk/0-3-0-0/Button_Op");

@@ -1,0 +1,68 @@
+using System.Linq;
+using Unity.Entities;
+using UnityEngine;
+using Xunit;
+
+public class MagicTests : TestWorld
+{
+    static EntityManager Em => World.DefaultGameObjectInjectionWorld.EntityManager;
+    static Entity[] Roles(POR por) => Em.CreateEntityQuery(typeof(Tag_Role)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray()
+        .Where(e => Em.GetComponentData<RoleData>(e).Por == por).ToArray();
+    static Player Me => PlayerManager.Instance.GetMe();
+
+    PlayerHost.Host Battle()
+    {
+        GameDataManager.Instance.loadData();
+        GameDataManager.gameParam.cardsAtk.AddRange(new[] { "1-1-0-0", "1-2-0-0", "0-4-3-4", "0-4-3-4", "0-4-3-4" });
+        GameDataManager.Instance.writeData();
+        GameDataManager.gameParam = null;
+        var host = Start("Main");
+        host.Run("wait 1");
+        host.Run("click Page_Battle/Button_game");
+        host.Run("click LevelSelectPanel/Scroll View/Viewport/Content/scene1/levels/levelIcon(Clone)");
+        host.Run("wait 1.5");
+        return host;
+    }
+
+    static void Play(string cid, Vector3 pos, POR por) =>
+        CommandManager.Instance.SendCommand(CommandType_UI.PlayCard, CardManager.Instance.GetCard(cid), pos, por);
+
+    [Fact]
+    public void MagicCards_AddEnergyAndHealTheCastersUnitsInRangeForTheirDuration()
+    {
+        var host = Battle();
+        Me.AddPower(-Me.CurPower);
+        Play("1-1-0-0", Vector3.zero, POR.Player);
+        Assert.Equal(5, Me.CurPower, 3);
+
+        var start = MapManager.GetPos(MapManager.GetStartIndex()) + new Vector3(0, MapManager.blockW, 0);
+        Play("0-4-3-4", start, POR.Player);
+        Play("0-4-3-4", MapManager.GetPos(MapManager.GetEndIndex()), POR.Enemy);
+        host.Run("wait 1");
+        var mine = Roles(POR.Player);
+        var theirs = Roles(POR.Enemy);
+        foreach (var e in mine.Concat(theirs)) { var r = Em.GetComponentData<RoleData>(e); r.HP = 10; Em.SetComponentData(e, r); }
+        float atk = Em.GetComponentData<RoleData>(mine[0]).Atk;
+
+        Play("1-2-0-0", Em.GetComponentData<Unity.Transforms.Translation>(mine[0]).Value, POR.Player);
+        Assert.All(mine, e => Assert.Equal(70, Em.GetComponentData<RoleData>(e).HP));
+        Assert.All(theirs, e => Assert.Equal(10, Em.GetComponentData<RoleData>(e).HP));
+        Assert.Equal(atk + 10, Em.GetComponentData<RoleData>(mine[0]).Atk);
+        host.Run("wait 10.5");
+        Assert.Equal(atk, Em.GetComponentData<RoleData>(mine[0]).Atk);
+    }
+
+    [Fact]
+    public void MaskCommands_ShowMoveAndHideTheRangeMarker()
+    {
+        Battle();
+        CommandManager.Instance.SendCommand(CommandType_Game.ShowMask_Zone, new Vector3(1, 0, 2), 3f, CardType.Magic, POR.Player);
+        var mask = GameObject.Find("MaskZone(Clone)");
+        Assert.Equal(new Vector3(3, 3, 3), mask.transform.localScale);
+        CommandManager.Instance.SendCommand(CommandType_Game.MoveMask_Zone, new Vector3(4, 0, 4));
+        Assert.Equal(new Vector3(4, 0, 4), mask.transform.position);
+        CommandManager.Instance.SendCommand(CommandType_Game.HideMask_Zone);
+        Engine.Frame();
+        Assert.True(mask == null);
+    }
+}
