@@ -38,17 +38,32 @@ public abstract class TestWorld : IDisposable
     }
 
     /// <summary>Starts a scene as the Player does, and runs its first frame.</summary>
-    protected PlayerHost.Host Start(string scene)
+    protected PlayerHost.Host Start(string scene, string dataPath = null)
     {
         var host = new PlayerHost.Host { Out = new StringWriter() };
-        host.Start(scene);
+        host.Start(scene, dataPath);
         Engine.Frame();
         return host;
+    }
+
+    /// <summary>A copy of src/Resources in a temp folder (for the editors, which write their data).</summary>
+    protected string CopyData()
+    {
+        string dir = Path.Combine(SaveDir, "data");
+        string src = Path.Combine(Application.dataPath, "Resources");
+        foreach (var file in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
+        {
+            string to = Path.Combine(dir, "Resources", Path.GetRelativePath(src, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            File.Copy(file, to);
+        }
+        return dir;
     }
 
     public virtual void Dispose()
     {
         Engine.Reset();
+        Application.dataPath = null;
         try { Directory.Delete(SaveDir, true); } catch (IOException) { }
     }
 }

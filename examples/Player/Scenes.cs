@@ -28,6 +28,11 @@ namespace PlayerHost
                 canvas.AddComponent<UIRoot>().type = UIPanelType.DebugPanel;
                 canvas.SetActive(true);
             },
+            ["CardEditor"] = () =>
+            {
+                MainCamera();
+                new GameObject("CardEditCore").AddComponent<CardEditCore>();
+            },
             ["Loading"] = () =>
             {
                 MainCamera();

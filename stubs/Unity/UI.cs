@@ -179,7 +179,12 @@ namespace UnityEngine.EventSystems
             var go = HandlerFor<T>(target);
             if (go == null) return false;
             foreach (var h in go.GetComponents<T>().ToList())
-                if (!(h is Behaviour b) || b.isActiveAndEnabled) call(h, data);
+                if (!(h is Behaviour b) || b.isActiveAndEnabled)
+                {
+                    // as Unity's event system does, an exception in a handler is logged and the event goes on
+                    try { call(h, data); }
+                    catch (Exception e) { Debug.LogException(e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e); }
+                }
             return true;
         }
 

@@ -1,0 +1,58 @@
+using System.IO;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class EditorTests : TestWorld
+{
+    const string Form = "ECard_Data/ListView/Viewport/Content/";
+    static string Message => PlayerHost.Host.Find("Error_Show/Text").GetComponent<Text>().text;
+    static string CardFile(string data, string cid) => Path.Combine(data, "Resources/Data/CardData/CardData_" + cid + ".json");
+
+    [Fact]
+    public void CardEditor_CreatesAndSavesARoleCard()
+    {
+        string data = CopyData();
+        var host = Start("CardEditor", data);
+        host.Run("click ECard_Mode/Button1");
+        Assert.Equal("0-7-0-0", PlayerHost.Host.Find(Form + "CID/InputField").GetComponent<InputField>().text);
+        host.Run("click ECard_Data/Button3");
+        Assert.Equal("未添加卡牌模组", Message);
+        host.Run("click Error_Show/Button1");
+
+        host.Run("type " + Form + "CName/InputField 测试鸡");
+        host.Run("type " + Form + "Consume/InputField 3");
+        host.Run("click " + Form + "Modles/Button1");
+        host.Run("click ECard_Data/CardTypeBox/Button4");
+        host.Run("type " + Form + "ModelsContent/RoleCard/HP/InputField 250");
+        host.Run("click ECard_Data/Button3");
+        Assert.Equal("保存成功", Message);
+        var card = JsonConvert.DeserializeObject<Card>(File.ReadAllText(CardFile(data, "0-7-0-0")));
+        Assert.Equal("测试鸡", card.CName);
+        Assert.Equal(3, card.Consume);
+        Assert.Contains("\"HP\":250", File.ReadAllText(CardFile(data, "0-7-0-0")));
+        Assert.Contains("\"ID\":\"7\"", File.ReadAllText(Path.Combine(data, "Resources/Data/CardData/DefaultCardData.json")));
+
+        // the save opens a new form: a card without growth parameters makes no variants
+        host.Run("click Error_Show/Button1");
+        host.Run("click ECard_Data/Button_AAA");
+        Assert.Equal("未填写成长参数", Message);
+    }
+
+    [Fact]
+    public void CardList_EditsARowAndOpensTheDataFolder()
+    {
+        string data = CopyData();
+        var host = Start("CardEditor", data);
+        host.Run("click ECard_Mode/Button4");
+        Assert.Equal("file://" + data + "/Resources/Data/", Application.OpenedUrls[^1]);
+        host.Run("click ECard_Mode/Button2");
+        var row = PlayerHost.Host.Find("ECard_Read/ListView/Viewport/Content/Item(Clone)").transform;
+        string cid = row.Find("InputField_2").GetComponent<InputField>().text;
+        host.Run("type \"ECard_Read/ListView/Viewport/Content/Item(Clone)/InputField_1\" 改名鸡");
+        host.Run("click ECard_Read/ListView/Viewport/Content/Item(Clone)/Button_2");
+        Assert.Equal("改名鸡", JsonConvert.DeserializeObject<Card>(File.ReadAllText(CardFile(data, cid))).CName);
+        Assert.Equal("已覆盖", Message);
+    }
+}
