@@ -48,6 +48,9 @@ public class MagicTests : TestWorld
         Assert.All(mine, e => Assert.Equal(70, Em.GetComponentData<RoleData>(e).HP));
         Assert.All(theirs, e => Assert.Equal(10, Em.GetComponentData<RoleData>(e).HP));
         Assert.Equal(atk + 10, Em.GetComponentData<RoleData>(mine[0]).Atk);
+        // keep the unit out of the fight while the effect runs out
+        foreach (var e in theirs) Em.DestroyEntity(e);
+        foreach (var e in mine) { var r = Em.GetComponentData<RoleData>(e); r.MoveSd = 0; Em.SetComponentData(e, r); }
         host.Run("wait 10.5");
         Assert.Equal(atk, Em.GetComponentData<RoleData>(mine[0]).Atk);
     }
