@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
@@ -54,5 +55,33 @@ public class EditorTests : TestWorld
         host.Run("click ECard_Read/ListView/Viewport/Content/Item(Clone)/Button_2");
         Assert.Equal("改名鸡", JsonConvert.DeserializeObject<Card>(File.ReadAllText(CardFile(data, cid))).CName);
         Assert.Equal("已覆盖", Message);
+    }
+
+    [Fact]
+    public void GroupEditor_CreatesAGroupAndSavesItsCards()
+    {
+        string data = CopyData();
+        var host = Start("CardEditor", data);
+        host.Run("click ECard_Mode/Button3");
+        host.Run("click ECard_Group/Button_1");
+        const string form = "ECard_Group/Panel_CardGroup/ListView/Viewport/Content/";
+        host.Run("type " + form + "CSID/InputField 9");
+        host.Run("type " + form + "CSName/InputField 测试组");
+        host.Run("click ECard_Group/Panel_CardGroup/Button_1");
+        Assert.Equal("卡组保存成功", Message);
+        host.Run("click Error_Show/Button1");
+
+        var row = PlayerHost.Host.Find("ECard_Group/ListView_allGroup/Viewport/Content").transform.Cast<Transform>()
+            .First(t => t.Find("Text_2").GetComponent<Text>().text == "9");
+        UnityEngine.EventSystems.EventSystem.Click(row.Find("Button_1").gameObject);
+        host.Run("click ECard_Group/ListView_groupCard/Button_5");
+        foreach (var cid in new[] { "0-1-0-0", "0-2-0-0", "1-1-0-0" })
+            host.Run($"toggle ECard_Group/ListView_allCard/Viewport/Content/{cid}/Toggle on");
+        host.Run("click ECard_Group/ListView_allCard/Button_1");
+        Assert.Equal("添加了3张牌", Message);
+        host.Run("click ECard_Group/ListView_groupCard/Button_2");
+        var group = JsonConvert.DeserializeObject<CardGroup>(File.ReadAllText(Path.Combine(data, "Resources/Data/CardData/CardGroupData/CardGroup_9.json")));
+        Assert.Equal("测试组", group.CSName);
+        Assert.Equal(new[] { "0-1-0-0", "0-2-0-0", "1-1-0-0" }, group.CIDList.OrderBy(c => c));
     }
 }
