@@ -27,11 +27,17 @@ public class EditorTests : TestWorld
         host.Run("click " + Form + "Modles/Button1");
         host.Run("click ECard_Data/CardTypeBox/Button4");
         host.Run("type " + Form + "ModelsContent/RoleCard/HP/InputField 250");
-        host.Run("click ECard_Data/Button3");
+        host.Run("toggle " + Form + "Consume/Toggle_1 on");
+        host.Run("type " + Form + "Consume/InputField_1 1");
+        host.Run("type " + Form + "Consume/InputField_2 0.5");
+        host.Run("click ECard_Data/Button_AAA");
         Assert.Equal("保存成功", Message);
         var card = JsonConvert.DeserializeObject<Card>(File.ReadAllText(CardFile(data, "0-7-0-0")));
         Assert.Equal("测试鸡", card.CName);
         Assert.Equal(3, card.Consume);
+        // a variant per quality and star up to quality + 1, with the growth per step
+        Assert.Equal(14, Directory.GetFiles(Path.Combine(data, "Resources/Data/CardData"), "CardData_0-7-*").Length);
+        Assert.Equal(5.5f, JsonConvert.DeserializeObject<Card>(File.ReadAllText(CardFile(data, "0-7-2-1"))).Consume);
         Assert.Contains("\"HP\":250", File.ReadAllText(CardFile(data, "0-7-0-0")));
         Assert.Contains("\"ID\":\"7\"", File.ReadAllText(Path.Combine(data, "Resources/Data/CardData/DefaultCardData.json")));
 
