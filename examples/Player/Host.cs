@@ -63,6 +63,7 @@ namespace PlayerHost
                 case "select": Find(args[0]).GetComponent<Dropdown>().value = int.Parse(args[1]); Engine.Frame(); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0], true)); Engine.Frame(); break;
                 case "tap": Tap(new Vector2(F(args[0]), F(args[1]))); Engine.Frame(); break;
+                case "file": FileDialogAnswer.Set(rest); break;
                 case "press": GUI.Press(rest); Engine.Frame(); break;
                 case "tree": Out.Write(Tree(args.Length > 0 ? Find(args[0]).transform : null)); break;
                 case "entities": Out.Write(Entities()); break;
@@ -98,6 +99,10 @@ namespace PlayerHost
         /// <summary>The first active GameObject whose hierarchy path ends with PATH (matched from any root).</summary>
         public static GameObject Find(string path)
         {
+            // "PATH#N" takes the N-th match (1-based), for rows that share a name
+            int nth = 1, hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
+            else nth = 1;
             var parts = path.Trim('/').Split('/');
             foreach (var go in Engine.AllObjects())
             {
@@ -105,7 +110,7 @@ namespace PlayerHost
                 var t = go.transform;
                 int i = parts.Length - 1;
                 while (i > 0 && t.parent != null && t.parent.name == parts[i - 1]) { t = t.parent; i--; }
-                if (i == 0) return go;
+                if (i == 0 && --nth == 0) return go;
             }
             throw new ArgumentException("No active object at " + path);
         }

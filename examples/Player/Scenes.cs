@@ -33,6 +33,12 @@ namespace PlayerHost
                 MainCamera();
                 new GameObject("CardEditCore").AddComponent<CardEditCore>();
             },
+            // the level-map editor: its canvas view holds EditMinniMap
+            ["MapEditor"] = () =>
+            {
+                MainCamera();
+                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("PrefabsEditor/MapEditor/EditMinniMap")).name = "Canvas";
+            },
             ["Loading"] = () =>
             {
                 MainCamera();
