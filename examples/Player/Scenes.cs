@@ -39,6 +39,11 @@ namespace PlayerHost
                 MainCamera();
                 UnityEngine.Object.Instantiate(Resources.Load<GameObject>("PrefabsEditor/MapEditor/EditMinniMap")).name = "Canvas";
             },
+            ["MiniMap"] = () =>
+            {
+                MainCamera();
+                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/MiniMap/MiniMap")).name = "Canvas";
+            },
             ["Loading"] = () =>
             {
                 MainCamera();

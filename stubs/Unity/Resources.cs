@@ -166,7 +166,7 @@ namespace UnityEngine
             if (typeof(UnityEventBase).IsAssignableFrom(type))
             {
                 var ev = (UnityEventBase)(current ?? Activator.CreateInstance(type));
-                foreach (JObject l in (JArray)value) ev.AddPersistent(ResolveTarget(root, l), (string)l["method"], l["arg"]?.ToObject<object>());
+                foreach (JObject l in (JArray)value) ev.AddPersistent(ResolveTarget(root, l), (string)l["method"], Arg(root, l["arg"]));
                 return ev;
             }
             if (type == typeof(EventSystems.EventTrigger.Entry) || (type.IsGenericType && type.GetGenericArguments()[0] == typeof(EventSystems.EventTrigger.Entry)))
@@ -175,7 +175,7 @@ namespace UnityEngine
                 foreach (JObject e in (JArray)value)
                 {
                     var entry = new EventSystems.EventTrigger.Entry { eventID = Enum.Parse<EventSystems.EventTriggerType>((string)e["event"]) };
-                    entry.callback.AddPersistent(ResolveTarget(root, e), (string)e["method"], e["arg"]?.ToObject<object>());
+                    entry.callback.AddPersistent(ResolveTarget(root, e), (string)e["method"], Arg(root, e["arg"]));
                     list.Add(entry);
                 }
                 return list;
@@ -222,6 +222,10 @@ namespace UnityEngine
             return value.ToObject(type, JsonSerializer.Create(UnitySerializer.Settings));
         }
         static bool IsVectorLike(Type t) => t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Color) || t == typeof(Unity.Mathematics.float3);
+
+        /// <summary>A listener's fixed argument: a value, or {"ref":"A/B"} for a node's Transform.</summary>
+        static object Arg(GameObject root, JToken arg) =>
+            arg is JObject o && o["ref"] != null ? FindNode(root, (string)o["ref"]).transform : arg?.ToObject<object>();
 
         static Object ResolveTarget(GameObject root, JObject l)
         {

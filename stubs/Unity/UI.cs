@@ -31,7 +31,7 @@ namespace UnityEngine.Events
         internal UnityEventBase CloneRemapped(Func<Object, Object> map)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            foreach (var p in persistent) copy.persistent.Add(new Persistent { target = map(p.target), method = p.method, arg = p.arg });
+            foreach (var p in persistent) copy.persistent.Add(new Persistent { target = map(p.target), method = p.method, arg = p.arg is Object o ? map(o) : p.arg });
             return copy;
         }
 
@@ -45,7 +45,7 @@ namespace UnityEngine.Events
                     .OrderBy(x => p.arg != null ? -x.GetParameters().Length : Math.Abs(x.GetParameters().Length - args.Length)).FirstOrDefault();
                 if (m == null) { Debug.LogError($"Persistent listener {p.method} not found on {p.target.GetType().Name}"); continue; }
                 var ps = m.GetParameters();
-                object[] call = ps.Length == 0 ? null : new[] { p.arg != null ? System.Convert.ChangeType(p.arg, ps[0].ParameterType) : args.FirstOrDefault() };
+                object[] call = ps.Length == 0 ? null : new[] { p.arg == null ? args.FirstOrDefault() : p.arg is Object ? p.arg : System.Convert.ChangeType(p.arg, ps[0].ParameterType) };
                 try { m.Invoke(p.target, call); }
                 catch (TargetInvocationException e) { throw e.InnerException; }
             }
