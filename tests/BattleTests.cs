@@ -111,6 +111,15 @@ public class BattleTests : TestWorld
         host.Run("click ScorePanel/Button_ReStart");
         Assert.NotNull(GameObject.Find("LevelSelectPanel"));
         Assert.Null(GameObject.Find("ScorePanel"));
+
+        // the next stage's battle builds cleanly after the teardown
+        host.Run("click LevelSelectPanel/Scroll View/Viewport/Content/scene1/levels/levelIcon(Clone)#2");
+        host.Run("wait 1.5");
+        Assert.Equal(2, With<Tag_Build>().Length);
+        Assert.Single(With<GameStateData>());
+        Assert.Single(With<WaypointPrefData>());
+        Assert.Equal(4000, Castle(MapBlockType.Enemy_castle1).HP);
+        Assert.Null(GameObject.Find("ScorePanel"));
     }
 
     [Fact]

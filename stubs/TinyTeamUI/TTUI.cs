@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace TinyTeam.UI
 {
-    /// <summary>The UI root: a canvas with a child per page type (Normal, Fixed, PopUp); it survives scene loads.</summary>
+    /// <summary>The UI root: a canvas with a child per page type (Normal, Fixed, PopUp), made in the scene that first shows a page.</summary>
     public class TTUIRoot : MonoBehaviour
     {
         static TTUIRoot instance;
@@ -29,7 +29,6 @@ namespace TinyTeam.UI
                     instance.normalRoot = Child(go.transform, "NormalRoot");
                     instance.fixedRoot = Child(go.transform, "FixedRoot");
                     instance.popupRoot = Child(go.transform, "PopupRoot");
-                    DontDestroyOnLoad(go);
                 }
                 return instance;
             }
