@@ -157,4 +157,42 @@ public class BattleTests : TestWorld
         Assert.DoesNotContain("0-1-0-0", GameDataManager.gameParam.cardsGame);
         Assert.Equal(0, GameDataManager.gameParam.curGolden);
     }
+
+    [Fact]
+    public void BulletHits_DealTheAttackLessDefenceAndDoubleOnACrit()
+    {
+        var host = StartBattle();
+        var castle = With<Tag_Build>().First(e => Em.GetComponentData<RoleData>(e).BBaseType == MapBlockType.Enemy_castle1);
+        var data = Em.GetComponentData<RoleData>(castle);
+        data.Def = 5;
+        Em.SetComponentData(castle, data);
+        void Hit(float crt)
+        {
+            var bullet = Em.CreateEntity();
+            Em.AddComponentData(bullet, new BulletData { AType = AtkType.Far_Single, BType = BulletMoveType.line, Target = castle, Atk = 30, Crt = crt, Por = POR.Player, MaxTime = 0.1f, Targetime = 0.1f });
+            Em.AddComponentData(bullet, new Translation());
+            Em.AddComponentData(bullet, new Rotation { Value = Unity.Mathematics.quaternion.identity });
+            host.Run("wait 0.2");
+            Assert.False(Em.Exists(bullet));
+        }
+        Hit(0);
+        Assert.Equal(4000 - 25, Castle(MapBlockType.Enemy_castle1).HP);
+        Hit(1);
+        Assert.Equal(4000 - 25 - 55, Castle(MapBlockType.Enemy_castle1).HP);
+        Assert.Equal(Castle(MapBlockType.Enemy_castle1).HP / 4000, PlayerHost.Host.Find("GamePanel/Top/Bar_Image2/bar").GetComponent<Image>().fillAmount, 3);
+    }
+
+    [Fact]
+    public void StarUp_GivesGoldWhenNoCardCanRise()
+    {
+        var host = StartBattle(1, "0-1-0-1", "0-2-1-2", "0-3-2-3", "0-4-3-4", "0-5-0-1");
+        var castle = With<Tag_Build>().First(e => Em.GetComponentData<RoleData>(e).BBaseType == MapBlockType.Enemy_castle1);
+        var data = Em.GetComponentData<RoleData>(castle);
+        data.HP = 0;
+        Em.SetComponentData(castle, data);
+        host.Run("frames 3");
+        host.Run("click ScorePanel/Panel_Win/Button_1");
+        Assert.Equal(200, GameDataManager.gameParam.curGolden);
+        Assert.Equal(new[] { "0-1-0-1", "0-2-1-2", "0-3-2-3", "0-4-3-4", "0-5-0-1" }, GameDataManager.gameParam.cardsGame);
+    }
 }
