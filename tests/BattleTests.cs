@@ -13,26 +13,20 @@ public class BattleTests : TestWorld
     static RoleData Castle(MapBlockType type) => With<Tag_Build>().Select(e => Em.GetComponentData<RoleData>(e)).First(r => r.BBaseType == type);
     static Player Me => PlayerManager.Instance.GetMe();
 
-    PlayerHost.Host StartBattle(int level = 1, params string[] deck)
+    /// <summary>A castle's HP drops to 0, as the last hit does.</summary>
+    static void Fell(MapBlockType type)
     {
-        GameDataManager.Instance.loadData();
-        GameDataManager.gameParam.curLevel = level;
-        GameDataManager.gameParam.cardsAtk.AddRange(deck.Length > 0 ? deck : new[] { "0-1-0-0", "0-2-0-0", "0-3-0-0", "0-4-0-0", "0-5-0-0" });
-        GameDataManager.Instance.writeData();
-        GameDataManager.gameParam = null;
-        var host = Start("Main");
-        host.Run("wait 1");
-        host.Run("click Page_Battle/Button_game");
-        host.Run("click LevelSelectPanel/Scroll View/Viewport/Content/scene1/levels/levelIcon(Clone)");
-        host.Run("wait 1.5");
-        Assert.Equal("Game", Engine.CurrentSceneName);
-        return host;
+        var castle = With<Tag_Build>().First(e => Em.GetComponentData<RoleData>(e).BBaseType == type);
+        var data = Em.GetComponentData<RoleData>(castle);
+        data.HP = 0;
+        Em.SetComponentData(castle, data);
     }
 
     [Fact]
     public void Battle_BuildsTheMapDealsHandsAndPlaysACard()
     {
         var host = StartBattle();
+        Assert.Equal("Game", Engine.CurrentSceneName);
         Assert.Equal(2, With<Tag_Build>().Length);
         // map0: start, six turn blocks and end; one road sign
         Assert.Equal(8, With<Unity.Physics.PhysicsCollider>().Count(e => Em.GetName(e) == "Ground"));
@@ -98,10 +92,7 @@ public class BattleTests : TestWorld
     public void FallenCastle_EndsTheBattleAndRestartWalksBackToTheMap()
     {
         var host = StartBattle();
-        var enemyCastle = With<Tag_Build>().First(e => Em.GetComponentData<RoleData>(e).BBaseType == MapBlockType.Enemy_castle1);
-        var data = Em.GetComponentData<RoleData>(enemyCastle);
-        data.HP = 0;
-        Em.SetComponentData(enemyCastle, data);
+        Fell(MapBlockType.Enemy_castle1);
         host.Run("frames 3");
         Assert.True(PlayerHost.Host.Find("ScorePanel/Panel_Win").activeSelf);
         Assert.Equal(2, GameDataManager.gameParam.curLevel);
@@ -126,10 +117,7 @@ public class BattleTests : TestWorld
     public void FallenPlayerCastle_LosesAndClearsTheRun()
     {
         var host = StartBattle();
-        var castle = With<Tag_Build>().First(e => Em.GetComponentData<RoleData>(e).BBaseType == MapBlockType.Player_castle1);
-        var data = Em.GetComponentData<RoleData>(castle);
-        data.HP = 0;
-        Em.SetComponentData(castle, data);
+        Fell(MapBlockType.Player_castle1);
         host.Run("frames 3");
         Assert.True(PlayerHost.Host.Find("ScorePanel/Panel_Lose").activeSelf);
         Assert.Equal(1, GameDataManager.gameParam.countLost);
@@ -146,10 +134,7 @@ public class BattleTests : TestWorld
         var host = StartBattle(1, "0-1-0-0", "0-2-1-1", "0-3-3-4", "0-4-2-3", "0-5-0-1");
         GameDataManager.gameParam.curLevel = 5;
         GameDataManager.gameParam.cardsGame = new System.Collections.Generic.List<string> { "0-3-3-4", "0-4-2-3", "0-5-0-1", "0-1-0-0" };
-        var castle = With<Tag_Build>().First(e => Em.GetComponentData<RoleData>(e).BBaseType == MapBlockType.Enemy_castle1);
-        var data = Em.GetComponentData<RoleData>(castle);
-        data.HP = 0;
-        Em.SetComponentData(castle, data);
+        Fell(MapBlockType.Enemy_castle1);
         host.Run("frames 3");
         Assert.Equal(1, GameDataManager.gameParam.curLevel);
         host.Run("click ScorePanel/Panel_Win/Button_1");
@@ -186,10 +171,7 @@ public class BattleTests : TestWorld
     public void StarUp_GivesGoldWhenNoCardCanRise()
     {
         var host = StartBattle(1, "0-1-0-1", "0-2-1-2", "0-3-2-3", "0-4-3-4", "0-5-0-1");
-        var castle = With<Tag_Build>().First(e => Em.GetComponentData<RoleData>(e).BBaseType == MapBlockType.Enemy_castle1);
-        var data = Em.GetComponentData<RoleData>(castle);
-        data.HP = 0;
-        Em.SetComponentData(castle, data);
+        Fell(MapBlockType.Enemy_castle1);
         host.Run("frames 3");
         host.Run("click ScorePanel/Panel_Win/Button_1");
         Assert.Equal(200, GameDataManager.gameParam.curGolden);

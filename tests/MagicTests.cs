@@ -10,27 +10,13 @@ public class MagicTests : TestWorld
         .Where(e => Em.GetComponentData<RoleData>(e).Por == por).ToArray();
     static Player Me => PlayerManager.Instance.GetMe();
 
-    PlayerHost.Host Battle()
-    {
-        GameDataManager.Instance.loadData();
-        GameDataManager.gameParam.cardsAtk.AddRange(new[] { "1-1-0-0", "1-2-0-0", "0-4-3-4", "0-4-3-4", "0-4-3-4" });
-        GameDataManager.Instance.writeData();
-        GameDataManager.gameParam = null;
-        var host = Start("Main");
-        host.Run("wait 1");
-        host.Run("click Page_Battle/Button_game");
-        host.Run("click LevelSelectPanel/Scroll View/Viewport/Content/scene1/levels/levelIcon(Clone)");
-        host.Run("wait 1.5");
-        return host;
-    }
-
     static void Play(string cid, Vector3 pos, POR por) =>
         CommandManager.Instance.SendCommand(CommandType_UI.PlayCard, CardManager.Instance.GetCard(cid), pos, por);
 
     [Fact]
     public void MagicCards_AddEnergyAndHealTheCastersUnitsInRangeForTheirDuration()
     {
-        var host = Battle();
+        var host = StartBattle(1, "1-1-0-0", "1-2-0-0", "0-4-3-4", "0-4-3-4", "0-4-3-4");
         Me.AddPower(-Me.CurPower);
         Play("1-1-0-0", Vector3.zero, POR.Player);
         Assert.Equal(5, Me.CurPower, 3);
@@ -58,7 +44,7 @@ public class MagicTests : TestWorld
     [Fact]
     public void MaskCommands_ShowMoveAndHideTheRangeMarker()
     {
-        Battle();
+        StartBattle();
         CommandManager.Instance.SendCommand(CommandType_Game.ShowMask_Zone, new Vector3(1, 0, 2), 3f, CardType.Magic, POR.Player);
         var mask = GameObject.Find("MaskZone(Clone)");
         Assert.Equal(new Vector3(3, 3, 3), mask.transform.localScale);

@@ -58,15 +58,7 @@ public class PanelTests : TestWorld
     [Fact]
     public void StartBell_PlaysWhenMusicIsOn()
     {
-        GameDataManager.Instance.loadData();
-        GameDataManager.gameParam.cardsAtk.AddRange(new[] { "0-1-0-0", "0-2-0-0", "0-3-0-0", "0-4-0-0", "0-5-0-0" });
-        GameDataManager.Instance.writeData();
-        GameDataManager.gameParam = null;
-        var host = Start("Main");
-        host.Run("wait 1");
-        host.Run("click Page_Battle/Button_game");
-        host.Run("click LevelSelectPanel/Scroll View/Viewport/Content/scene1/levels/levelIcon(Clone)");
-        host.Run("wait 1.5");
+        StartBattle();
         Assert.Equal(new[] { "StartBell" }, AudioSource.Played);
     }
 

@@ -14,15 +14,8 @@ public class RoadSignTests : TestWorld
     [Fact]
     public void TappedSign_TurnsToTheNextAllowedDirectionAndUnitsTakeThatFork()
     {
-        GameDataManager.Instance.loadData();
-        GameDataManager.gameParam.cardsAtk.AddRange(new[] { "0-1-0-0", "0-1-0-0", "0-1-0-0", "0-1-0-0", "0-1-0-0" });
-        GameDataManager.Instance.writeData();
-        GameDataManager.gameParam = null;
-        var host = Start("Main");
-        host.Run("wait 1");
-        host.Run("click Page_Battle/Button_game");
-        host.Run("click LevelSelectPanel/Scroll View/Viewport/Content/scene1/levels/levelIcon(Clone)");
-        host.Run("wait 2");
+        var host = StartBattle(1, "0-1-0-0", "0-1-0-0", "0-1-0-0", "0-1-0-0", "0-1-0-0");
+        host.Run("wait 0.5");
         Assert.Equal("2010", Dir);
         Assert.Equal(DirState.Right, SignDir);
 

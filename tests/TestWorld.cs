@@ -46,6 +46,22 @@ public abstract class TestWorld : IDisposable
         return host;
     }
 
+    /// <summary>Saves a battle deck, starts Main, starts a run and clicks the first stage: the battle of that level.</summary>
+    protected PlayerHost.Host StartBattle(int level = 1, params string[] deck)
+    {
+        GameDataManager.Instance.loadData();
+        GameDataManager.gameParam.curLevel = level;
+        GameDataManager.gameParam.cardsAtk.AddRange(deck.Length > 0 ? deck : new[] { "0-1-0-0", "0-2-0-0", "0-3-0-0", "0-4-0-0", "0-5-0-0" });
+        GameDataManager.Instance.writeData();
+        GameDataManager.gameParam = null;
+        var host = Start("Main");
+        host.Run("wait 1");
+        host.Run("click Page_Battle/Button_game");
+        host.Run("click LevelSelectPanel/Scroll View/Viewport/Content/scene1/levels/levelIcon(Clone)");
+        host.Run("wait 1.5");
+        return host;
+    }
+
     /// <summary>A copy of src/Resources in a temp folder (for the editors, which write their data).</summary>
     protected string CopyData()
     {
