@@ -47,4 +47,22 @@ public class RoadSignTests : TestWorld
         host.Run("wait 0.5");
         Assert.Equal("2010", Dir);
     }
+
+    [Fact]
+    public void EnemyUnits_WalkBackFromTheEndAndTakeARandomOpenFork()
+    {
+        var host = StartBattle();
+        CommandManager.Instance.SendCommand(CommandType_UI.PlayCard, CardManager.Instance.GetCard("0-1-0-0"),
+            MapManager.GetPos(MapManager.GetEndIndex()) + new Vector3(0, MapManager.blockW, 0), POR.Enemy);
+        host.Run("frames 3");
+        var enemy = Em.CreateEntityQuery(typeof(Tag_Role)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray().First();
+        Assert.Equal(RoadIndex.road02, Em.GetComponentData<RoleData>(enemy).RoadIndex);
+        int road = RoadIndex.road02;
+        for (int i = 0; i < 40 && road == RoadIndex.road02 && Em.Exists(enemy); i++)
+        {
+            host.Run("wait 0.5");
+            if (Em.Exists(enemy)) road = Em.GetComponentData<RoleData>(enemy).RoadIndex;
+        }
+        Assert.Contains(road, new[] { RoadIndex.fork01, RoadIndex.fork03 });
+    }
 }

@@ -429,6 +429,7 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
         public void SetValueWithoutNotify(int v) => Set(v, false);
+        void Start() => RefreshShownValue();
         void Set(int v, bool notify)
         {
             v = m_Options.Count == 0 ? 0 : Mathf.Clamp(v, 0, m_Options.Count - 1);
