@@ -164,7 +164,11 @@ public class BattleTests : TestWorld
         Assert.Equal(4000 - 25, Castle(MapBlockType.Enemy_castle1).HP);
         Hit(1);
         Assert.Equal(4000 - 25 - 55, Castle(MapBlockType.Enemy_castle1).HP);
-        Assert.Equal(Castle(MapBlockType.Enemy_castle1).HP / 4000, PlayerHost.Host.Find("GamePanel/Top/Bar_Image2/bar").GetComponent<Image>().fillAmount, 3);
+        float frac = Castle(MapBlockType.Enemy_castle1).HP / 4000;
+        Assert.Equal(frac, PlayerHost.Host.Find("GamePanel/Top/Bar_Image2/bar").GetComponent<Image>().fillAmount, 3);
+        // the castle's HP bar (twice the castle's width) shrinks to the same fraction
+        var bar = With<HpData>().First(e => Em.GetComponentData<HpData>(e).parentEntity == castle);
+        Assert.Equal(6 * frac, Em.GetComponentData<NonUniformScale>(bar).Value.x, 2);
     }
 
     [Fact]
