@@ -181,4 +181,24 @@ public class BattleTests : TestWorld
         Assert.Equal(200, GameDataManager.gameParam.curGolden);
         Assert.Equal(new[] { "0-1-0-1", "0-2-1-2", "0-3-2-3", "0-4-3-4", "0-5-0-1" }, GameDataManager.gameParam.cardsGame);
     }
+
+    [Fact]
+    public void Units_TargetTheNearestEnemyInSight()
+    {
+        var host = StartBattle();
+        var start = MapManager.GetPos(MapManager.GetStartIndex()) + new Vector3(0, MapManager.blockW, 0);
+        var card = CardManager.Instance.GetCard("0-1-0-0");
+        CommandManager.Instance.SendCommand(CommandType_UI.PlayCard, card, start, POR.Player);
+        CommandManager.Instance.SendCommand(CommandType_UI.PlayCard, card, start + new Vector3(0, 0, 2.5f), POR.Enemy);
+        CommandManager.Instance.SendCommand(CommandType_UI.PlayCard, card, start + new Vector3(0, 0, 4.5f), POR.Enemy);
+        host.Run("frames 6");
+        var roles = With<Tag_Role>();
+        var enemies = roles.Where(e => Em.GetComponentData<RoleData>(e).Por == POR.Enemy).ToList();
+        foreach (var unit in roles.Where(e => Em.GetComponentData<RoleData>(e).Por == POR.Player))
+        {
+            var at = Em.GetComponentData<Translation>(unit).Value;
+            var nearest = enemies.OrderBy(e => Unity.Mathematics.math.distance(at, Em.GetComponentData<Translation>(e).Value)).First();
+            Assert.Equal(nearest, Em.GetComponentData<RangeJudgeData>(unit).TargetEntity);
+        }
+    }
 }

@@ -27,6 +27,7 @@ public class EditorTests : TestWorld
         host.Run("click " + Form + "Modles/Button1");
         host.Run("click ECard_Data/CardTypeBox/Button4");
         host.Run("type " + Form + "ModelsContent/RoleCard/HP/InputField 250");
+        host.Run("type " + Form + "CPirce/InputField ");
         host.Run("toggle " + Form + "Consume/Toggle_1 on");
         host.Run("type " + Form + "Consume/InputField_1 1");
         host.Run("type " + Form + "Consume/InputField_2 0.5");
@@ -35,6 +36,8 @@ public class EditorTests : TestWorld
         var card = JsonConvert.DeserializeObject<Card>(File.ReadAllText(CardFile(data, "0-7-0-0")));
         Assert.Equal("测试鸡", card.CName);
         Assert.Equal(3, card.Consume);
+        // an empty number field is saved as -1
+        Assert.Equal(-1, card.CPirce);
         // a variant per quality and star up to quality + 1, with the growth per step
         Assert.Equal(14, Directory.GetFiles(Path.Combine(data, "Resources/Data/CardData"), "CardData_0-7-*").Length);
         Assert.Equal(5.5f, JsonConvert.DeserializeObject<Card>(File.ReadAllText(CardFile(data, "0-7-2-1"))).Consume);
@@ -61,6 +64,13 @@ public class EditorTests : TestWorld
         host.Run("click ECard_Read/ListView/Viewport/Content/Item(Clone)/Button_2");
         Assert.Equal("改名鸡", JsonConvert.DeserializeObject<Card>(File.ReadAllText(CardFile(data, cid))).CName);
         Assert.Equal("已覆盖", Message);
+
+        // saving a card with a lower number leaves DefaultCardData's highest number as it was
+        host.Run("click Error_Show/Button1");
+        host.Run("click ECard_Read/ListView/Viewport/Content/Item(Clone)/Button_1");
+        host.Run("click ECard_Data/Button3");
+        Assert.Equal("已覆盖", Message);
+        Assert.Contains("\"ID\":\"6\"", File.ReadAllText(Path.Combine(data, "Resources/Data/CardData/DefaultCardData.json")));
     }
 
     [Fact]
