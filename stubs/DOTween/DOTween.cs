@@ -20,7 +20,6 @@ namespace DG.Tweening
         internal static readonly List<Tween> active = new List<Tween>();
         static bool hooked;
         public static Ease defaultEaseType = Ease.OutQuad;
-        public static bool defaultAutoPlay = true;
         public static bool defaultAutoKill = true;
 
         internal static void Register(Tween t)
@@ -63,11 +62,7 @@ namespace DG.Tweening
                 if (t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) { t.Kill(complete); n++; }
             return n;
         }
-        public static int KillAll(bool complete = false) { int n = active.Count; foreach (var t in active.ToList()) t.Kill(complete); return n; }
-        public static bool IsTweening(object targetOrId) => active.Any(t => t.active && t.isPlaying && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId)));
-        public static int TotalPlayingTweens() => active.Count(t => t.active && t.isPlaying);
         public static void Init() { }
-        public static void SetTweensCapacity(int t, int s) { }
     }
 
     public abstract class Tween
@@ -84,11 +79,7 @@ namespace DG.Tweening
         public float timeScale = 1;
 
         public bool IsActive() => active;
-        public bool IsPlaying() => active && isPlaying;
-        public bool IsComplete() => completed;
         public float Duration(bool includeLoops = true) => includeLoops && loops > 0 ? duration * loops : duration;
-        public float Elapsed(bool includeLoops = true) => includeLoops ? completedLoops * duration + elapsed : elapsed;
-        public int CompletedLoops() => completedLoops;
 
         internal void Advance(float dt)
         {
@@ -148,11 +139,8 @@ namespace DG.Tweening
         }
         public void Play() { if (active) isPlaying = true; }
         public void Pause() { isPlaying = false; }
-        public void TogglePause() { isPlaying = !isPlaying; }
         public void Complete() => Kill(true);
         public void Restart(bool includeDelay = true) { elapsed = 0; completedLoops = 0; completed = false; started = false; isPlaying = true; }
-        public void Rewind(bool includeDelay = true) { elapsed = 0; completedLoops = 0; isPlaying = false; Apply(0, false); }
-        public void Goto(float to, bool andPlay = false) { elapsed = to; Apply(Math.Min(to, duration), false); isPlaying = andPlay; }
 
         internal static float Evaluate(Ease ease, float t)
         {
@@ -244,23 +232,7 @@ namespace DG.Tweening
         }
         public Sequence Append(Tween t) => Insert(appendAt, t);
         public Sequence Join(Tween t) => Insert(items.Count > 0 ? items[items.Count - 1].at : 0, t);
-        public Sequence Prepend(Tween t)
-        {
-            float d = t.Duration();
-            for (int i = 0; i < items.Count; i++) items[i] = (items[i].at + d, items[i].tween, items[i].cb);
-            appendAt += d;
-            return Insert(0, t);
-        }
-        public Sequence AppendInterval(float interval) { appendAt += interval; duration = Math.Max(duration, appendAt); return this; }
-        public Sequence PrependInterval(float interval)
-        {
-            for (int i = 0; i < items.Count; i++) items[i] = (items[i].at + interval, items[i].tween, items[i].cb);
-            appendAt += interval; Recalc();
-            return this;
-        }
         public Sequence InsertCallback(float atPosition, TweenCallback callback) { items.Add((atPosition, null, callback)); duration = Math.Max(duration, atPosition); return this; }
-        public Sequence AppendCallback(TweenCallback callback) => InsertCallback(appendAt, callback);
-        public Sequence PrependCallback(TweenCallback callback) => InsertCallback(0, callback);
 
         internal override void Apply(float time, bool loopEnd)
         {
@@ -298,14 +270,9 @@ namespace DG.Tweening
         public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween { t.isIndependentUpdate = isIndependentUpdate; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { t.onStepComplete = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { t.onPlay = action; return t; }
         public static Sequence Append(this Sequence s, Tween t) => s.Append(t);
     }
     public static class TweenExtensions
@@ -358,7 +325,6 @@ namespace DG.Tweening
 
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
         public static int DOKill(this Material target, bool complete = false) => DOTween.Kill(target, complete);
-        public static int DOComplete(this Component target) => DOTween.Kill(target, true);
     }
 
     // ---- value plugins ----

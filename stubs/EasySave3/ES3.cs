@@ -42,12 +42,6 @@ public static class ES3
 
     public static bool KeyExists(string key) => KeyExists(key, DefaultFileName);
     public static bool KeyExists(string key, string filePath) => Read(filePath).ContainsKey(key);
-    public static bool FileExists(string filePath = DefaultFileName) => File.Exists(PathOf(filePath));
-    public static void DeleteKey(string key, string filePath = DefaultFileName)
-    {
-        var root = Read(filePath);
-        if (root.Remove(key)) File.WriteAllText(PathOf(filePath), root.ToString(Formatting.Indented));
-    }
     public static void DeleteFile() => DeleteFile(DefaultFileName);
     public static void DeleteFile(string filePath) { if (File.Exists(PathOf(filePath))) File.Delete(PathOf(filePath)); }
 }

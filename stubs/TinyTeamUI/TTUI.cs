@@ -12,7 +12,6 @@ namespace TinyTeam.UI
     {
         static TTUIRoot instance;
         public Transform root, fixedRoot, normalRoot, popupRoot;
-        public Camera uiCamera;
         /// <summary>The resolution last set (the game's ResolutionType value).</summary>
         public Enum Resolution { get; private set; }
 
@@ -72,7 +71,6 @@ namespace TinyTeam.UI
         {
             if (gameObject != null) gameObject.SetActive(false);
         }
-        public bool isActive() => gameObject != null && gameObject.activeSelf;
         public override string ToString() => name + ">>" + type + " " + mode + " " + collider;
 
         Transform RootFor()
@@ -119,6 +117,5 @@ namespace TinyTeam.UI
         }
         public static void ClosePage(TTUIPage page) => page?.Hide();
         public static void ClosePage() { }
-        public static T GetPage<T>() where T : TTUIPage => allPages.TryGetValue(typeof(T).ToString(), out var p) ? (T)p : null;
     }
 }

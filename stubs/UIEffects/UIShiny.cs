@@ -11,7 +11,6 @@ namespace Coffee.UIEffects
         public bool loop;
         public float duration = 1;
         public float loopDelay;
-        public AnimatorUpdateMode updateMode;
     }
     public enum AnimatorUpdateMode { Normal, UnscaledTime }
 

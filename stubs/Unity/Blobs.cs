@@ -65,7 +65,6 @@ namespace Unity.Entities
             array.items = new T[length];
             return new BlobBuilderArray<T> { items = array.items };
         }
-        public void AllocateString(ref BlobString s, string value) => s.value = value;
         public ref T Allocate<T>(ref BlobPtr<T> ptr) where T : struct
         {
             ptr.box = new BlobBox<T>();

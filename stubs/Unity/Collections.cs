@@ -47,7 +47,6 @@ namespace Unity.Collections
         public T this[int i] { get => list[i]; set => list[i] = value; }
         public void Add(T v) => list.Add(v);
         public void Clear() => list.Clear();
-        public NativeArray<T> AsArray() => new NativeArray<T>(list.ToArray(), Allocator.Temp);
         public void Dispose() { list = null; }
     }
 
@@ -105,12 +104,10 @@ namespace Unity.Jobs
     /// <summary>Jobs run at once on the main thread, so every handle is already complete.</summary>
     public struct JobHandle
     {
-        public bool IsCompleted => true;
         public void Complete() { }
         public static JobHandle CombineDependencies(JobHandle a, JobHandle b) => default;
         public static JobHandle CombineDependencies(JobHandle a, JobHandle b, JobHandle c) => default;
         public static JobHandle CombineDependencies(Unity.Collections.NativeArray<JobHandle> handles) => default;
-        public static void CompleteAll(Unity.Collections.NativeArray<JobHandle> handles) { }
     }
     public interface IJob { void Execute(); }
     public interface IJobParallelFor { void Execute(int index); }
@@ -138,7 +135,6 @@ namespace Unity.Burst
     {
         public BurstCompileAttribute() { }
         public BurstCompileAttribute(FloatPrecision p, FloatMode m) { }
-        public bool CompileSynchronously { get; set; }
         public FloatMode FloatMode { get; set; }
         public FloatPrecision FloatPrecision { get; set; }
     }

@@ -35,8 +35,6 @@ namespace Unity.Entities
             return Entity.Null;
         }
         public Entity GetPrimaryEntity(Component c) => c == null ? Entity.Null : GetPrimaryEntity(c.gameObject);
-        public Entity CreateAdditionalEntity(GameObject go) => DstEntityManager.CreateEntity();
-        public void DeclareReferencedPrefab(GameObject prefab) => GameObjectConversionUtility.ConvertPrefab(prefab, settings);
     }
 
     public static class GameObjectConversionUtility

@@ -30,7 +30,6 @@ namespace UnityEngine
         /// <summary>Called once when everything is reset (static caches of the stand-ins clear themselves).</summary>
         public static event Action OnReset;
         public static string CurrentSceneName { get; private set; } = "";
-        public static int FrameCount => Time.frameCount;
         public static bool QuitRequested { get; internal set; }
 
         class Timer { public object owner; public string name; public float due, repeat; public Action action; public bool cancelled; }
@@ -339,7 +338,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress => isDone ? 1 : 0;
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }
@@ -351,11 +349,8 @@ namespace UnityEngine
         public static float timeScale = 1;
         public static float deltaTime => fixedFrameTime * timeScale;
         public static float unscaledDeltaTime => fixedFrameTime;
-        public static float fixedDeltaTime = 0.02f;
-        public static float smoothDeltaTime => deltaTime;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float timeSinceLevelLoad => time;
         public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; private set; }
         internal static void Advance() { frameCount++; time += deltaTime; unscaledTime += unscaledDeltaTime; }

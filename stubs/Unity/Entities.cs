@@ -76,11 +76,8 @@ namespace Unity.Entities
         public void Insert(int index, T item) => list.Insert(index, item);
         public void RemoveAt(int index) => list.RemoveAt(index);
         public void Clear() => list.Clear();
-        public void ResizeUninitialized(int length) { while (list.Count < length) list.Add(default); if (list.Count > length) list.RemoveRange(length, list.Count - length); }
-        public NativeArray<T> AsNativeArray() => new NativeArray<T> { array = list.ToArray() };
         public NativeArray<T> ToNativeArray(Allocator a) => new NativeArray<T>(list.ToArray(), a);
         public void CopyFrom(DynamicBuffer<T> other) { list.Clear(); list.AddRange(other.list); }
-        public DynamicBuffer<U> Reinterpret<U>() where U : struct => new DynamicBuffer<U>(list.Select(x => (U)(object)x).ToList());
         public IEnumerator<T> GetEnumerator() => list.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -148,7 +145,6 @@ namespace Unity.Entities
             return e;
         }
         public Entity CreateEntity(EntityArchetype archetype) => CreateEntity(archetype.types);
-        public EntityArchetype CreateArchetype(params ComponentType[] types) => new EntityArchetype { types = types };
         public bool Exists(Entity e) => store.Exists(e);
         public void SetName(Entity e, string name) => store.Get(e).name = name;
         public string GetName(Entity e) => store.Get(e).name;
@@ -260,14 +256,10 @@ namespace Unity.Entities
             return new DynamicBuffer<T>((List<T>)v);
         }
 
-        public void AddSharedComponentData<T>(Entity e, T value) where T : struct, ISharedComponentData => store.Get(e).components[typeof(T)] = value;
         public void SetSharedComponentData<T>(Entity e, T value) where T : struct, ISharedComponentData => store.Get(e).components[typeof(T)] = value;
         public T GetSharedComponentData<T>(Entity e) where T : struct, ISharedComponentData => (T)store.Get(e).components[typeof(T)];
 
         public void AddComponentObject(Entity e, object componentData) => store.Get(e).components[componentData.GetType()] = componentData;
-        public T GetComponentObject<T>(Entity e) => (T)store.Get(e).components.FirstOrDefault(kv => typeof(T).IsAssignableFrom(kv.Key)).Value;
-        public void SetEnabled(Entity e, bool enabled) { if (enabled) RemoveComponent<Disabled>(e); else AddComponent<Disabled>(e); }
-        public bool GetEnabled(Entity e) => !HasComponent<Disabled>(e);
 
         public NativeArray<Entity> GetAllEntities(Allocator a = Allocator.Temp) => new NativeArray<Entity>(store.All().ToArray(), a);
         public Type[] GetComponentTypes(Entity e) => store.Get(e).components.Keys.ToArray();
@@ -313,7 +305,6 @@ namespace Unity.Entities
             new NativeArray<T>(Entities().Select(e => store.Get(e).components.TryGetValue(typeof(T), out var v) && v != null ? (T)v : default).ToArray(), a);
         public int CalculateEntityCount() => Entities().Count;
         public bool IsEmpty => CalculateEntityCount() == 0;
-        public bool IsEmptyIgnoreFilter => IsEmpty;
         public Entity GetSingletonEntity()
         {
             var list = Entities();
@@ -323,8 +314,6 @@ namespace Unity.Entities
         public T GetSingleton<T>() where T : struct, IComponentData => new EntityManager(store).GetComponentData<T>(GetSingletonEntity());
         public void SetSingleton<T>(T value) where T : struct, IComponentData => new EntityManager(store).SetComponentData(GetSingletonEntity(), value);
         public void Dispose() { }
-        public void SetChangedVersionFilter(ComponentType t) { }
-        public void ResetFilter() { }
     }
 
     public struct ComponentDataFromEntity<T> where T : struct, IComponentData

@@ -70,11 +70,7 @@ namespace Unity.Entities
         public ForEachLambdaJobDescription WithBurst() => this;
         public ForEachLambdaJobDescription WithBurst(Burst.FloatMode m, Burst.FloatPrecision p, bool sync) => this;
         public ForEachLambdaJobDescription WithName(string name) => this;
-        public ForEachLambdaJobDescription WithReadOnly<T>(T captured) => this;
         public ForEachLambdaJobDescription WithDisposeOnCompletion<T>(T captured) => this;
-        public ForEachLambdaJobDescription WithNativeDisableParallelForRestriction<T>(T captured) => this;
-        public ForEachLambdaJobDescription WithEntityQueryOptions(EntityQueryOptions o) => this;
-        public ForEachLambdaJobDescription WithStoreEntityQueryInField(ref EntityQuery q) { q = BuildQuery(); return this; }
 
         public ForEachLambdaJobDescription ForEach<T0>(F_ER<T0> f) => Set(f);
         public ForEachLambdaJobDescription ForEach<T0, T1>(F_IERN<T0, T1> f) => Set(f);
@@ -210,7 +206,6 @@ namespace Unity.Entities
         public void SetComponent<T>(Entity e, T value) where T : struct, IComponentData { var r = rec; Add((m, map) => { var x = R(map, e); m.SetComponentData(x, RV(map, value)); r.written.Add((x, typeof(T))); }); }
         public void RemoveComponent<T>(Entity e) => Add((m, map) => m.RemoveComponent<T>(R(map, e)));
         public void RemoveComponent(Entity e, ComponentType t) => Add((m, map) => m.RemoveComponent(R(map, e), t));
-        public void AddSharedComponent<T>(Entity e, T value) where T : struct, ISharedComponentData => Add((m, map) => m.AddSharedComponentData(R(map, e), value));
         public void SetSharedComponent<T>(Entity e, T value) where T : struct, ISharedComponentData => Add((m, map) => m.SetSharedComponentData(R(map, e), value));
         /// <summary>The buffer is filled now and replaces the entity's buffer at playback.</summary>
         public DynamicBuffer<T> AddBuffer<T>(Entity e) where T : struct, IBufferElementData => SetBuffer<T>(e);

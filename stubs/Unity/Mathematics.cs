@@ -35,7 +35,6 @@ namespace Unity.Mathematics
         public float3(float2 xy, float z) { x = xy.x; y = xy.y; this.z = z; }
         public static float3 zero => default;
         public float2 xy => new float2(x, y);
-        public float2 xz => new float2(x, z);
         public float3 xyz => this;
         public float this[int i]
         {
@@ -184,7 +183,6 @@ namespace Unity.Mathematics
     public static partial class math
     {
         public const float PI = (float)Math.PI;
-        public const float EPSILON = 1.1920929e-7f;
         public static float3 up() => new float3(0, 1, 0);
         public static float3 down() => new float3(0, -1, 0);
         public static float3 forward() => new float3(0, 0, 1);
@@ -205,19 +203,11 @@ namespace Unity.Mathematics
         public static float saturate(float x) => clamp(x, 0, 1);
         public static float lerp(float a, float b, float t) => a + (b - a) * t;
         public static float3 lerp(float3 a, float3 b, float t) => a + (b - a) * t;
-        public static float sqrt(float x) => (float)Math.Sqrt(x);
         public static float sin(float x) => (float)Math.Sin(x);
         public static float cos(float x) => (float)Math.Cos(x);
-        public static float tan(float x) => (float)Math.Tan(x);
-        public static float asin(float x) => (float)Math.Asin(x);
-        public static float acos(float x) => (float)Math.Acos(x);
-        public static float atan(float x) => (float)Math.Atan(x);
         public static float atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static float floor(float x) => (float)Math.Floor(x);
-        public static float ceil(float x) => (float)Math.Ceiling(x);
         public static float round(float x) => (float)Math.Round(x);
         public static float sign(float x) => x > 0 ? 1 : x < 0 ? -1 : 0;
-        public static float pow(float x, float y) => (float)Math.Pow(x, y);
         public static float radians(float deg) => deg * PI / 180f;
         public static float degrees(float rad) => rad * 180f / PI;
         public static float dot(float2 a, float2 b) => a.x * b.x + a.y * b.y;
@@ -229,7 +219,6 @@ namespace Unity.Mathematics
         public static float lengthsq(float3 v) => dot(v, v);
         public static float distance(float2 a, float2 b) => length(a - b);
         public static float distance(float3 a, float3 b) => length(a - b);
-        public static float distancesq(float3 a, float3 b) => lengthsq(a - b);
         public static float2 normalize(float2 v) => v / length(v);
         public static float3 normalize(float3 v) => v * (1f / length(v));
         public static float4 normalize(float4 v) => v * (1f / (float)Math.Sqrt(dot(v, v)));
@@ -242,10 +231,6 @@ namespace Unity.Mathematics
         public static bool any(bool3 b) => b.x || b.y || b.z;
         public static float3 select(float3 a, float3 b, bool c) => c ? b : a;
         public static float select(float a, float b, bool c) => c ? b : a;
-        public static float cmax(float3 v) => Math.Max(v.x, Math.Max(v.y, v.z));
-        public static float cmin(float3 v) => Math.Min(v.x, Math.Min(v.y, v.z));
-        public static float csum(float3 v) => v.x + v.y + v.z;
-        public static bool isnan(float x) => float.IsNaN(x);
 
         public static quaternion normalize(quaternion q) => new quaternion(normalize(q.value));
         public static quaternion conjugate(quaternion q) => new quaternion(-q.value.x, -q.value.y, -q.value.z, q.value.w);
@@ -278,7 +263,6 @@ namespace Unity.Mathematics
             float w1 = 1 - t, w2 = d < 0 ? -t : t;
             return normalize(new quaternion(q1.value * w1 + q2.value * w2));
         }
-        public static quaternion slerp(quaternion q1, quaternion q2, float t) => UnityEngine.Quaternion.SlerpUnclamped(q1, q2, t);
     }
 
     /// <summary>Xorshift random generator; a zero seed is rejected, as in Unity.Mathematics.</summary>
@@ -300,8 +284,6 @@ namespace Unity.Mathematics
             state ^= state << 13; state ^= state >> 17; state ^= state << 5;
             return t;
         }
-        public bool NextBool() => (NextState() & 1) == 1;
-        public uint NextUInt() => NextState() - 1u;
         public int NextInt() => (int)NextState() ^ -2147483648;
         /// <summary>[0, max)</summary>
         public int NextInt(int max) => max <= 0 ? 0 : (int)((NextState() * (ulong)max) >> 32);
@@ -311,12 +293,5 @@ namespace Unity.Mathematics
         public float NextFloat() => (NextState() >> 9) * (1f / 8388608f);
         public float NextFloat(float max) => NextFloat() * max;
         public float NextFloat(float min, float max) => min + NextFloat() * (max - min);
-        public float2 NextFloat2(float2 min, float2 max) => new float2(NextFloat(min.x, max.x), NextFloat(min.y, max.y));
-        public float3 NextFloat3(float3 min, float3 max) => new float3(NextFloat(min.x, max.x), NextFloat(min.y, max.y), NextFloat(min.z, max.z));
-        public float3 NextFloat3Direction()
-        {
-            float z = NextFloat(-1, 1), a = NextFloat(0, 2 * math.PI), r = math.sqrt(1 - z * z);
-            return new float3(r * math.cos(a), r * math.sin(a), z);
-        }
     }
 }

@@ -19,14 +19,10 @@ namespace UnityEngine
         }
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogError(object message, Object context) => Write("Error: ", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
         public static void LogException(Exception e) => Write("Exception: ", e);
-        public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float duration = 0) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c = default, float duration = 0) { }
         public static void Assert(bool condition, object message = null) { if (!condition) LogError("Assertion failed: " + message); }
     }
 
@@ -68,16 +64,11 @@ namespace UnityEngine
             }
         }
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static string temporaryCachePath => Path.GetTempPath();
         public static string productName = "CardBattle";
-        public static string companyName = "";
         public static string version = "1.0.0";
         public static string identifier = "";
         public static int targetFrameRate = -1;
         public static bool isPlaying = true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage = SystemLanguage.ChineseSimplified;
         public static event Func<bool> wantsToQuit;
         public static event Action quitting;
@@ -98,10 +89,7 @@ namespace UnityEngine
     {
         public static int width = 1920;
         public static int height = 1080;
-        public static float dpi = 96;
         public static bool fullScreen;
-        public static int sleepTimeout;
-        public static ScreenOrientation orientation;
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
@@ -111,11 +99,8 @@ namespace UnityEngine
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     /// <summary>Input state; the host presses keys and touches for one frame at a time.</summary>
@@ -124,11 +109,8 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly List<Touch> touches = new List<Touch>();
         static int framePressed = -1;
-        public static Vector3 mousePosition;
-        public static bool multiTouchEnabled = true;
         /// <summary>Presses a key for the next frame (GetKeyDown true in that frame's Update).</summary>
         public static void PressKey(KeyCode key) { down.Add(key); held.Add(key); framePressed = Time.frameCount; }
-        public static void AddTouch(Touch t) { touches.Add(t); framePressed = Time.frameCount; }
         internal static void EndFrame()
         {
             if (Time.frameCount <= framePressed) return;
@@ -136,14 +118,8 @@ namespace UnityEngine
             down.Clear(); held.Clear(); touches.Clear();
         }
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int index) => touches[index];
-        public static float GetAxis(string axis) => 0;
     }
 
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
@@ -154,23 +130,15 @@ namespace UnityEngine
         Vector3 dir;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
         public Vector3 direction { get => dir; set => dir = value.normalized; }
-        public Vector3 GetPoint(float distance) => origin + dir * distance;
     }
 
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000;
         public bool orthographic;
         public float orthographicSize = 5;
-        public Color backgroundColor;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public int cullingMask = -1;
         public float depth;
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main => Engine.AllObjects().Where(g => g.activeInHierarchy && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
@@ -194,22 +162,11 @@ namespace UnityEngine
             Vector3 local = new Vector3(nx * t * aspect, ny * t, 1);
             return new Ray(transform.position, transform.rotation * local);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 sp)
-        {
-            var r = ScreenPointToRay(sp);
-            return orthographic ? r.origin + r.direction * sp.z : r.GetPoint(sp.z / Vector3.Dot(r.direction, transform.forward));
-        }
-        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
     }
 
     public static class RectTransformUtility
     {
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
-        {
-            localPoint = rect.InverseTransformPoint(screenPoint);
-            return true;
-        }
     }
 
     // ---- IMGUI: no drawing; the host presses a button by its label ----
@@ -296,7 +253,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
     public class Material : Object
     {
@@ -306,13 +262,6 @@ namespace UnityEngine
         public Material() { }
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; color = source.color; foreach (var p in source.props) props[p.Key] = p.Value; }
-        public void SetFloat(string n, float v) => props[n] = v;
-        public float GetFloat(string n) => props.TryGetValue(n, out var v) ? (float)v : 0;
-        public void SetColor(string n, Color v) => props[n] = v;
-        public Color GetColor(string n) => props.TryGetValue(n, out var v) ? (Color)v : default;
-        public void SetVector(string n, Vector4 v) => props[n] = v;
-        public void SetTexture(string n, Texture v) => props[n] = v;
-        public bool HasProperty(string n) => props.ContainsKey(n);
     }
     public class Mesh : Object { public Bounds bounds; }
     /// <summary>A sound asset (.wav, .mp3, .ogg under Resources); nothing is decoded.</summary>
@@ -322,7 +271,6 @@ namespace UnityEngine
     {
         public static readonly List<string> Played = new List<string>();
         public AudioClip clip;
-        public float volume = 1;
         public bool loop, mute, playOnAwake = true;
         public bool isPlaying { get; private set; }
         public void Play() { if (clip != null) { isPlaying = true; Record(clip); } }
@@ -342,7 +290,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material, sharedMaterial;
-        public Material[] materials = new Material[0], sharedMaterials = new Material[0];
         public int sortingOrder;
     }
     public class MeshRenderer : Renderer { }
@@ -352,11 +299,7 @@ namespace UnityEngine
     public class Light : Behaviour { public Color color = Color.white; public float intensity = 1; }
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
         public int sortingOrder;
-        public bool overrideSorting;
-        public float scaleFactor = 1;
     }
     public class CanvasGroup : Behaviour
     {
@@ -372,19 +315,11 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public float mass = 1, drag, angularDrag = 0.05f;
-        public bool useGravity = true, isKinematic;
         public Vector3 velocity, angularVelocity;
-        public Vector3 centerOfMass;
-        public Vector3 inertiaTensor = Vector3.one;
-        public Quaternion inertiaTensorRotation = Quaternion.identity;
         public RigidbodyInterpolation interpolation;
-        public CollisionDetectionMode collisionDetectionMode;
-        public RigidbodyConstraints constraints;
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion r) => transform.rotation = r;
-        public void AddForce(Vector3 f) => velocity += f / mass * Time.fixedDeltaTime;
     }
     public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
     public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }

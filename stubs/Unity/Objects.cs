@@ -17,9 +17,7 @@ namespace UnityEngine
         string objName = "";
         internal bool destroyed;
         internal bool destroyPending;
-        public HideFlags hideFlags;
         public virtual string name { get => objName; set => objName = value ?? ""; }
-        public int GetInstanceID() => instanceId;
         public override int GetHashCode() => instanceId;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
         public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -57,7 +55,6 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) => Engine.AllObjects().SelectMany(g => g.components).FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.AllObjects().SelectMany(g => g.components).OfType<T>().Where(c => (c as Component).gameObject.activeInHierarchy).ToArray();
     }
 
     public sealed class GameObject : Object
@@ -135,9 +132,6 @@ namespace UnityEngine
 
         /// <summary>Finds an active GameObject by name, or by a path "A/B/C" from a root.</summary>
         public static GameObject Find(string name) => Engine.FindActive(name);
-        public static GameObject FindWithTag(string tag) => Engine.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -179,7 +173,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.Find(GetType(), methodName)?.Invoke(this, null));
@@ -187,7 +180,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
         public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
         public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
@@ -233,14 +225,11 @@ namespace UnityEngine
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 s = lossyScale, v = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x != 0 ? v.x / s.x : 0, s.y != 0 ? v.y / s.y : 0, s.z != 0 ? v.z / s.z : 0);
         }
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public void Translate(Vector3 t, Space space = Space.Self) { position += space == Space.Self ? rotation * t : t; }
         public void Rotate(Vector3 euler, Space space = Space.Self)
         {
             var q = Quaternion.Euler(euler);
@@ -249,7 +238,6 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void LookAt(Transform target) => LookAt(target.position);
         public void LookAt(Vector3 worldPosition) { var d = worldPosition - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d); }
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
         public Transform parent { get => parentT; set => SetParent(value); }
         public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
@@ -287,8 +275,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
 
         /// <summary>Finds a descendant by a relative path "A/B/C" (each step one child level).</summary>
         public Transform Find(string path)
@@ -302,7 +288,6 @@ namespace UnityEngine
             }
             return cur;
         }
-        public Transform FindChild(string path) => Find(path);
 
         internal IEnumerable<Transform> SelfAndDescendants(bool includeInactive)
         {
@@ -328,12 +313,7 @@ namespace UnityEngine
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y); else sizeDelta = new Vector2(sizeDelta.x, size); }
         public enum Axis { Horizontal, Vertical }
     }
 

@@ -12,9 +12,6 @@ namespace Unity.Physics
     {
         public float InverseMass;
         public float3 InverseInertia;
-        public float AngularExpansionFactor;
-        public static PhysicsMass CreateKinematic(MassProperties p) => new PhysicsMass();
-        public static PhysicsMass CreateDynamic(MassProperties p, float mass) => new PhysicsMass { InverseMass = 1 / mass, InverseInertia = new float3(1) };
     }
     public struct MassProperties { public static MassProperties UnitSphere => default; }
     public struct PhysicsDamping : IComponentData { public float Linear, Angular; }
@@ -57,7 +54,6 @@ namespace Unity.Physics
     {
         internal readonly List<RigidBody> bodies = new List<RigidBody>();
         public int NumBodies => bodies.Count;
-        public IReadOnlyList<RigidBody> Bodies => bodies;
 
         public bool CastRay(RaycastInput input, out RaycastHit closest)
         {
@@ -115,8 +111,6 @@ namespace Unity.Physics.Systems
     public class BuildPhysicsWorld : SystemBase
     {
         public PhysicsWorld PhysicsWorld = new PhysicsWorld { world = new CollisionWorld() };
-        public Unity.Jobs.JobHandle GetOutputDependency() => default;
-        public Unity.Jobs.JobHandle FinalJobHandle => default;
         protected override void OnUpdate()
         {
             var cw = PhysicsWorld.CollisionWorld;
@@ -167,7 +161,6 @@ namespace Unity.Physics.Systems
                 }
             }
         }
-        public Unity.Jobs.JobHandle FinalSimulationJobHandle => default;
     }
     [UpdateInGroup(typeof(SimulationSystemGroup))]
     [UpdateAfter(typeof(StepPhysicsWorld))]

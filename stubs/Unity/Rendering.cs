@@ -12,8 +12,6 @@ namespace Unity.Rendering
         public Material material;
         public int subMesh;
         public int layer;
-        public UnityEngine.Rendering.ShadowCastingMode castShadows;
-        public bool receiveShadows;
         public bool Equals(RenderMesh o) => mesh == o.mesh && material == o.material && subMesh == o.subMesh && layer == o.layer;
         public override bool Equals(object o) => o is RenderMesh r && Equals(r);
         public override int GetHashCode() => HashCode.Combine(mesh, material, subMesh, layer);

@@ -50,7 +50,6 @@ namespace UnityEngine
                 .Select(LoadFile).Where(a => a != null && type.IsInstanceOfType(a)).ToArray();
         }
 
-        public static void UnloadUnusedAssets() { }
 
         static Object LoadFile(string file)
         {
@@ -293,10 +292,6 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json)) return null;
             return JsonConvert.DeserializeObject(json, type, UnitySerializer.Settings);
         }
-        public static void FromJsonOverwrite(string json, object target)
-        {
-            JsonConvert.PopulateObject(json, target, UnitySerializer.Settings);
-        }
     }
 }
 
@@ -306,8 +301,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public bool IsValid() => name != null;
-        public bool isLoaded => name == Engine.CurrentSceneName;
-        public int buildIndex => -1;
     }
     public enum LoadSceneMode { Single, Additive }
     public static class SceneManager
@@ -316,16 +309,8 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene> sceneUnloaded;
         internal static void RaiseLoaded(string name) => sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
         internal static void RaiseUnloaded(string name) => sceneUnloaded?.Invoke(new Scene { name = name });
-        public static Scene GetActiveScene() => new Scene { name = Engine.CurrentSceneName };
         /// <summary>Loads at the end of the current frame, as Unity does.</summary>
         public static void LoadScene(string name) => Engine.RequestScene(name);
         public static void LoadScene(string name, LoadSceneMode mode) => Engine.RequestScene(name);
-        public static AsyncOperation LoadSceneAsync(string name)
-        {
-            var op = new AsyncOperation();
-            Engine.RequestScene(name);
-            Engine.Later(0, op.Complete);
-            return op;
-        }
     }
 }

@@ -95,8 +95,6 @@ namespace Unity.Entities
             if (t == typeof(BeginPresentationEntityCommandBufferSystem)) return typeof(PresentationSystemGroup);
             return typeof(SimulationSystemGroup);
         }
-        public T GetExistingSystem<T>() where T : ComponentSystemBase => systems.TryGetValue(typeof(T), out var s) ? (T)s : null;
-        public T CreateSystem<T>() where T : ComponentSystemBase => GetOrCreateSystem<T>();
 
         /// <summary>One ECS frame: initialization, simulation (with the physics step), presentation.</summary>
         public void Update()
@@ -115,7 +113,6 @@ namespace Unity.Entities
             All.Remove(this);
             if (defaultWorld == this) defaultWorld = null;
         }
-        public static void DisposeAllWorlds() { foreach (var w in All.ToList()) w.Dispose(); }
     }
 
     public abstract class ComponentSystemBase
@@ -127,7 +124,6 @@ namespace Unity.Entities
         public EntityManager EntityManager => world.EntityManager;
         public TimeData Time => world.Time;
         public bool Enabled { get => enabled; set => enabled = value; }
-        public virtual bool ShouldRunSystem() => true;
 
         protected virtual void OnCreate() { }
         protected virtual void OnDestroy() { }
@@ -150,8 +146,6 @@ namespace Unity.Entities
 
         protected internal EntityQuery GetEntityQuery(params ComponentType[] types) { var q = new EntityQuery(world.store, types); queries.Add(q); return q; }
         protected internal EntityQuery GetEntityQuery(EntityQueryDesc desc) { var q = new EntityQuery(world.store, desc); queries.Add(q); return q; }
-        public void RequireForUpdate(EntityQuery q) { }
-        public void RequireSingletonForUpdate<T>() { }
 
         EntityQuery Single<T>() => new EntityQuery(world.store, new[] { new ComponentType(typeof(T)) });
         public bool HasSingleton<T>() where T : struct, IComponentData => Single<T>().CalculateEntityCount() == 1;
@@ -160,9 +154,6 @@ namespace Unity.Entities
         public Entity GetSingletonEntity<T>() => Single<T>().GetSingletonEntity();
 
         public ComponentDataFromEntity<T> GetComponentDataFromEntity<T>(bool isReadOnly = false) where T : struct, IComponentData => new ComponentDataFromEntity<T> { store = world.store };
-        public BufferFromEntity<T> GetBufferFromEntity<T>(bool isReadOnly = false) where T : struct, IBufferElementData => new BufferFromEntity<T> { store = world.store };
-        public ComponentTypeHandle<T> GetComponentTypeHandle<T>(bool isReadOnly = false) where T : struct, IComponentData => new ComponentTypeHandle<T> { readOnly = isReadOnly };
-        public EntityTypeHandle GetEntityTypeHandle() => default;
     }
 
     public abstract class SystemBase : ComponentSystemBase
@@ -171,7 +162,6 @@ namespace Unity.Entities
         protected internal ForEachLambdaJobDescription Entities => new ForEachLambdaJobDescription(this, false);
         protected abstract void OnUpdate();
         internal override void UpdateInternal() => OnUpdate();
-        public void CompleteDependency() { }
         public bool HasComponent<T>(Entity e) => EntityManager.HasComponent<T>(e);
         public T GetComponent<T>(Entity e) where T : struct, IComponentData => EntityManager.GetComponentData<T>(e);
         public void SetComponent<T>(Entity e, T value) where T : struct, IComponentData => EntityManager.SetComponentData(e, value);
@@ -205,7 +195,6 @@ namespace Unity.Entities
         bool sorted;
         public IReadOnlyList<ComponentSystemBase> Systems => updateList;
         public void AddSystemToUpdateList(ComponentSystemBase s) { if (!updateList.Contains(s)) { updateList.Add(s); sorted = false; } }
-        public void RemoveSystemFromUpdateList(ComponentSystemBase s) => updateList.Remove(s);
 
         /// <summary>Orders the group: OrderFirst systems, then by [UpdateBefore]/[UpdateAfter] (ties by name), then OrderLast ones.</summary>
         public void SortSystems()

@@ -24,7 +24,6 @@ namespace UnityEngine.Events
 
         internal void AddPersistent(Object target, string method, object arg) => persistent.Add(new Persistent { target = target, method = method, arg = arg });
         public int GetPersistentEventCount() => persistent.Count;
-        public string GetPersistentMethodName(int i) => persistent[i].method;
         public void RemoveAllListeners() => listeners.Clear();
 
         /// <summary>A copy for Instantiate: persistent listeners with remapped targets; runtime listeners are not copied.</summary>
@@ -91,15 +90,12 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public bool used;
-        public GameObject selectedObject;
-        public void Use() => used = true;
     }
     public struct RaycastResult
     {
         public GameObject gameObject;
         public Vector3 worldPosition;
         public Vector2 screenPosition;
-        public bool isValid => gameObject != null;
     }
     public class PointerEventData : BaseEventData
     {
@@ -109,7 +105,6 @@ namespace UnityEngine.EventSystems
         public GameObject pointerEnter, pointerPress, pointerDrag, rawPointerPress;
         public RaycastResult pointerCurrentRaycast, pointerPressRaycast;
         public int pointerId, clickCount = 1;
-        public float clickTime;
         public bool dragging, eligibleForClick = true;
         public Camera enterEventCamera, pressEventCamera;
         public PointerEventData(EventSystem eventSystem) { }
@@ -151,9 +146,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current;
-        public GameObject currentSelectedGameObject;
-        public bool IsPointerOverGameObject() => false;
-        public void SetSelectedGameObject(GameObject go) => currentSelectedGameObject = go;
 
         public static bool Blocked(GameObject go)
         {
@@ -251,8 +243,6 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
         public virtual void SetNativeSize() { }
-        public void SetAllDirty() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
     }
     public abstract class MaskableGraphic : Graphic { public bool maskable = true; }
 
@@ -261,11 +251,8 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite;
-        public Sprite overrideSprite;
         public Type type;
-        public FillMethod fillMethod;
         public float fillAmount = 1;
-        public bool preserveAspect;
         public override void SetNativeSize()
         {
             if (sprite != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(sprite.texture.width, sprite.texture.height);
@@ -281,12 +268,6 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
         public int fontSize = 14;
-        public Font font;
-        public FontStyle fontStyle;
-        public TextAnchor alignment;
-        public bool supportRichText = true;
-        public bool resizeTextForBestFit;
-        public float lineSpacing = 1;
         public float preferredWidth => m_Text.Length * fontSize * 0.6f;
         public float preferredHeight => fontSize * 1.2f * (1 + m_Text.Count(c => c == '\n'));
     }
@@ -326,8 +307,6 @@ namespace UnityEngine.UI
     {
         public bool allowSwitchOff;
         internal readonly List<Toggle> toggles = new List<Toggle>();
-        public void SetAllTogglesOff() { foreach (var t in toggles.ToList()) t.isOn = false; }
-        public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
         internal void NotifyOn(Toggle on) { foreach (var t in toggles.ToList()) if (t != on && t.isOn) t.isOn = false; }
     }
     public class Toggle : Selectable, IPointerClickHandler
@@ -335,7 +314,6 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
         [SerializeField] ToggleGroup m_Group;
-        public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
         public ToggleGroup group
         {
@@ -344,7 +322,6 @@ namespace UnityEngine.UI
         }
         void Awake() { if (m_Group != null && !m_Group.toggles.Contains(this)) m_Group.toggles.Add(this); }
         public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
         void Set(bool value, bool notify)
         {
             if (m_IsOn == value) return;
@@ -370,9 +347,6 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
         public Text textComponent;
         public Graphic placeholder;
-        public ContentType contentType;
-        public LineType lineType;
-        public int characterLimit;
         public bool readOnly;
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
@@ -389,7 +363,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-        public void SetTextWithoutNotify(string value) { m_Text = value ?? ""; if (textComponent != null) textComponent.text = m_Text; }
         /// <summary>What a user's typing does: sets the text, then ends the edit.</summary>
         public void Type(string value)
         {
@@ -397,8 +370,6 @@ namespace UnityEngine.UI
             text = value;
             onEndEdit.Invoke(m_Text);
         }
-        public void ActivateInputField() => isFocused = true;
-        public void DeactivateInputField() => isFocused = false;
         public void OnPointerClick(PointerEventData eventData) => isFocused = true;
     }
 
@@ -416,8 +387,6 @@ namespace UnityEngine.UI
         }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
         public Text captionText;
-        public Image captionImage;
-        public Text itemText;
         public RectTransform template;
         [SerializeField] int m_Value;
         [SerializeField] List<OptionData> m_Options = new List<OptionData>();
@@ -428,7 +397,6 @@ namespace UnityEngine.UI
             get => m_Value;
             set => Set(value, true);
         }
-        public void SetValueWithoutNotify(int v) => Set(v, false);
         void Start() => RefreshShownValue();
         void Set(int v, bool notify)
         {
@@ -442,7 +410,6 @@ namespace UnityEngine.UI
         {
             if (captionText != null) captionText.text = m_Options.Count > 0 && m_Value < m_Options.Count ? m_Options[m_Value].text : "";
         }
-        public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
         public void AddOptions(List<string> list) { m_Options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
         public void AddOptions(List<OptionData> list) { m_Options.AddRange(list); RefreshShownValue(); }
         public void AddOptions(List<Sprite> list) { m_Options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
@@ -469,7 +436,6 @@ namespace UnityEngine.UI
         public RectTransform content;
         public RectTransform viewport;
         public bool horizontal = true, vertical = true, inertia = true;
-        public MovementType movementType = MovementType.Elastic;
         public Vector2 velocity;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         RectTransform View => viewport != null ? viewport : transform as RectTransform;
@@ -490,7 +456,6 @@ namespace UnityEngine.UI
             get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
             set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
         }
-        public void StopMovement() => velocity = Vector2.zero;
         public virtual void OnBeginDrag(PointerEventData e) { }
         public virtual void OnDrag(PointerEventData e)
         {
@@ -511,13 +476,11 @@ namespace UnityEngine.UI
     public class LayoutGroup : UIBehaviour
     {
         public RectOffset padding = new RectOffset();
-        public TextAnchor childAlignment;
     }
     public class RectOffset { public int left, right, top, bottom; }
     public class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing;
-        public bool childForceExpandWidth = true, childForceExpandHeight = true, childControlWidth, childControlHeight;
     }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
@@ -539,7 +502,6 @@ namespace UnityEngine.UI
     public static class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform rect) => LayoutUtility.Fit(rect);
-        public static void MarkLayoutForRebuild(RectTransform rect) => LayoutUtility.Fit(rect);
     }
     public static class LayoutUtility
     {
@@ -576,7 +538,5 @@ namespace UnityEngine.UI
         }
         public static float GetMinSize(RectTransform rect, int axis) => GetPreferredSize(rect, axis);
         public static float GetPreferredSize(RectTransform rect, int axis) { Fit(rect); return rect.sizeDelta[axis]; }
-        public static float GetPreferredWidth(RectTransform rect) { Fit(rect); return rect.sizeDelta.x; }
-        public static float GetPreferredHeight(RectTransform rect) { Fit(rect); return rect.sizeDelta.y; }
     }
 }
