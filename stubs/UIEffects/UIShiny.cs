@@ -12,7 +12,6 @@ namespace Coffee.UIEffects
         public float duration = 1;
         public float loopDelay;
     }
-    public enum AnimatorUpdateMode { Normal, UnscaledTime }
 
     public class BaseMeshEffect : MonoBehaviour { }
 

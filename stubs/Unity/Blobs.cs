@@ -12,11 +12,6 @@ namespace Unity.Entities
         public T[] ToArray() => (T[])items.Clone();
     }
 
-    public struct BlobString
-    {
-        internal string value;
-        public override string ToString() => value ?? "";
-    }
 
     public struct BlobPtr<T> where T : struct
     {

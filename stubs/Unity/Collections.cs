@@ -10,9 +10,7 @@ namespace Unity.Collections
     public enum NativeArrayOptions { UninitializedMemory, ClearMemory }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Parameter)] public class ReadOnlyAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Parameter)] public class WriteOnlyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class DeallocateOnJobCompletionAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class NativeDisableParallelForRestrictionAttribute : Attribute { }
 
     /// <summary>A managed array with NativeArray's value semantics (copies share the storage).</summary>
     public struct NativeArray<T> : IDisposable, IEnumerable<T>
@@ -38,17 +36,6 @@ namespace Unity.Collections
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public struct NativeList<T> : IDisposable
-    {
-        List<T> list;
-        public NativeList(Allocator allocator) { list = new List<T>(); }
-        public NativeList(int capacity, Allocator allocator) { list = new List<T>(capacity); }
-        public int Length => list.Count;
-        public T this[int i] { get => list[i]; set => list[i] = value; }
-        public void Add(T v) => list.Add(v);
-        public void Clear() => list.Clear();
-        public void Dispose() { list = null; }
-    }
 
     /// <summary>Up to 29 UTF-8 bytes, with a byte indexer, as Unity's FixedString32.</summary>
     [Serializable]
@@ -110,19 +97,10 @@ namespace Unity.Jobs
         public static JobHandle CombineDependencies(Unity.Collections.NativeArray<JobHandle> handles) => default;
     }
     public interface IJob { void Execute(); }
-    public interface IJobParallelFor { void Execute(int index); }
     public static class IJobExtensions
     {
         public static JobHandle Schedule<T>(this T job, JobHandle deps = default) where T : struct, IJob { job.Execute(); return default; }
         public static void Run<T>(this T job) where T : struct, IJob => job.Execute();
-    }
-    public static class IJobParallelForExtensions
-    {
-        public static JobHandle Schedule<T>(this T job, int length, int batch, JobHandle deps = default) where T : struct, IJobParallelFor
-        {
-            for (int i = 0; i < length; i++) job.Execute(i);
-            return default;
-        }
     }
 }
 
@@ -138,7 +116,6 @@ namespace Unity.Burst
         public FloatMode FloatMode { get; set; }
         public FloatPrecision FloatPrecision { get; set; }
     }
-    public class BurstDiscardAttribute : Attribute { }
 }
 namespace Unity.Burst.Intrinsics
 {

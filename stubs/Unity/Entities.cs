@@ -12,7 +12,6 @@ namespace Unity.Entities
     public interface IComponentData { }
     public interface IBufferElementData { }
     public interface ISharedComponentData { }
-    public interface ISystemStateComponentData : IComponentData { }
 
     /// <summary>Marks a prefab entity: queries leave it out and Instantiate drops it.</summary>
     public struct Prefab : IComponentData { }
@@ -327,12 +326,6 @@ namespace Unity.Entities
         public bool HasComponent(Entity e) => store.Exists(e) && store.Get(e).Has(typeof(T));
         public bool Exists(Entity e) => HasComponent(e);
     }
-    public struct BufferFromEntity<T> where T : struct, IBufferElementData
-    {
-        internal EntityStore store;
-        public DynamicBuffer<T> this[Entity e] => new EntityManager(store).GetBuffer<T>(e);
-        public bool HasComponent(Entity e) => store.Exists(e) && store.Get(e).Has(typeof(T));
-    }
 
     public struct ComponentTypeHandle<T> { internal bool readOnly; }
     public struct EntityTypeHandle { }
@@ -364,7 +357,6 @@ namespace Unity.Entities
 
     public interface IBaseJobForEach { }
     public interface IJobForEachWithEntity<T0> : IBaseJobForEach where T0 : struct, IComponentData { void Execute(Entity entity, int index, ref T0 c0); }
-    public interface IJobForEach<T0> : IBaseJobForEach where T0 : struct, IComponentData { void Execute(ref T0 c0); }
     public static class JobForEachExtensions
     {
         public static JobHandle ScheduleSingle<T>(this T job, ComponentSystemBase system, JobHandle deps = default) where T : struct, IBaseJobForEach { Run(job, system); return default; }
@@ -402,17 +394,11 @@ namespace Unity.Entities
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class UpdateAfterAttribute : Attribute { public Type SystemType; public UpdateAfterAttribute(Type t) { SystemType = t; } }
     [AttributeUsage(AttributeTargets.Class)] public class DisableAutoCreationAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class AlwaysUpdateSystemAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class AlwaysSynchronizeSystemAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Struct | AttributeTargets.Class)] public class GenerateAuthoringComponentAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Struct)] public class InternalBufferCapacityAttribute : Attribute { public InternalBufferCapacityAttribute(int capacity) { } }
     [AttributeUsage(AttributeTargets.Struct | AttributeTargets.Class, AllowMultiple = true)]
     public class ExcludeComponentAttribute : Attribute { public Type[] types; public ExcludeComponentAttribute(params Type[] types) { this.types = types; } }
-    [AttributeUsage(AttributeTargets.Struct | AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponentTagAttribute : Attribute { public Type[] types; public RequireComponentTagAttribute(params Type[] types) { this.types = types; } }
     [AttributeUsage(AttributeTargets.Class)] public class RequiresEntityConversionAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class ConverterVersionAttribute : Attribute { public ConverterVersionAttribute(string user, int version) { } }
-    [AttributeUsage(AttributeTargets.Struct | AttributeTargets.Class)] public class MaximumChunkCapacityAttribute : Attribute { public MaximumChunkCapacityAttribute(int c) { } }
 
     public struct TimeData
     {

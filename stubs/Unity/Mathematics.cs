@@ -91,10 +91,6 @@ namespace Unity.Mathematics
         public override string ToString() => $"float4({x}f, {y}f, {z}f, {w}f)";
     }
 
-    [Serializable]
-    public struct int2 { public int x, y; public int2(int x, int y) { this.x = x; this.y = y; } }
-    [Serializable]
-    public struct int3 { public int x, y, z; public int3(int x, int y, int z) { this.x = x; this.y = y; this.z = z; } }
 
     /// <summary>Column-major 4x4 matrix (c0..c3 are columns).</summary>
     [Serializable]

@@ -33,7 +33,6 @@ namespace UnityEngine
         Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
         Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = Hugarian
     }
-    public enum RuntimePlatform { WindowsEditor, WindowsPlayer, LinuxPlayer, LinuxEditor, Android, IPhonePlayer, OSXEditor, OSXPlayer }
 
     public static class Application
     {
@@ -92,8 +91,6 @@ namespace UnityEngine
         public static bool fullScreen;
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public enum KeyCode { None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2 }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -122,7 +119,6 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => touches[index];
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public struct Ray
     {
@@ -209,14 +205,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float h = 8) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute(int a = 3, int b = 3) { } }
     [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class ExecuteAlways : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
-    [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string name) { } }
-    [AttributeUsage(AttributeTargets.Method)] public class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
@@ -227,10 +217,6 @@ namespace UnityEngine
     public interface ISerializationCallbackReceiver { void OnBeforeSerialize(); void OnAfterDeserialize(); }
 
     // ---- assets ----
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
-    }
     public class TextAsset : Object
     {
         readonly string content;
@@ -292,11 +278,6 @@ namespace UnityEngine
         public Material material, sharedMaterial;
         public int sortingOrder;
     }
-    public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-    public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
-    public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
-    public class Light : Behaviour { public Color color = Color.white; public float intensity = 1; }
     public class Canvas : Behaviour
     {
         public int sortingOrder;
@@ -306,12 +287,8 @@ namespace UnityEngine
         public float alpha = 1;
         public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
     }
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public class Collider : Component { public bool enabled = true, isTrigger; }
     public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
-    public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
-    public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f, height = 2; }
-    public class MeshCollider : Collider { public Mesh sharedMesh; public bool convex; }
     public class Rigidbody : Component
     {
         public float mass = 1, drag, angularDrag = 0.05f;
@@ -322,8 +299,6 @@ namespace UnityEngine
         public void MovePosition(Vector3 p) => transform.position = p;
     }
     public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
-    [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
     public class Gradient
     {

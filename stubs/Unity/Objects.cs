@@ -7,7 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -314,7 +313,6 @@ namespace UnityEngine
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-        public enum Axis { Horizontal, Vertical }
     }
 
     public class UnityException : Exception { public UnityException(string m) : base(m) { } }

@@ -13,9 +13,6 @@ namespace Unity.Physics
         public float InverseMass;
         public float3 InverseInertia;
     }
-    public struct MassProperties { public static MassProperties UnitSphere => default; }
-    public struct PhysicsDamping : IComponentData { public float Linear, Angular; }
-    public struct PhysicsGravityFactor : IComponentData { public float Value; }
 
     public struct CollisionFilter
     {

@@ -19,5 +19,4 @@ namespace Unity.Rendering
 }
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
 }

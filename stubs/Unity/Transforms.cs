@@ -20,11 +20,9 @@ namespace Unity.Transforms
     }
     public struct LocalToParent : IComponentData { public float4x4 Value; }
     public struct Parent : IComponentData { public Entity Value; }
-    public struct PreviousParent : IComponentData { public Entity Value; }
     [InternalBufferCapacity(8)] public struct Child : IBufferElementData { public Entity Value; }
     /// <summary>The GameObject (a Transform added with AddComponentObject) follows the entity each frame.</summary>
     public struct CopyTransformToGameObject : IComponentData { }
-    public struct CopyTransformFromGameObject : IComponentData { }
 
     [UpdateInGroup(typeof(SimulationSystemGroup), OrderLast = true)]
     public class TransformSystemGroup : ComponentSystemGroup { }

@@ -249,7 +249,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite;
         public Type type;
         public float fillAmount = 1;
@@ -258,18 +257,12 @@ namespace UnityEngine.UI
             if (sprite != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(sprite.texture.width, sprite.texture.height);
         }
     }
-    public class RawImage : MaskableGraphic { public Texture texture; }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public class Font : Object { }
     public class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
         public int fontSize = 14;
-        public float preferredWidth => m_Text.Length * fontSize * 0.6f;
-        public float preferredHeight => fontSize * 1.2f * (1 + m_Text.Count(c => c == '\n'));
     }
 
     public class Selectable : UIBehaviour
@@ -340,8 +333,6 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable, IPointerClickHandler
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
@@ -418,20 +409,10 @@ namespace UnityEngine.UI
         public void OnPointerClick(PointerEventData eventData) { }
     }
 
-    public class Slider : Selectable
-    {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-        public float minValue, maxValue = 1;
-        float m_Value;
-        public SliderEvent onValueChanged = new SliderEvent();
-        public float value { get => m_Value; set { var v = Mathf.Clamp(value, minValue, maxValue); if (v == m_Value) return; m_Value = v; onValueChanged.Invoke(v); } }
-    }
 
-    public class Scrollbar : Selectable { public float value, size; }
 
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         public RectTransform content;
         public RectTransform viewport;
@@ -467,10 +448,6 @@ namespace UnityEngine.UI
     }
 
     public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
-    public class RectMask2D : UIBehaviour { }
-    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution = new Vector2(800, 600); public float matchWidthOrHeight; }
-    public class GraphicRaycaster : UIBehaviour { }
-    public class Outline : UIBehaviour { public Color effectColor; }
     public class Shadow : UIBehaviour { public Color effectColor; }
 
     public class LayoutGroup : UIBehaviour
@@ -491,7 +468,6 @@ namespace UnityEngine.UI
         public Constraint constraint;
         public int constraintCount = 2;
     }
-    public class LayoutElement : UIBehaviour { public float minWidth = -1, minHeight = -1, preferredWidth = -1, preferredHeight = -1, flexibleWidth = -1, flexibleHeight = -1; public bool ignoreLayout; }
     public class ContentSizeFitter : UIBehaviour
     {
         public enum FitMode { Unconstrained, MinSize, PreferredSize }
