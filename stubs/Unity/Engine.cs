@@ -22,8 +22,6 @@ namespace UnityEngine
 
         /// <summary>Builds a scene's start objects by name (set by the host); false when it has no such scene.</summary>
         public static Func<string, bool> SceneBuilder;
-        /// <summary>Runs each frame after Update, before the coroutines (the host's input, for example).</summary>
-        public static event Action BeforeLateUpdate;
         /// <summary>Called each frame after Update and the coroutines: DOTween, then the ECS world.</summary>
         internal static event Action TweenUpdate;
         internal static event Action WorldUpdate;
@@ -263,7 +261,6 @@ namespace UnityEngine
                 if (!mb.started && mb.awoken && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }
             foreach (var mb in behaviours)
                 if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, "Update");
-            BeforeLateUpdate?.Invoke();
             foreach (var co in coroutines.ToList())
             {
                 if (co.done) continue;
