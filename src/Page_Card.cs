@@ -92,13 +92,6 @@ public class Page_Card : MonoBehaviour
     //筛选类型
     private void ToggleEvent(GameObject target, bool b)
     {
-        // The sort and the save run before the early returns below, so even a repeated click on
-        // the current tab re-sorts and writes the data.
-        CardManager.Instance.Sort(GameDataManager.gameParam.cardsLib, CurShowType);
-        GameDataManager.Instance.writeData();
-
-        List<Card> allCards = CardManager.Instance.GetCards(GameDataManager.gameParam.cardsLib);
-
         switch (target.name)
         {
             case "Toggle_Role":
@@ -123,6 +116,12 @@ public class Page_Card : MonoBehaviour
                 CurShowType = CardType.Role;
                 break;
         }
+
+        // The sort uses the type about to be shown, so row i of the list is cardsLib[i].
+        CardManager.Instance.Sort(GameDataManager.gameParam.cardsLib, CurShowType);
+        GameDataManager.Instance.writeData();
+
+        List<Card> allCards = CardManager.Instance.GetCards(GameDataManager.gameParam.cardsLib);
 
         if (isComposeClick)
         {

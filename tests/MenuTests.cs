@@ -46,7 +46,7 @@ public class MenuTests : TestWorld
         DeployFirst(host, "0-3-0-0");
         Assert.Equal(new[] { "0-3-0-0" }, GameDataManager.gameParam.cardsAtk);
         Assert.Equal(new[] { "0-3-0-0" }, Saved("atk"));
-        Assert.Equal(9, Saved("lib").Count);
+        Assert.Equal(new[] { "0-1-0-0", "0-1-0-0", "0-2-0-0", "0-2-0-0", "0-4-0-0", "0-5-0-0", "0-6-0-0", "1-1-0-0", "1-2-0-0" }, Saved("lib").OrderBy(c => c));
         Assert.Equal("0-3-0-0", PlayerHost.Host.Find("Page_Card/Panel_AtkCards").transform.GetChild(0).GetChild(0).name);
 
         host.Run("click Page_Card/Panel_AtkCards/Grid_Atk/0-3-0-0/Button_Op");
@@ -60,6 +60,10 @@ public class MenuTests : TestWorld
         Assert.Equal(1, big.transform.Find("ContentStar").childCount);
         host.Run("click Page_Card/cardBig/Button");
         Assert.True(big == null);
+
+        host.Run("toggle Page_Card/TogglePanel/Toggle_Magic on");
+        DeployFirst(host, "1-1-0-0");
+        Assert.Equal(new[] { "0-1-0-0", "0-1-0-0", "0-2-0-0", "0-2-0-0", "0-3-0-0", "0-4-0-0", "0-5-0-0", "0-6-0-0", "1-2-0-0" }, Saved("lib").OrderBy(c => c));
     }
 
     [Fact]
