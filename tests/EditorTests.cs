@@ -87,15 +87,24 @@ public class EditorTests : TestWorld
         Assert.Equal("卡组保存成功", Message);
         host.Run("click Error_Show/Button1");
 
-        var row = PlayerHost.Host.Find("ECard_Group/ListView_allGroup/Viewport/Content").transform.Cast<Transform>()
+        // saved cards show in the group list after the reload, and a second save keeps them
+        Transform Row() => PlayerHost.Host.Find("ECard_Group/ListView_allGroup/Viewport/Content").transform.Cast<Transform>()
             .First(t => t.Find("Text_2").GetComponent<Text>().text == "9");
-        UnityEngine.EventSystems.EventSystem.Click(row.Find("Button_1").gameObject);
-        host.Run("click ECard_Group/ListView_groupCard/Button_5");
-        foreach (var cid in new[] { "0-1-0-0", "0-2-0-0", "1-1-0-0" })
-            host.Run($"toggle ECard_Group/ListView_allCard/Viewport/Content/{cid}/Toggle on");
-        host.Run("click ECard_Group/ListView_allCard/Button_1");
-        Assert.Equal("添加了3张牌", Message);
-        host.Run("click ECard_Group/ListView_groupCard/Button_2");
+        void AddAndSave(params string[] cids)
+        {
+            UnityEngine.EventSystems.EventSystem.Click(Row().Find("Button_1").gameObject);
+            host.Run("click ECard_Group/ListView_groupCard/Button_5");
+            foreach (var cid in cids)
+                host.Run($"toggle ECard_Group/ListView_allCard/Viewport/Content/{cid}/Toggle on");
+            host.Run("click ECard_Group/ListView_allCard/Button_1");
+            Assert.Equal($"添加了{cids.Length}张牌", Message);
+            host.Run("click ECard_Group/ListView_groupCard/Button_2");
+            host.Run("click ECard_Group/ListView_groupCard/Button_1");
+        }
+        AddAndSave("0-1-0-0", "0-2-0-0");
+        Assert.Equal("2", Row().Find("Text_3").GetComponent<Text>().text);
+        AddAndSave("1-1-0-0");
+        Assert.Equal("3", Row().Find("Text_3").GetComponent<Text>().text);
         var group = JsonConvert.DeserializeObject<CardGroup>(File.ReadAllText(Path.Combine(data, "Resources/Data/CardData/CardGroupData/CardGroup_9.json")));
         Assert.Equal("测试组", group.CSName);
         Assert.Equal(new[] { "0-1-0-0", "0-2-0-0", "1-1-0-0" }, group.CIDList.OrderBy(c => c));

@@ -13,11 +13,13 @@ namespace UnityEngine
 {
     /// <summary>
     /// Loads from dataPath/Resources: .json/.txt/.bytes as TextAsset, .prefab as a GameObject asset,
-    /// .png as a blank Sprite. Assets are cached: a path loads once.
+    /// .png as a blank Sprite. Assets are cached: a path loads once, but a data file that changed on
+    /// disk since is read again (as the editor's asset refresh does).
     /// </summary>
     public static class Resources
     {
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        static readonly Dictionary<string, DateTime> written = new Dictionary<string, DateTime>();
         static readonly string[] textExt = { ".json", ".txt", ".bytes" };
         static Resources() { Engine.OnReset += () => cache.Clear(); }
 
@@ -54,10 +56,14 @@ namespace UnityEngine
         static Object LoadFile(string file)
         {
             file = Path.GetFullPath(file);
-            if (cache.TryGetValue(file, out var a)) return a;
+            if (cache.TryGetValue(file, out var a) && !(a is TextAsset && written[file] != File.GetLastWriteTimeUtc(file))) return a;
             string ext = Path.GetExtension(file).ToLowerInvariant(), name = Path.GetFileNameWithoutExtension(file);
             Object asset = null;
-            if (textExt.Contains(ext)) asset = new TextAsset(name, File.ReadAllBytes(file));
+            if (textExt.Contains(ext))
+            {
+                written[file] = File.GetLastWriteTimeUtc(file);
+                asset = new TextAsset(name, File.ReadAllBytes(file));
+            }
             else if (ext == ".png" || ext == ".jpg") asset = new Sprite { name = name };
             else if (ext == ".mat") asset = new Material { name = name };
             else if (ext == ".wav" || ext == ".mp3" || ext == ".ogg") asset = new AudioClip { name = name };
