@@ -23,9 +23,14 @@ public class MapEditorTests : TestWorld
             host.Run($"type \"{Levels}/levelIcon(Clone)/texts/bianhao#{n}\" {index}");
             host.Run($"type \"{Levels}/levelIcon(Clone)/texts/mubiao#{n}\" {target}");
         }
-        host.Run("click Canvas/Button_Lines");
-        host.Run("frames 2");
-        Assert.Equal(new[] { "0_1", "1_2" }, Lines.Cast<Transform>().Select(t => t.name));
+        void PressLines()
+        {
+            host.Run("click Canvas/Button_Lines");
+            host.Run("frames 2");
+            Assert.Equal(new[] { "0_1", "1_2" }, Lines.Cast<Transform>().Select(t => t.name));
+        }
+        PressLines();
+        PressLines();
 
         host.Run("click Canvas/Button_Save");
         Assert.False(File.Exists(file));
@@ -43,6 +48,7 @@ public class MapEditorTests : TestWorld
         Assert.Equal(new[] { 0, 1, 2 }, icons.Select(i => i.LevelIndex));
         Assert.Equal(new[] { 0, 2, 5 }, icons.Select(i => i.IconIndex));
         Assert.Equal(new[] { "0_1", "1_2" }, Lines.Cast<Transform>().Select(t => t.name));
+        PressLines();
         host.Run("file ");
     }
 

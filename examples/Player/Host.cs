@@ -38,31 +38,32 @@ namespace PlayerHost
                 case "quit": return false;
                 case "wait": Engine.Run(float.Parse(args[0], CultureInfo.InvariantCulture)); break;
                 case "frames": for (int i = 0, n = int.Parse(args[0]); i < n; i++) Engine.Frame(); break;
-                case "click": EventSystem.Click(Find(args[0])); Engine.Frame(); break;
-                case "hover": EventSystem.Hover(Find(args[0]), true); Engine.Frame(); break;
-                case "unhover": EventSystem.Hover(Find(args[0]), false); Engine.Frame(); break;
+                case "click": { var go = Find(args[0]); Engine.Frame(() => EventSystem.Click(go)); break; }
+                case "hover": { var go = Find(args[0]); Engine.Frame(() => EventSystem.Hover(go, true)); break; }
+                case "unhover": { var go = Find(args[0]); Engine.Frame(() => EventSystem.Hover(go, false)); break; }
                 case "drag":
-                    EventSystem.Drag(Find(args[0]), F(args[1]), F(args[2]), args.Length > 3 ? Find(args[3]) : null);
-                    Engine.Frame();
+                {
+                    GameObject go = Find(args[0]), onto = args.Length > 3 ? Find(args[3]) : null;
+                    Engine.Frame(() => EventSystem.Drag(go, F(args[1]), F(args[2]), onto));
                     break;
+                }
                 case "type":
                 {
                     var p = rest.StartsWith("\"") ? new[] { args[0], rest.Substring(rest.IndexOf('"', 1) + 1).Trim() } : rest.Split(' ', 2);
-                    Find(p[0]).GetComponent<InputField>().Type(p.Length > 1 ? p[1] : "");
-                    Engine.Frame();
+                    var input = Find(p[0]).GetComponent<InputField>();
+                    Engine.Frame(() => input.Type(p.Length > 1 ? p[1] : ""));
                     break;
                 }
                 case "toggle":
                 {
                     var t = Find(args[0]).GetComponent<Toggle>();
                     bool on = args[1] == "on";
-                    if (t.isOn != on && t.IsInteractable()) t.isOn = on;
-                    Engine.Frame();
+                    Engine.Frame(() => { if (t.isOn != on && t.IsInteractable()) t.isOn = on; });
                     break;
                 }
-                case "select": Find(args[0]).GetComponent<Dropdown>().value = int.Parse(args[1]); Engine.Frame(); break;
-                case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0], true)); Engine.Frame(); break;
-                case "tap": Tap(new Vector2(F(args[0]), F(args[1]))); Engine.Frame(); break;
+                case "select": { var d = Find(args[0]).GetComponent<Dropdown>(); Engine.Frame(() => d.value = int.Parse(args[1])); break; }
+                case "key": { var key = (KeyCode)Enum.Parse(typeof(KeyCode), args[0], true); Engine.Frame(() => Input.PressKey(key)); break; }
+                case "tap": Engine.Frame(() => Tap(new Vector2(F(args[0]), F(args[1])))); break;
                 case "file": FileDialogAnswer.Set(rest); break;
                 case "press": GUI.Press(rest); Engine.Frame(); break;
                 case "tree": Out.Write(Tree(args.Length > 0 ? Find(args[0]).transform : null)); break;

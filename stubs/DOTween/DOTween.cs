@@ -37,7 +37,11 @@ namespace DG.Tweening
         public static void Update(float delta, float unscaledDelta)
         {
             foreach (var t in active.ToList())
-                if (t.active && t.isPlaying && t.sequenceParent == null) t.Advance(t.isIndependentUpdate ? unscaledDelta : delta);
+                if (t.active && t.isPlaying && t.sequenceParent == null)
+                {
+                    try { t.Advance(t.isIndependentUpdate ? unscaledDelta : delta); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
             active.RemoveAll(t => !t.active);
         }
 

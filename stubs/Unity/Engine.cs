@@ -252,10 +252,11 @@ namespace UnityEngine
             SceneManagement.SceneManager.RaiseLoaded(name);
         }
 
-        /// <summary>Runs one frame: Start and Update, coroutines and Invoke, DOTween, the ECS world, LateUpdate, OnGUI, then deferred Destroy.</summary>
-        public static void Frame()
+        /// <summary>Runs one frame: the host's input, Start and Update, coroutines and Invoke, DOTween, the ECS world, LateUpdate, OnGUI, then deferred Destroy.</summary>
+        public static void Frame(Action input = null)
         {
             Time.Advance();
+            input?.Invoke();
             var behaviours = AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
             foreach (var mb in behaviours)
                 if (!mb.started && mb.awoken && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }
@@ -273,7 +274,8 @@ namespace UnityEngine
                 if (t.cancelled || Time.time < t.due - 1e-5f) continue;
                 if (t.owner is MonoBehaviour mb && (mb.destroyed || !mb.gameObject.activeInHierarchy)) { t.cancelled = true; continue; }
                 if (t.repeat > 0) t.due += t.repeat; else t.cancelled = true;
-                t.action();
+                try { t.action(); }
+                catch (Exception e) { Debug.LogException(e is TargetInvocationException ? e.InnerException : e); }
             }
             timers.RemoveAll(t => t.cancelled);
             TweenUpdate?.Invoke();

@@ -68,7 +68,29 @@ namespace UnityEngine
         public static string identifier = "";
         public static int targetFrameRate = -1;
         public static bool isPlaying = true;
-        public static SystemLanguage systemLanguage = SystemLanguage.ChineseSimplified;
+        /// <summary>From the machine's UI culture: the languages the game tells apart, else English.</summary>
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                var c = System.Globalization.CultureInfo.CurrentUICulture;
+                if (c.TwoLetterISOLanguageName == "zh")
+                    return c.Name == "zh" ? SystemLanguage.Chinese
+                        : c.Name.StartsWith("zh-Hant") || c.Name == "zh-TW" || c.Name == "zh-HK" || c.Name == "zh-MO" ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+                switch (c.TwoLetterISOLanguageName)
+                {
+                    case "ja": return SystemLanguage.Japanese;
+                    case "ru": return SystemLanguage.Russian;
+                    case "pt": return SystemLanguage.Portuguese;
+                    case "es": return SystemLanguage.Spanish;
+                    case "ko": return SystemLanguage.Korean;
+                    case "de": return SystemLanguage.German;
+                    case "fr": return SystemLanguage.French;
+                    case "el": return SystemLanguage.Greek;
+                    default: return SystemLanguage.English;
+                }
+            }
+        }
         public static event Func<bool> wantsToQuit;
         public static event Action quitting;
         /// <summary>Every URL opened (the stand-in has no browser: it logs and records them).</summary>
