@@ -7,6 +7,8 @@ public class DataTests : TestWorld
     public void GameData_IsSavedLoadedAndCleared()
     {
         var data = GameDataManager.Instance;
+        var culture = System.Globalization.CultureInfo.CurrentUICulture;
+        System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("zh-TW");
         data.loadData();
         Assert.Equal(1, GameDataManager.gameParam.curLevel);
         Assert.Empty(GameDataManager.gameParam.cardsLib);
@@ -21,7 +23,9 @@ public class DataTests : TestWorld
         Assert.Equal(250, GameDataManager.gameParam.curGolden);
         Assert.Equal(new List<string> { "0-1-0-0" }, GameDataManager.gameParam.cardsLib);
         Assert.Equal(new[] { 2, 5 }, GameDataManager.gameParam.OperationArr[1]);
-        Assert.Equal("CN", GameDataManager.gameParam.language);
+        // the language comes from the machine's UI culture
+        Assert.Equal("HK", GameDataManager.gameParam.language);
+        System.Globalization.CultureInfo.CurrentUICulture = culture;
 
         data.clearData();
         Assert.Null(GameDataManager.gameParam);
