@@ -1,8 +1,9 @@
 /*
  * Keeps the debug UI's panels on a stack. pushPanel makes a panel once, under the UIRoot, from the
  * path that the UIPanelType list (Resources/Data/UIPanelType) records for its type, pauses the
- * panel on top and enters the new one; popPanel exits the top panel and resumes the one below;
- * ClearAllPanel exits them all and empties the stack.
+ * panel on top and enters the new one; popPanel exits the top panel, removes it from the screen and
+ * resumes the one below; ClearAllPanel exits and removes them all. A removed panel's next push
+ * makes it anew.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,7 +56,7 @@ public class UIManager
     public void popPanel()
     {
         if (panelStack.Count == 0) return;
-        panelStack.Pop().onExit();
+        Exit(panelStack.Pop());
         if (panelStack.Count > 0)
         {
             panelStack.Peek().onResume();
@@ -66,8 +67,14 @@ public class UIManager
     {
         while (panelStack.Count > 0)
         {
-            panelStack.Pop().onExit();
+            Exit(panelStack.Pop());
         }
+    }
+
+    private static void Exit(BasePanel panel)
+    {
+        panel.onExit();
+        Object.Destroy(panel.gameObject);
     }
 
     /// <summary>The panel of the type, made from its view the first time (again if it was destroyed).</summary>

@@ -31,6 +31,16 @@ public class PanelTests : TestWorld
         host.Run("click Canvas/CombatPanel(Clone)/Button_Close");
         Assert.Null(combat.canvasG);
         Assert.True(debug.canvasG.interactable);
+
+        // a second push makes the panel anew; after its close the spawn buttons work again
+        host.Run("click Canvas/DebugPanel(Clone)/Button_Combat");
+        Assert.NotSame(combat, Object.FindObjectOfType<CombatPanel>());
+        host.Run("click Canvas/CombatPanel(Clone)/Button_Close");
+        Assert.Null(Object.FindObjectOfType<CombatPanel>());
+        int before = em.CreateEntityQuery(typeof(Tag_Role)).ToEntityArray(Unity.Collections.Allocator.Temp).Length;
+        host.Run("click Canvas/DebugPanel(Clone)/Button_Player");
+        host.Run("wait 1");
+        Assert.Equal(before + 3, em.CreateEntityQuery(typeof(Tag_Role)).ToEntityArray(Unity.Collections.Allocator.Temp).Length);
         host.Run("click Canvas/DebugPanel(Clone)/Button_Model");
         Assert.Equal("自由", debug.TextModel.text);
         Assert.False(debug.buttonA.activeSelf);
