@@ -164,7 +164,9 @@ public class CommandManager : Singleton<CommandManager>
                 switch (data.DataType)
                 {
                     case CardDataType.ResendCard:
-                        caster.ResendCard(0);
+                        // Redeals on the next tween update, once PlayOneCard has taken the played
+                        // card out of the hand and drawn its replacement.
+                        MUtilsox.Instance.DoBeforeTime(MUtilsox.DefTag, 0f, (count, max) => caster.ResendCard(0));
                         break;
                     case CardDataType.TakeOneCard:
                         // The player's hand has four slots; the played card still holds one here.

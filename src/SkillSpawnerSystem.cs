@@ -37,7 +37,8 @@ public partial class SkillSpawnerSystem : SystemBase
     private readonly System.Collections.Generic.List<TimedEffect> timedEffects = new System.Collections.Generic.List<TimedEffect>();
 
     /// <summary>
-    /// Ages the timed stat changes and takes each one back when its duration runs out.
+    /// Ages the timed stat changes and takes each one back when its duration runs out, except from
+    /// a unit or building that has died.
     /// </summary>
     protected override void OnUpdate()
     {
@@ -51,6 +52,7 @@ public partial class SkillSpawnerSystem : SystemBase
             if (EntityManager.Exists(effect.entity) && EntityManager.HasComponent<RoleData>(effect.entity))
             {
                 RoleData roleData = EntityManager.GetComponentData<RoleData>(effect.entity);
+                if (roleData.HP <= 0) continue;
                 ChangeStat(ref roleData, effect.type, -effect.value);
                 EntityManager.SetComponentData(effect.entity, roleData);
             }
@@ -106,13 +108,13 @@ public partial class SkillSpawnerSystem : SystemBase
         }
     }
 
-    /// <summary>Adds value to the stat and returns what was added (HP stops at MaxHP).</summary>
+    /// <summary>Adds value to the stat and returns what was added (HP stays between 0 and MaxHP).</summary>
     private static float ChangeStat(ref RoleData roleData, CardDataType type, float value)
     {
         switch (type)
         {
             case CardDataType.HP:
-                float hp = math.clamp(roleData.HP + value, 1, roleData.MaxHP);
+                float hp = math.clamp(roleData.HP + value, 0, roleData.MaxHP);
                 value = hp - roleData.HP;
                 roleData.HP = hp;
                 break;

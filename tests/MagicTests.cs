@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Unity.Entities;
 using UnityEngine;
@@ -39,6 +40,44 @@ public class MagicTests : TestWorld
         foreach (var e in mine) { var r = Em.GetComponentData<RoleData>(e); r.MoveSd = 0; Em.SetComponentData(e, r); }
         host.Run("wait 10.5");
         Assert.Equal(atk, Em.GetComponentData<RoleData>(mine[0]).Atk);
+    }
+
+    /// <summary>Uses a copy of the data holding one more magic card (test data) with the given effect.</summary>
+    void AddMagicCard(string cid, string magicData)
+    {
+        Application.dataPath = CopyData();
+        File.WriteAllText(Path.Combine(Application.dataPath, "Resources/Data/CardData/CardData_" + cid + ".json"),
+            "{\"CID\":\"" + cid + "\",\"CType\":\"Magic\",\"Quality\":\"White\",\"Star\":\"x\",\"CName\":\"T\",\"Consume\":0," +
+            "\"IconPath\":\"Assets/Resources/Image/Card/Head/Magic1.png\",\"Modles\":[{\"SkillID\":\"9\",\"MagicDatas\":[" + magicData + "]}]}");
+    }
+
+    [Fact]
+    public void ResendCard_RedealsAFreshHandAfterThePlay()
+    {
+        AddMagicCard("1-9-0-0", "{\"DataType\":\"ResendCard\",\"applyType\":\"All\"}");
+        var host = StartBattle(1, "1-9-0-0", "1-9-0-0", "1-9-0-0", "1-9-0-0", "1-9-0-0");
+        Assert.True(Me.PlayOneCard(0));
+        host.Run("wait 0.5");
+        var cards = PlayerHost.Host.Find("GamePanel/CardRoot").transform.Cast<Transform>().Where(t => t.name.StartsWith("card_"));
+        Assert.Equal(new[] { "card_0", "card_1", "card_2", "card_3" }, cards.Select(t => t.name));
+        Assert.Equal(cards.Select(t => t.gameObject), Me.HandCards.Select(c => c.CardObj));
+    }
+
+    [Fact]
+    public void HPLoss_KillsAnEnemyUnitAndIsNotGivenBack()
+    {
+        AddMagicCard("1-8-0-0", "{\"DataType\":\"HP\",\"applyType\":\"Enemy\",\"Duration\":1,\"Range\":3,\"CurVaule\":-9999}");
+        var host = StartBattle(1, "1-8-0-0", "0-1-0-0", "0-2-0-0", "0-3-0-0", "0-4-0-0");
+        Play("0-4-3-4", MapManager.GetPos(MapManager.GetEndIndex()), POR.Enemy);
+        host.Run("wait 1");
+        var unit = Roles(POR.Enemy).Single();
+        Play("1-8-0-0", Em.GetComponentData<Unity.Transforms.Translation>(unit).Value, POR.Player);
+        Assert.Equal(0, Em.GetComponentData<RoleData>(unit).HP);
+        host.Run("wait 1.5");
+        Assert.Equal(0, Em.GetComponentData<RoleData>(unit).HP);
+        Assert.Equal(RoleState.Dead, Em.GetComponentData<RoleData>(unit).State);
+        host.Run("wait 2.5");
+        Assert.False(Em.Exists(unit));
     }
 
     [Fact]
