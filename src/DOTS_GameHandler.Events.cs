@@ -93,6 +93,12 @@ public partial class DOTS_GameHandler
         if (data.HP <= 0) return;
         data.HP = math.max(0, data.HP - math.max(0, atk - data.Def));
         DstManager.SetComponentData(target, data);
+        ShowCastleHP(data);
+    }
+
+    /// <summary>Shows a castle's HP on its bar at the top of the battle screen.</summary>
+    public static void ShowCastleHP(RoleData data)
+    {
         if (data.isBuild && GameManager.Instance != null &&
             (data.BBaseType == MapBlockType.Player_castle1 || data.BBaseType == MapBlockType.Enemy_castle1 || data.BBaseType == MapBlockType.Enemy_BossCastle1))
         {

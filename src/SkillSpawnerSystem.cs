@@ -108,7 +108,10 @@ public partial class SkillSpawnerSystem : SystemBase
         }
     }
 
-    /// <summary>Adds value to the stat and returns what was added (HP stays between 0 and MaxHP).</summary>
+    /// <summary>
+    /// Adds value to the stat and returns what was added (HP stays between 0 and MaxHP; a castle's
+    /// bar shows the new HP).
+    /// </summary>
     private static float ChangeStat(ref RoleData roleData, CardDataType type, float value)
     {
         switch (type)
@@ -117,6 +120,7 @@ public partial class SkillSpawnerSystem : SystemBase
                 float hp = math.clamp(roleData.HP + value, 0, roleData.MaxHP);
                 value = hp - roleData.HP;
                 roleData.HP = hp;
+                DOTS_GameHandler.ShowCastleHP(roleData);
                 break;
             case CardDataType.Damage: roleData.Atk += value; break;
             case CardDataType.Defense: roleData.Def += value; break;

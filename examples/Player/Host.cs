@@ -116,7 +116,7 @@ namespace PlayerHost
             throw new ArgumentException("No active object at " + path);
         }
 
-        /// <summary>The active hierarchy, one node a line, with texts, input values and toggle states.</summary>
+        /// <summary>The active hierarchy, one node a line, with texts, input values, toggle states and fills below 1.</summary>
         public static string Tree(Transform from = null)
         {
             var sb = new StringBuilder();
@@ -130,6 +130,8 @@ namespace PlayerHost
                 if (input != null) sb.Append(" [input: ").Append(input.text).Append(']');
                 var toggle = t.GetComponent<Toggle>();
                 if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
+                var image = t.GetComponent<Image>();
+                if (image != null && image.fillAmount < 1) sb.Append($" [fill {image.fillAmount:F2}]");
                 var scroll = t.GetComponent<ScrollRect>();
                 if (scroll != null) sb.Append($" [scroll {scroll.horizontalNormalizedPosition:F2}, {scroll.verticalNormalizedPosition:F2}]");
                 var button = t.GetComponent<Button>();
