@@ -8,9 +8,6 @@ using Xunit;
 /// <summary>The battle's jobs from the level-select click on, as the Player runs them.</summary>
 public class BattleTests : TestWorld
 {
-    static EntityManager Em => World.DefaultGameObjectInjectionWorld.EntityManager;
-    static Entity[] With<T>() => Em.CreateEntityQuery(typeof(T)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray();
-    static RoleData Castle(MapBlockType type) => With<Tag_Build>().Select(e => Em.GetComponentData<RoleData>(e)).First(r => r.BBaseType == type);
     static Player Me => PlayerManager.Instance.GetMe();
 
     /// <summary>A castle's HP drops to 0, as the last hit does.</summary>

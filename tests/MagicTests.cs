@@ -6,7 +6,6 @@ using Xunit;
 
 public class MagicTests : TestWorld
 {
-    static EntityManager Em => World.DefaultGameObjectInjectionWorld.EntityManager;
     static Entity[] Roles(POR por) => Em.CreateEntityQuery(typeof(Tag_Role)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray()
         .Where(e => Em.GetComponentData<RoleData>(e).Por == por).ToArray();
     static Player Me => PlayerManager.Instance.GetMe();
@@ -86,8 +85,7 @@ public class MagicTests : TestWorld
         AddMagicCard("1-7-0-0", "{\"DataType\":\"HP\",\"applyType\":\"EnemyAll\",\"Range\":100,\"CurVaule\":-300}");
         StartBattle(1, "1-7-0-0", "0-1-0-0", "0-2-0-0", "0-3-0-0", "0-4-0-0");
         Play("1-7-0-0", Vector3.zero, POR.Player);
-        var castle = Em.CreateEntityQuery(typeof(Tag_Build)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray()
-            .Select(e => Em.GetComponentData<RoleData>(e)).Single(r => r.BBaseType == MapBlockType.Enemy_castle1);
+        var castle = Castle(MapBlockType.Enemy_castle1);
         Assert.Equal(castle.MaxHP - 300, castle.HP);
         Assert.Equal(castle.HP / castle.MaxHP, PlayerHost.Host.Find("GamePanel/Top/Bar_Image2/bar").GetComponent<UnityEngine.UI.Image>().fillAmount, 4);
     }

@@ -6,7 +6,6 @@ using Xunit;
 
 public class RoadSignTests : TestWorld
 {
-    static EntityManager Em => World.DefaultGameObjectInjectionWorld.EntityManager;
     static Entity Sign => Em.CreateEntityQuery(typeof(Tag_RoadSign1)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray().Single();
     static string Dir => Em.GetComponentData<Component_InitRoadSign1>(Sign).dirStr.ToString();
     static DirState SignDir => Em.CreateEntityQuery(typeof(RoadSignDirData)).GetSingleton<RoadSignDirData>().roadSign1Dir;

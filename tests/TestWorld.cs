@@ -46,6 +46,10 @@ public abstract class TestWorld : IDisposable
         return host;
     }
 
+    protected static Unity.Entities.EntityManager Em => Unity.Entities.World.DefaultGameObjectInjectionWorld.EntityManager;
+    protected static Unity.Entities.Entity[] With<T>() => Em.CreateEntityQuery(typeof(T)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray();
+    protected static RoleData Castle(MapBlockType type) => With<Tag_Build>().Select(e => Em.GetComponentData<RoleData>(e)).First(r => r.BBaseType == type);
+
     /// <summary>Saves a battle deck, starts Main, starts a run and clicks the first stage: the battle of that level.</summary>
     protected PlayerHost.Host StartBattle(int level = 1, params string[] deck)
     {
