@@ -23,6 +23,7 @@ public class AutoDestructParticleSystem : MonoBehaviour
     private void OnEnable()
     {
         curPos = base.transform.position;
+        curTime = 0f;
         StartCoroutine("CheckIfAlive");
     }
 

@@ -58,8 +58,8 @@ public class CardEditCore : SingletonMonoBehaviour<CardEditCore>
             string defaultData = File.ReadAllText(defaultPath);
             DefauleCardData data = JsonConvert.DeserializeObject<DefauleCardData>(defaultData);
             // The numbers compare as integers, so "10" beats "9", and the stored ID is replaced
-            // only by a larger one.
-            if (int.Parse(id) > int.Parse(data.ID))
+            // only by a larger one. A file without an ID (a group was saved first) takes this one.
+            if (data.ID == null || int.Parse(id) > int.Parse(data.ID))
             {
                 data.ID = id;
                 File.WriteAllText(defaultPath, JsonConvert.SerializeObject(data));
@@ -118,11 +118,11 @@ public class CardEditCore : SingletonMonoBehaviour<CardEditCore>
         {
             string defaultData = File.ReadAllText(defaultPath);
             DefauleCardData data = JsonConvert.DeserializeObject<DefauleCardData>(defaultData);
-            // A default file without CSID gets "0" and skips the comparison this time, so later
+            // A default file without CSID (only cards were saved) takes this group's ID, so later
             // saves compare against that value.
             if(data.CSID==null)
             {
-                data.CSID = "0";
+                data.CSID = cardGroup.CSID;
                 File.WriteAllText(defaultPath, JsonConvert.SerializeObject(data));
             }else if (int.Parse(cardGroup.CSID) > int.Parse(data.CSID))
             {
@@ -148,8 +148,8 @@ public class CardEditCore : SingletonMonoBehaviour<CardEditCore>
     public Sprite LoadCardHeadSprite(Card card)
     {
         // Turns an asset path into a Resources.Load key: "Assets/Resources/Icons/a.png" becomes
-        // "Icons/a", because everything from the first dot onward is cut.
-        return Resources.Load<Sprite>(card.IconPath.Replace("Assets/Resources/", "").Split('.')[0]);
+        // "Icons/a", because only the file's extension is cut.
+        return Resources.Load<Sprite>(System.IO.Path.ChangeExtension(card.IconPath.Replace("Assets/Resources/", ""), null));
     }
 
     public void FileRefresh()

@@ -437,10 +437,9 @@ public class CardManager : Singleton<CardManager>
     public void SetBigCardShowData(Card card, Transform cardBig)
     {
         // icon图片加载
-        var path = card.IconPath.Replace("Assets/Resources/", "").Split('.')[0];
+        var path = System.IO.Path.ChangeExtension(card.IconPath.Replace("Assets/Resources/", ""), null);
         // The line above turns an IconPath like "Assets/Resources/Image/Icon/a.png" into
-        // "Image/Icon/a", a Resources path without extension; a dot earlier in the path would cut
-        // it short.
+        // "Image/Icon/a", a Resources path without extension; only the file's extension is cut.
         cardBig.Find("Head_Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
         cardBig.Find("Spend_Text").GetComponent<Text>().text = card.Consume.ToString();
         cardBig.Find("Name_Text").GetComponent<Text>().text = card.CName;
@@ -499,7 +498,7 @@ public class CardManager : Singleton<CardManager>
     public void SetMinCardShowData(Card card, Transform obj)
     {
         // icon图片加载
-        var path = card.IconPath.Replace("Assets/Resources/", "").Split('.')[0];
+        var path = System.IO.Path.ChangeExtension(card.IconPath.Replace("Assets/Resources/", ""), null);
         obj.transform.Find("Head_Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
         obj.transform.Find("Name_Text").GetComponent<Text>().text = card.CName;
         obj.transform.Find("Spend_Text").GetComponent<Text>().text = card.Consume.ToString();
@@ -532,7 +531,7 @@ public class CardManager : Singleton<CardManager>
             if (isQAID)
             {
                 cards.Sort((c1, c2) =>
-                    GetCardIDInfo(c1, CardIDType.Quality).CompareTo(GetCardIDInfo(c2, CardIDType.Quality)));
+                    -1 * GetCardIDInfo(c1, CardIDType.Quality).CompareTo(GetCardIDInfo(c2, CardIDType.Quality)));
             }
             else
             {
@@ -547,7 +546,7 @@ public class CardManager : Singleton<CardManager>
             if (isQAID)
             {
                 cards.Sort((c1, c2) =>
-                    -1 * GetCardIDInfo(c1, CardIDType.Quality).CompareTo(GetCardIDInfo(c2, CardIDType.Quality)));
+                    GetCardIDInfo(c1, CardIDType.Quality).CompareTo(GetCardIDInfo(c2, CardIDType.Quality)));
             }
             else
                 cards.Sort();

@@ -42,8 +42,8 @@ public class CardUIDrag_Package : MonoBehaviour, IDragHandler, IEventSystemHandl
     public void OnEndDrag(PointerEventData eventData)
     {
         GameObject gameObject = eventData.pointerEnter;
-        // pointerEnter is null when released over no UI, and this line needs a non-null value.
-        Debug.Log(gameObject.name);
+        // pointerEnter is null when released over no UI; handlers then get a null sender.
+        Debug.Log(gameObject != null ? gameObject.name : "null");
         base.transform.GetComponent<Image>().raycastTarget = true;
         // The GameObject hit goes to handlers as the sender argument.
         this.OnEndDragEvent?.Invoke(gameObject, EventArgs.Empty);

@@ -94,8 +94,9 @@ public class ECard_Data : TTUIPage {
                     defaultCardData.ID = "0";
                 } else {
                     defaultCardData = JsonConvert.DeserializeObject<DefauleCardData>(tatStr);
-                    // Assumes the stored ID parses as an int. Any other content throws here.
-                    defaultCardData.ID = (int.Parse(defaultCardData.ID) + 1).ToString();
+                    // Assumes the stored ID parses as an int. Any other content throws here. A
+                    // file without an ID (a group was saved first) starts at 0.
+                    defaultCardData.ID = (int.Parse(defaultCardData.ID ?? "-1") + 1).ToString();
                 }
                 card.CID = (int)card.CType + "-" + defaultCardData.ID + "-" + (int)card.Quality + "-" + (int)card.Star;
 
@@ -281,7 +282,7 @@ public class ECard_Data : TTUIPage {
                                 cardFields[i].SetValue(card, baseCardModle);
                             } else {
                                 for(int k=0; k<modle.MagicDatas.Count;k++) {
-                                    CreateChunkItem(modle.MagicDatas[k], j, modleChunk);
+                                    CreateChunkItem(modle.MagicDatas[k], j, modleChunk.Find("MagicDatasContent"));
                                 }
                             }
                         }

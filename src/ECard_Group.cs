@@ -385,9 +385,8 @@ public class ECard_Group : TTUIPage
         else if (ts == "GroupCards")
         {
             curCardGroup.CIDList.Clear();
-            // Walks the rows from last to first, so the saved CIDList is in the reverse of the
-            // on-screen order.
-            for (int i = curGroupCardObjs.Count - 1; i >= 0; i--)
+            // Walks the rows from first to last, so the saved CIDList keeps the on-screen order.
+            for (int i = 0; i < curGroupCardObjs.Count; i++)
             {
                 curCardGroup.CIDList.Add(curGroupCardObjs[i].name);
             }

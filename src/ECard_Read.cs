@@ -179,7 +179,7 @@ public class ECard_Read : TTUIPage
             DefauleCardData defauleCardData =
                 JsonConvert.DeserializeObject<DefauleCardData>(File.ReadAllText(path));
             //如果当前读取的最大ID大于缓存ID纠正缓存
-            if (maxNum > int.Parse(defauleCardData.ID))
+            if (defauleCardData.ID == null || maxNum > int.Parse(defauleCardData.ID))
             {
                 defauleCardData.ID = maxNum.ToString();
                 File.WriteAllText(path, JsonConvert.SerializeObject(defauleCardData));
@@ -265,7 +265,7 @@ public class ECard_Read : TTUIPage
         {
             DefauleCardData defauleCardData =
                 JsonConvert.DeserializeObject<DefauleCardData>(File.ReadAllText(path2));
-            if (int.Parse(cardID) > int.Parse(defauleCardData.ID))
+            if (defauleCardData.ID == null || int.Parse(cardID) > int.Parse(defauleCardData.ID))
             {
                 defauleCardData.ID = cardID;
                 File.WriteAllText(path2, JsonConvert.SerializeObject(defauleCardData));

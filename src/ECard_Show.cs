@@ -30,9 +30,9 @@ public class ECard_Show : TTUIPage
         {
             Card card = (Card) data;
             // Resources.Load wants a path under Resources without an extension, so
-            // "Assets/Resources/Icons/Hero.png" becomes "Icons/Hero". The split cuts at the first
-            // dot anywhere in the path.
-            string substring=card.IconPath.Replace("Assets/Resources/","").Split('.')[0];
+            // "Assets/Resources/Icons/Hero.png" becomes "Icons/Hero". Only the file's extension is
+            // cut, so a folder name may hold a dot.
+            string substring=System.IO.Path.ChangeExtension(card.IconPath.Replace("Assets/Resources/",""), null);
             cardBig.Find("Head_Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(substring);
             cardBig.Find("Spend_Text").GetComponent<Text>().text = card.Consume.ToString();
             cardBig.Find("Name_Text").GetComponent<Text>().text =card.CName;

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System;
+using System.Globalization;
 
 [RequireComponent(typeof(Dropdown))]
 public class EditMinniMap : MonoBehaviour
@@ -270,13 +271,13 @@ public class EditMinniMap : MonoBehaviour
                 strArr[0] = strArr[0].TrimStart('(');
                 strArr[0] = strArr[0].TrimEnd(')');
                 string[] arr3 = strArr[0].Split(',');
-                // float.Parse uses the current culture, so a comma decimal separator would
-                // conflict with the comma between coordinates.
-                Vector3 pos = new Vector3(float.Parse(arr3[0]), float.Parse(arr3[1]), float.Parse(arr3[2]));
+                // DataSave writes the coordinates in the invariant culture, so a comma decimal
+                // separator never conflicts with the comma between coordinates.
+                Vector3 pos = new Vector3(float.Parse(arr3[0], CultureInfo.InvariantCulture), float.Parse(arr3[1], CultureInfo.InvariantCulture), float.Parse(arr3[2], CultureInfo.InvariantCulture));
                 int iconIndex = int.Parse(strArr[1]);
                 int levelIndex = int.Parse(strArr[2]);
                 string target = strArr[3];
-                Transform a = CreateLevelIcon();
+                Transform a = CreateLevelIcon(iconIndex);
                 a.localPosition = pos;
                 a.GetComponent<LevelIcon>().IconIndex = iconIndex;
                 a.GetComponent<LevelIcon>().LevelIndex = levelIndex;
@@ -308,11 +309,11 @@ public class EditMinniMap : MonoBehaviour
                 strArr[0] = strArr[0].TrimStart('(');
                 strArr[0] = strArr[0].TrimEnd(')');
                 string[] arr3 = strArr[0].Split(',');
-                Vector3 pos = new Vector3(float.Parse(arr3[0]), float.Parse(arr3[1]), float.Parse(arr3[2]));
+                Vector3 pos = new Vector3(float.Parse(arr3[0], CultureInfo.InvariantCulture), float.Parse(arr3[1], CultureInfo.InvariantCulture), float.Parse(arr3[2], CultureInfo.InvariantCulture));
                 int iconIndex = int.Parse(strArr[1]);
                 int levelIndex = int.Parse(strArr[2]);
                 string target = strArr[3];
-                Transform a = CreateLevelIcon();
+                Transform a = CreateLevelIcon(iconIndex);
                 a.localPosition = pos;
                 a.GetComponent<LevelIcon>().IconIndex = iconIndex;
                 a.GetComponent<LevelIcon>().LevelIndex = levelIndex;
@@ -365,22 +366,22 @@ public class EditMinniMap : MonoBehaviour
     public void Btn_create()
     {
         Debug.Log("====create====");
-        CreateLevelIcon();
+        CreateLevelIcon(CurSelectIndex);
     }
 
     /// <summary>
     /// 生成一个层级
     /// </summary>
-    private Transform CreateLevelIcon()
+    /// <param name="iconIndex">the icon type: the dropdown's for a new icon, the saved one for a loaded icon</param>
+    private Transform CreateLevelIcon(int iconIndex)
     {
         GameObject iconPerfab = Resources.Load("Prefabs/Editor/MiniMap/Pref/levelIcon") as GameObject;
         // The icon is parented before the sprite lookup and placed at screen centre.
         item = (GameObject.Instantiate(iconPerfab, new Vector3(0, 0, 0), Quaternion.identity, CurScene.Find("levels")));
         item.transform.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-        item.transform.Find("icon").GetComponent<Image>().sprite = OperationSprites[CurSelectIndex];
-        // Only when icon 5 is selected does the icon get sprite 1 of Flags, Pole1 and Pole2,
-        // resized to native size.
-        if (CurSelectIndex == 5)
+        item.transform.Find("icon").GetComponent<Image>().sprite = OperationSprites[iconIndex];
+        // Only icon 5 gets sprite 1 of Flags, Pole1 and Pole2, resized to native size.
+        if (iconIndex == 5)
         {
             item.transform.Find("flag").GetComponent<Image>().sprite = Flags[1];
             item.transform.Find("pole1").GetComponent<Image>().sprite = Pole1[1];
@@ -390,7 +391,7 @@ public class EditMinniMap : MonoBehaviour
             item.transform.Find("pole2").GetComponent<Image>().SetNativeSize();
 
         }
-        item.transform.GetComponent<LevelIcon>().IconIndex = CurSelectIndex;
+        item.transform.GetComponent<LevelIcon>().IconIndex = iconIndex;
         return item.transform;
     }
 
@@ -416,7 +417,7 @@ public class EditMinniMap : MonoBehaviour
             target = Levels.GetChild(i).GetComponent<LevelIcon>().targetStr;
             pos = Levels.GetChild(i).localPosition;
 
-            LevelSelectDataMessage.levelBtnLists.Add(new LevelBtnList() { AllDataStr = pos + "_" + iconIndex + "_" + levelIndex + "_" + target });
+            LevelSelectDataMessage.levelBtnLists.Add(new LevelBtnList() { AllDataStr = pos.ToString("R", CultureInfo.InvariantCulture) + "_" + iconIndex + "_" + levelIndex + "_" + target });
 
         }
         string json = JsonUtility.ToJson(LevelSelectDataMessage, true);
@@ -477,8 +478,8 @@ public class EditMinniMap : MonoBehaviour
         ofn.initialDir = Application.dataPath;
         ofn.title = "保存项目";
         ofn.defExt = "json";
-        //OFN_EXPLORER|OFN_FILEMUSTEXIST|OFN_PATHMUSTEXIST|OFN_ALLOWMULTISELECT|OFN_NOCHANGEDIR
-        ofn.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000200 | 0x00000008;
+        //OFN_EXPLORER|OFN_PATHMUSTEXIST|OFN_ALLOWMULTISELECT|OFN_NOCHANGEDIR: a new file name is allowed
+        ofn.flags = 0x00080000 | 0x00000800 | 0x00000200 | 0x00000008;
         if (SaveFileDialog.GetSaveFileName(ofn))
         {
             string file = ofn.file;

@@ -51,10 +51,10 @@ public class LevelIcon : MonoBehaviour
 
     public void EndValue(string value)
     {
-        if (value != "")
+        if (int.TryParse(value, out int index))
         {
-            // An empty field keeps the old LevelIndex; non-numeric text throws.
-            LevelIndex = int.Parse(value);
+            // An empty field or non-numeric text keeps the old LevelIndex.
+            LevelIndex = index;
         }
         Debug.Log("最终内容--" + value);
     }

@@ -235,8 +235,8 @@ public class LevelSelect : MonoBehaviour
         line.rotation = Quaternion.Euler(new Vector3(0, 0, t));
 
         //                                                                                    长度!!
-        float length = Vector3.Distance(newTarget.position, oldTarget.position);
-        // The width spans the distance between the two stages; a height of 10 keeps the road thin
+        float length = Vector3.Distance(newTarget.position, oldTarget.position) / line.lossyScale.x;
+        // The width, in the line's own units, spans the distance between the two stages; a height of 10 keeps the road thin
         // until it is marked as travelled.
         line.GetComponent<RectTransform>().sizeDelta = new Vector2(length, 10);
     }

@@ -15,7 +15,7 @@ public static class ListEx
         copyList.AddRange(tCopyList);
 
         List<T> newList = new List<T>();
-        System.Random ran = new System.Random(System.DateTime.Now.Millisecond);
+        System.Random ran = new System.Random(Random.Range(0, int.MaxValue));
         while (copyList.Count > 0)
         {
             int randomIndex = ran.Next(0, copyList.Count);//在原来的List中产生随机数

@@ -75,7 +75,7 @@ public class MUtilsox
         });
         mySequence.OnComplete(() =>
         {
-            KillDoBeforeTime(tag);
+            TweenerList.RemoveAll(s => s.seq == mySequence);
         });
         // Repeating sequences loop forever and are not auto-killed, so they never complete and
         // stay in TweenerList until killed by tag.
@@ -102,6 +102,7 @@ public class MUtilsox
         if (isNow)
         {
             func(++count, max);
+            if (count >= max) return tag;
         }
         Sequence mySequence = DOTween.Sequence();
         mySequence.Pause();
@@ -112,7 +113,7 @@ public class MUtilsox
         });
         mySequence.OnComplete(() =>
         {
-            KillDoBeforeTime(tag);
+            TweenerList.RemoveAll(s => s.seq == mySequence);
         });
         mySequence.SetLoops(max-(isNow?1:0));
         mySequence.SetAutoKill(true);
@@ -170,7 +171,7 @@ public class MUtilsox
         }
         for (i = 0; i <= deV; i++)
         {
-            temptList.Add(min + i);
+            temptList.Add(Mathf.Min(min, max) + i);
         }
         // Each pick removes its value from the pool, so no value repeats.
         for (i = 0; i < count; i++)
@@ -417,7 +418,7 @@ public class MUtilsox
         else
             return false;
     }
-    public static void ClearDelegage(System.Action action)
+    public static void ClearDelegage(ref System.Action action)
     {
         if (action != null)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using TinyTeam.UI;
 using UnityEngine;
 
@@ -82,18 +83,18 @@ public class MainManager : MonoBehaviour
         // day one.
         if (GameDataManager.gameParam.curGiftTime == "null")
         {
-            GameDataManager.gameParam.curGiftTime = DateTime.Now.ToString();
+            GameDataManager.gameParam.curGiftTime = DateTime.Now.ToString(CultureInfo.InvariantCulture);
             GameDataManager.gameParam.dayNum++;
             return;
         }
-        // The text is parsed with the current culture, the same one ToString used, so a change of
-        // device locale can make Parse throw.
-        int totalMinutes = Convert.ToInt32(DateTime.Now.Subtract(DateTime.Parse(GameDataManager.gameParam.curGiftTime)).TotalMinutes);
+        // The text is written and parsed with the invariant culture, so a change of device locale
+        // between launches reads it the same.
+        int totalMinutes = Convert.ToInt32(DateTime.Now.Subtract(DateTime.Parse(GameDataManager.gameParam.curGiftTime, CultureInfo.InvariantCulture)).TotalMinutes);
         // The counter advances only after more than 24 hours (1440 minutes). The timer then
         // restarts from now, so days cannot pile up: a three-day gap still adds one.
         if (totalMinutes > 1440)
         {
-            GameDataManager.gameParam.curGiftTime = DateTime.Now.ToString();
+            GameDataManager.gameParam.curGiftTime = DateTime.Now.ToString(CultureInfo.InvariantCulture);
             GameDataManager.gameParam.dayNum++;
             GameDataManager.gameParam.playTime = 0;
             // dayNum cycles through 1 to 7: day 8 wraps back to 1.

@@ -290,8 +290,9 @@ public class MiniMap : MonoBehaviour
         {
             GameDataManager.gameParam.OperationArr[GameDataManager.gameParam.curLevel][tempIndex] = 2;
 
-            // Completing a branch moves play on to the next level.
-            GameDataManager.gameParam.curLevel++;
+            // Completing a branch moves play on to the next level; the last level has none.
+            if (GameDataManager.gameParam.curLevel < CurScene.Find("levels").childCount - 1)
+                GameDataManager.gameParam.curLevel++;
 
             UpdateShow();
         }

@@ -240,6 +240,11 @@ public class Page_Card : MonoBehaviour
     //卡片合成半透明特效---清空+生成
     private void ShowComposeCards()
     {
+        // A pair picked earlier is dropped from the merge slots, so its buttons go too.
+        Panel_Compose.Find("Button1").gameObject.SetActive(false);
+        Panel_Compose.Find("Button1").GetComponent<Button>().onClick.RemoveAllListeners();
+        Panel_Compose.Find("Button2").gameObject.SetActive(false);
+        Panel_Compose.Find("Button2").GetComponent<Button>().onClick.RemoveAllListeners();
         for (int k = 0; k < CardContent.transform.childCount; k++)
         {
             Destroy(CardContent.transform.GetChild(k).gameObject);
@@ -250,16 +255,16 @@ public class Page_Card : MonoBehaviour
         List<string> cardsLib =  GameDataManager.gameParam.cardsLib;
         int i = 0, cantComNum = 0;
         string cursor = "";
-        // Moves every ID that has at least one duplicate to the front. cardsLib must already be
-        // sorted so that equal IDs are next to each other. Example: [A,B,B,C] becomes [B,B,A,C]
-        // with cantComNum 2. [A,A,A] stays the same order, but the third A is counted through
-        // cursor, so cantComNum is 3.
+        // Moves every ID of the shown type that has at least one duplicate to the front. cardsLib
+        // must already be sorted so that equal IDs are next to each other. Example: [A,B,B,C]
+        // becomes [B,B,A,C] with cantComNum 2. [A,A,A] stays the same order, but the third A is
+        // counted through cursor, so cantComNum is 3.
         while (i < cardsLib.Count)  //将可合成卡牌排前头
         {
             // Both copies are removed from i and inserted at 0. The list length and the position
             // of everything after i+1 stay the same, so i += 2 continues with the next unseen
             // entry.
-            if (i <= cardsLib.Count - 2 && cardsLib[i] == cardsLib[i + 1])  //两张一样的牌
+            if (i <= cardsLib.Count - 2 && cardsLib[i] == cardsLib[i + 1] && CardManager.Instance.GetCardIDInfo(cardsLib[i], CardManager.CardIDType.Type) == (int)CurShowType)  //两张一样的牌
             {
                 cursor = cardsLib[i];
                 cardsLib.RemoveAt(i);
@@ -526,7 +531,7 @@ public class Page_Card : MonoBehaviour
         }
 
         //选择两张能合成的卡（src在左边，目的在右边）
-        if (Panel_Compose.Find("ComposeGrid_1").childCount == 0)
+        if (Panel_Compose.Find("ComposeGrid_1").childCount == 0 && !Panel_Compose.Find("Button1").gameObject.activeSelf)
         {
             // Sibling index is used as the cardsLib index. This relies on the list view matching
             // cardsLib order.
@@ -583,7 +588,8 @@ public class Page_Card : MonoBehaviour
                 ComposeNewCard(composeCardID, newCardID);
             });
 
-            // The merge slots accept a new pair only while slot 1 is empty, so a second pick is
+            // The merge slots accept a new pair only while slot 1 is empty and no pair is picked
+            // (Button1 shows from the pick on, while the pair still flies), so a second pick is
             // refused below.
             CreateComposeCardObj(obj.name, Panel_Compose.Find("ComposeGrid_" + 1), srcCardOpRoot);
             CreateComposeCardObj(obj.name, Panel_Compose.Find("ComposeGrid_" + 2), desCardOpRoot);
@@ -671,10 +677,10 @@ public class Page_Card : MonoBehaviour
                 {
                     GameObject target_obj = target as GameObject;
 
-                    Transform objEndGrid = target_obj.transform.parent;
+                    Transform objEndGrid = target_obj != null ? target_obj.transform.parent : null;
                     // A drop counts as a swap only when the target's grid sits under Grid_Atk. The
                     // deck index is that grid's sibling index.
-                    if (objEndGrid.parent.name == "Grid_Atk")     //下一个结束点是出战区
+                    if (objEndGrid != null && objEndGrid.parent.name == "Grid_Atk")     //下一个结束点是出战区
                     {
                         Debug.Log("卡牌互换");
                         int index = objEndGrid.parent.GetSiblingIndex();
@@ -737,9 +743,9 @@ public class Page_Card : MonoBehaviour
 
         GameObject cardBig = CreateBigCard(newCID, true);
         GameObject objStar = cardBig.transform.Find("Star_Image0").gameObject;
-        // Stars come from the old quality plus one, the same rule as the preview. Example: merging
-        // quality-1 cards shows 2 stars.
-        for (int i = 0; i < oldCardIDInfo[CardManager.CardIDType.Quality]+ 1; i++)
+        // Stars come from the new quality plus one, the same rule as the preview. Example: merging
+        // quality-1 cards shows 3 stars.
+        for (int i = 0; i < oldCardIDInfo[CardManager.CardIDType.Quality]+ 2; i++)
         {
             Instantiate(objStar, cardBig.transform.Find("ContentStar")).SetActive(true);
         }
@@ -776,11 +782,12 @@ public class Page_Card : MonoBehaviour
     int GetAtkGridIndex()
     {
         // Returns the first empty deck slot, or -1 when all are occupied. It relies on destroyed
-        // cards already being gone.
+        // cards already being gone. A slot below cardsAtk's count is taken by a card still flying
+        // into it.
         Transform root = Panel_AtkCards;
         for (int i = 0; i < root.transform.childCount; i++)
         {
-            if (root.transform.GetChild(i).childCount == 0)
+            if (root.transform.GetChild(i).childCount == 0 && i >= GameDataManager.gameParam.cardsAtk.Count)
                 return i;
         }
 

@@ -101,6 +101,9 @@ public class Player
                     //没有卡牌了需要根据进攻牌数，重新生成摸拍卡组
                     //可能会出现手牌数量不足进攻数的情况，需要重抽
                     SetSendCards();
+                    // Every card of the deck is already in hand: the front card of the new queue
+                    // is dealt again.
+                    return _sendCards[0];
                 }
                 // The discarded card is removed here, so the caller's RemoveAt(0) removes the card
                 // actually returned, which is now at the front.
@@ -258,7 +261,7 @@ public class Player
                 cardObj.name = "card_" + HandCards.Count;
 
                 //头像
-                string path = card.IconPath.Replace("Assets/Resources/", "").Split('.')[0];
+                string path = System.IO.Path.ChangeExtension(card.IconPath.Replace("Assets/Resources/", ""), null);
 
                 cardObj.transform.Find("Head_Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
                 cardObj.transform.Find("Name_Text").GetComponent<Text>().text = card.CName;
@@ -445,7 +448,7 @@ public class Player
                
                 // The enemy deals its whole shuffled queue except one card into the hand, and no
                 // slot limit applies.
-                for (int i = 0; i < _sendCards.Count - 1; i++)
+                for (int i = 0, n = _sendCards.Count - 1; i < n; i++)
                 {
                     SendOneCard();
                 }

@@ -146,6 +146,7 @@ public partial class RoleAndBuildControlSystem : SystemBase
             {
                 findTargetJob.Execute(ref judgeData, roleData, translation);
             }).ScheduleParallel(Dependency);
+        Handle01 = targetEntityWithPosArray.Dispose(Handle01);
 
 
         //角色行为系统
@@ -331,7 +332,7 @@ public partial class RoleAndBuildControlSystem : SystemBase
                 entityCommandBuffer.RemoveComponent<PhysicsCollider>(entityInQueryIndex, entity);
                 onEventDotsTrigger.TriggerEvent(entityInQueryIndex, new OnDeadEvent
                 {
-                    eventType = 0, roleType = roleData.RType, pos = translation.Value
+                    eventType = 0, roleType = roleData.RType, pos = translation.Value, entity = entity
                 });
             }
 
@@ -845,7 +846,7 @@ public partial class RoleAndBuildControlSystem : SystemBase
                             if (roadSignDir.roadSign2Dir != DirState.Null && roleData.RoadIndex == RoadIndex.road03)
                             {
                                     isEnd = false;
-                                    int fork = (int)roleData.RoadForkRandom_Enemy[1];
+                                    int fork = roleData.RoadForkRandom_Enemy.Length > 1 ? roleData.RoadForkRandom_Enemy[1] : 0;
                                     switch (fork)
                                     {
                                         case (int)DirState.Right + 48:
@@ -861,6 +862,7 @@ public partial class RoleAndBuildControlSystem : SystemBase
                                             roleData.RoadIndex = RoadIndex.fork14;
                                             break;
                                         default:
+                                            isEnd = true;
                                             break;
                                     }
                             }
@@ -896,6 +898,7 @@ public partial class RoleAndBuildControlSystem : SystemBase
                                             roleData.RoadIndex = RoadIndex.fork04;
                                             break;
                                         default:
+                                            isEnd = true;
                                             break;
                                     }
                                 }

@@ -218,7 +218,7 @@ public class RoleAndBuildManager : Singleton<RoleAndBuildManager>
         int MinX = math.max(1, (int)(MapManager.blockW / role.RParam.Size.z));
         if ((MinZ * MinX) < role.Num)
         {
-            radius *= (role.Num / (MinZ * MinX));
+            radius *= ((float)role.Num / (MinZ * MinX));
         }
         role.RParam.actionType = ActionType.Forward;
         roleHandler.CreatRole(role, pos, SpawnerType.Team, radius);

@@ -90,6 +90,9 @@ public class ScorePanel : TTUIPage
             Panel_Lose.gameObject.SetActive(!win);
             // Restart hides on a win until a reward is taken, so a reward pick comes first.
             Button_ReStart.gameObject.SetActive(!win);
+            // A page shown again offers the three rewards again.
+            for (int i = 1; i <= 3; i++)
+                Panel_Win.Find("Button_" + i).gameObject.SetActive(true);
             Panel_Cards.gameObject.SetActive(false);
             //通关时赠送卡牌
             if (win&&GameDataManager.gameParam.curLevel==1&&GameDataManager.gameParam.countPass>=5)
@@ -113,6 +116,7 @@ public class ScorePanel : TTUIPage
 
                 // This button leaves the run the same way a loss does: it clears cardsGame, saves
                 // and reloads the main scene.
+                Panel_Cards.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 Panel_Cards.Find("Button").GetComponent<Button>().onClick.AddListener(() =>
                 {
                     GameDataManager.gameParam.cardsGame.Clear();

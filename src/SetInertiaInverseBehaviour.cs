@@ -6,7 +6,7 @@ using UnityEngine;
 using Unity.Entities;
 using Unity.Physics;
 
-public class SetInertiaInverseBehaviour : MonoBehaviour
+public class SetInertiaInverseBehaviour : MonoBehaviour, IConvertGameObjectToEntity
 {
     public bool LockX;
     public bool LockY;

@@ -5,7 +5,6 @@ using UnityEngine;
 /// <summary>
 /// ShootGap is the inverse of attack speed; for example, 2 attacks per second gives 0.5.
 /// </summary>
-[GenerateAuthoringComponent]
 public struct ShootInput : IComponentData
 {
     [HideInInspector] 

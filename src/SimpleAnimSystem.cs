@@ -199,12 +199,12 @@ public class SimpleAnimSystem : SystemBase
                         float RandomOffsetMax = 10.0f;
                         // The seed is entityInQueryIndex + 1, because Unity.Mathematics.Random
                         // needs a nonzero seed. The first value is thrown away, and a randomised
-                        // start falls in [0, 10).
+                        // start falls within the first loop of the clip, and below 10.
                         var rd = new Unity.Mathematics.Random((uint)(entityInQueryIndex + 1));
                         rd.NextInt();
                         if (simple.RandomizeStartTime)
                         {
-                            animstate.Time = rd.NextFloat(0, RandomOffsetMax);
+                            animstate.Time = rd.NextFloat(0, math.min(RandomOffsetMax, AnimationClips[simple.ClipIndex].AnimationLength));
                         }
                         else
                         {

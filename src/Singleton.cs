@@ -217,10 +217,9 @@ public abstract class Singleton_Camera<T> : MonoBehaviour where T : MonoBehaviou
 
     protected virtual void OnDestroy()
     {
+        // Any destruction, including a scene unload, clears the cached reference, so Instance
+        // makes or finds a new one.
         _instance = null;
-        // Destroying the instance also sets applicationIsQuitting, so Instance returns null from
-        // then on.
-        applicationIsQuitting = true;
     }
 
 

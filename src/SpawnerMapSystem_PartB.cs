@@ -70,12 +70,12 @@ public class SpawnerMapSystem_PartB : SystemBase
                             {
                                 switch (initRoadSign1.index)
                                 {
-                                    // The direction value comes from the outer entry index i, not
-                                    // the character position j.
-                                    case 0: state.roadSign1Dir = (DirState)i; break;
-                                    case 1: state.roadSign2Dir = (DirState)i; break;
-                                    case 2: state.roadSign3Dir = (DirState)i; break;
-                                    case 3: state.roadSign4Dir = (DirState)i; break;
+                                    // The direction value is the character position j: Right,
+                                    // Down, Left, Up.
+                                    case 0: state.roadSign1Dir = (DirState)j; break;
+                                    case 1: state.roadSign2Dir = (DirState)j; break;
+                                    case 2: state.roadSign3Dir = (DirState)j; break;
+                                    case 3: state.roadSign4Dir = (DirState)j; break;
                                     default:
                                         break;
                                 }

@@ -67,6 +67,17 @@ public class BattleTests : TestWorld
         Assert.Equal(0, Me.CurPower, 3);
         // a duplicate is dealt only while the deck holds more copies than the hand
         Assert.True(Me.HandCards.GroupBy(c => c.CID).All(g => g.Count() <= Me.AtkCardLib.Count(c => c.CID == g.Key)));
+
+        // the enemy's redeal fills its hand with all of its deck but one card
+        var enemy = PlayerManager.Instance.GetPlayer(PlayeType.Enemy);
+        enemy.ResendCard();
+        Assert.Equal(enemy.AtkCardLib.Count - 1, enemy.HandCards.Count);
+        // a deck of three, all in hand, deals one of them again as the fourth card
+        var small = new Player(PlayeType.Enemy);
+        small.SetCardToLib(new[] { "0-1-0-0", "0-2-0-0", "0-3-0-0" }.Select(CardManager.Instance.GetCard).ToList());
+        for (int i = 0; i < 4; i++)
+            small.SendOneCard();
+        Assert.Equal(4, small.HandCards.Count);
     }
 
     [Fact]
@@ -96,6 +107,10 @@ public class BattleTests : TestWorld
         Assert.Equal(1, GameDataManager.gameParam.countPass);
         host.Run("click ScorePanel/Panel_Win/Button_3");
         Assert.Equal(200, GameDataManager.gameParam.curGolden);
+        // shown again, the page offers its rewards again
+        TinyTeam.UI.TTUIPage.ShowPage<ScorePanel>(true);
+        host.Run("click ScorePanel/Panel_Win/Button_3");
+        Assert.Equal(400, GameDataManager.gameParam.curGolden);
         host.Run("click ScorePanel/Button_ReStart");
         Assert.NotNull(GameObject.Find("LevelSelectPanel"));
         Assert.Null(GameObject.Find("ScorePanel"));

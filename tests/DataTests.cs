@@ -51,6 +51,11 @@ public class DataTests : TestWorld
         Assert.Equal(new[] { "1-1-0-0", "0-10-0-0", "0-2-0-0" }, list);
         cards.Sort(list, CardType.Role, isDescending: true);
         Assert.Equal(new[] { "1-1-0-0", "0-2-0-0", "0-10-0-0" }, list);
+        var byQuality = new List<string> { "0-1-2-0", "0-2-0-0", "0-3-1-0" };
+        cards.Sort(byQuality, isDescending: true, isQAID: true);
+        Assert.Equal(new[] { "0-1-2-0", "0-3-1-0", "0-2-0-0" }, byQuality);
+        cards.Sort(byQuality, isQAID: true);
+        Assert.Equal(new[] { "0-2-0-0", "0-3-1-0", "0-1-2-0" }, byQuality);
     }
 
     [Fact]

@@ -71,6 +71,37 @@ public class EditorTests : TestWorld
         host.Run("click ECard_Data/Button3");
         Assert.Equal("已覆盖", Message);
         Assert.Contains("\"ID\":\"6\"", File.ReadAllText(Path.Combine(data, "Resources/Data/CardData/DefaultCardData.json")));
+
+        // a magic card opens with its magic data in place and saves again
+        host.Run("click Error_Show/Button1");
+        var magic = PlayerHost.Host.Find("ECard_Read/ListView/Viewport/Content").transform.Cast<Transform>()
+            .First(t => t.Find("InputField_2").GetComponent<InputField>().text == "1-1-0-0");
+        Engine.Frame(() => UnityEngine.EventSystems.EventSystem.Click(magic.Find("Button_1").gameObject));
+        host.Run("click ECard_Data/Button3");
+        Assert.Equal("已覆盖", Message);
+        Assert.Contains("\"CurVaule\":5.0", File.ReadAllText(CardFile(data, "1-1-0-0")));
+    }
+
+    [Fact]
+    public void CardSave_AfterAGroupSaveMadeTheDefaultsFile()
+    {
+        string data = CopyData();
+        string defaults = Path.Combine(data, "Resources/Data/CardData/DefaultCardData.json");
+        File.Delete(defaults);
+        var host = Start("CardEditor", data);
+        host.Run("click ECard_Mode/Button3");
+        host.Run("click ECard_Group/Button_1");
+        host.Run("type ECard_Group/Panel_CardGroup/ListView/Viewport/Content/CSID/InputField 9");
+        host.Run("click ECard_Group/Panel_CardGroup/Button_1");
+        host.Run("click Error_Show/Button1");
+        host.Run("click ECard_Mode/Button1");
+        Assert.Equal("0-0-0-0", PlayerHost.Host.Find(Form + "CID/InputField").GetComponent<InputField>().text);
+        host.Run("click " + Form + "Modles/Button1");
+        host.Run("click ECard_Data/CardTypeBox/Button4");
+        host.Run("click ECard_Data/Button3");
+        Assert.Equal("保存成功", Message);
+        Assert.True(File.Exists(CardFile(data, "0-0-0-0")));
+        Assert.Contains("\"CSID\":\"9\"", File.ReadAllText(defaults));
     }
 
     [Fact]

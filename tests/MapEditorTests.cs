@@ -7,6 +7,7 @@ using Xunit;
 public class MapEditorTests : TestWorld
 {
     const string Levels = "Canvas/Scroll View/Viewport/Content/scene1/levels";
+    static bool HasFlag(Transform icon) => icon.Find("flag").GetComponent<Image>().sprite == Object.FindObjectOfType<EditMinniMap>().Flags[1];
     static Transform Lines => GameObject.Find("Canvas/Scroll View/Viewport/Content/scene1/lines").transform;
 
     [Fact]
@@ -42,11 +43,14 @@ public class MapEditorTests : TestWorld
 
         Engine.Reset();
         host = Start("MapEditor", data);
+        host.Run("select Canvas/Dropdown 5");
         host.Run("click Canvas/Button_Open");
         host.Run("wait 0.3");
         var icons = GameObject.Find(Levels).transform.Cast<Transform>().Select(t => t.GetComponent<LevelIcon>()).ToList();
         Assert.Equal(new[] { 0, 1, 2 }, icons.Select(i => i.LevelIndex));
         Assert.Equal(new[] { 0, 2, 5 }, icons.Select(i => i.IconIndex));
+        // the flag follows each icon's saved type, not the dropdown
+        Assert.Equal(new[] { false, false, true }, icons.Select(i => HasFlag(i.transform)));
         Assert.Equal(new[] { "0_1", "1_2" }, Lines.Cast<Transform>().Select(t => t.name));
         PressLines();
         host.Run("file ");
@@ -65,6 +69,7 @@ public class MapEditorTests : TestWorld
         Assert.Equal(new Vector3(1.5f, -20, 0), first.localPosition);
         Assert.Equal("1", first.Find("texts/mubiao").GetComponent<InputField>().text);
         Assert.Equal("0_1", Lines.GetChild(0).name);
+        Assert.True(HasFlag(GameObject.Find(Levels).transform.GetChild(1)));
         host.Run("type Canvas/gaodu 2500");
         Assert.Equal(2500, GameObject.Find("Canvas/Scroll View/Viewport/Content").GetComponent<RectTransform>().sizeDelta.y);
     }

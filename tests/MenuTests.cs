@@ -64,6 +64,18 @@ public class MenuTests : TestWorld
         host.Run("toggle Page_Card/TogglePanel/Toggle_Magic on");
         DeployFirst(host, "1-1-0-0");
         Assert.Equal(new[] { "0-1-0-0", "0-1-0-0", "0-2-0-0", "0-2-0-0", "0-3-0-0", "0-4-0-0", "0-5-0-0", "0-6-0-0", "1-2-0-0" }, Saved("lib").OrderBy(c => c));
+
+        // two cards deployed within one flight take the next two slots
+        host.Run("toggle Page_Card/TogglePanel/Toggle_Role on");
+        foreach (var cid in new[] { "0-4-0-0", "0-5-0-0" })
+        {
+            host.Run("click " + Lib + cid + "/Button_Op");
+            host.Run("click " + Lib + cid + "/Button_1");
+        }
+        host.Run("wait 0.5");
+        Assert.Equal(new[] { "1-1-0-0", "0-4-0-0", "0-5-0-0" }, GameDataManager.gameParam.cardsAtk);
+        var slots = PlayerHost.Host.Find("Page_Card/Panel_AtkCards").transform;
+        Assert.Equal(new[] { "1-1-0-0", "0-4-0-0", "0-5-0-0" }, new[] { 0, 1, 2 }.Select(i => slots.GetChild(i).GetChild(0).name));
     }
 
     [Fact]
@@ -76,6 +88,11 @@ public class MenuTests : TestWorld
         var host = OpenCards();
         host.Run("click " + Lib + "0-6-1-0/Button_Op");
         host.Run("click " + Lib + "0-6-1-0/Button_1");
+        // dropped over nothing, the card goes back to the library and can be picked again
+        host.Run("drag Page_Card/0-6-1-0 0 -300");
+        Assert.True(PlayerHost.Host.Find(Lib + "0-6-1-0/Button_Op").activeSelf);
+        host.Run("click " + Lib + "0-6-1-0/Button_Op");
+        host.Run("click " + Lib + "0-6-1-0/Button_1");
         host.Run("drag Page_Card/0-6-1-0 0 -300 \"Page_Card/Panel_AtkCards/Grid_Atk/0-3-0-0/Button_Op\"");
         Assert.Equal("0-6-1-0", GameDataManager.gameParam.cardsAtk[2]);
         Assert.Equal(new[] { "0-3-0-0" }, Saved("lib"));
@@ -85,25 +102,39 @@ public class MenuTests : TestWorld
     public void Merging_PutsThePairFirstAndComposesTheNextQuality()
     {
         GameDataManager.Instance.loadData();
-        GameDataManager.gameParam.cardsLib.AddRange(new[] { "0-5-0-0", "0-2-3-0", "0-1-0-0", "0-2-3-0", "0-1-0-0" });
+        GameDataManager.gameParam.cardsLib.AddRange(new[] { "0-5-0-0", "0-2-3-0", "0-1-0-0", "1-1-0-0", "0-2-3-0", "0-1-0-0", "1-1-0-0", "0-5-0-0" });
         GameDataManager.Instance.writeData();
         var host = OpenCards();
         host.Run("click Page_Card/Button_CardCompose");
-        Assert.Equal(new[] { "0-2-3-0", "0-2-3-0", "0-1-0-0", "0-1-0-0", "0-5-0-0" }, GameDataManager.gameParam.cardsLib);
+        // pairs of the shown type go first; a pair of magic cards stays behind them
+        Assert.Equal(new[] { "0-5-0-0", "0-5-0-0", "0-2-3-0", "0-2-3-0", "0-1-0-0", "0-1-0-0", "1-1-0-0", "1-1-0-0" }, GameDataManager.gameParam.cardsLib);
 
         host.Run("click " + Lib + "0-2-3-0/Button_Op");
         Assert.Equal("已经是最高品质", TextAt("Error_Show/Text"));
         host.Run("click Error_Show/Button1");
 
         host.Run("click " + Lib + "0-1-0-0/Button_Op");
+        // a second pick while the first pair still flies to the slots is refused
+        host.Run("click " + Lib + "0-5-0-0/Button_Op");
+        Assert.Equal("请先卸载卡牌", TextAt("Error_Show/Text"));
+        host.Run("click Error_Show/Button1");
         host.Run("wait 0.5");
         Assert.Equal("0-1-1-0", PlayerHost.Host.Find("Page_Card/Panel_Compose/ComposeGrid_3").transform.GetChild(0).name);
         host.Run("click Page_Card/Panel_Compose/Button1");
         Assert.Equal("小鸡", TextAt("Page_Card/Panel_ShowComposeCard/CardBig2/Name_Text"));
         host.Run("click Page_Card/Panel_ShowComposeCard/Button2");
         host.Run("click Page_Card/Panel_Compose/Button2");
-        Assert.Equal(new[] { "0-1-1-0", "0-2-3-0", "0-2-3-0", "0-5-0-0" }, Saved("lib"));
-        Assert.Equal(1, PlayerHost.Host.Find("Page_Card/cardBig/ContentStar").transform.childCount);
+        Assert.Equal(new[] { "0-1-1-0", "0-5-0-0", "0-5-0-0", "0-2-3-0", "0-2-3-0", "1-1-0-0", "1-1-0-0" }, Saved("lib"));
+        Assert.Equal(2, PlayerHost.Host.Find("Page_Card/cardBig/ContentStar").transform.childCount);
+
+        // a pair picked, then merge mode left and entered again: no merge button is left over
+        host.Run("click Page_Card/cardBig/Button");
+        host.Run("wait 0.5");
+        host.Run("click " + Lib + "0-5-0-0/Button_Op");
+        host.Run("wait 0.5");
+        host.Run("click Page_Card/Button_CardCompose");
+        host.Run("click Page_Card/Button_CardCompose");
+        Assert.Null(GameObject.Find("Page_Card/Panel_Compose/Button2"));
     }
 
     [Fact]
@@ -168,5 +199,20 @@ public class SaveTests : TestWorld
         GameDataManager.gameParam = null;
         StartMain(true);
         Assert.Empty(GameDataManager.gameParam.cardsAtk);
+
+        // a gift time saved under one locale is read under another
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        Engine.Reset();
+        GameDataManager.gameParam = null;
+        StartMain(true);
+        GameDataManager.Instance.writeData();
+        Engine.Reset();
+        GameDataManager.gameParam = null;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+        StartMain(false);
+        System.Globalization.CultureInfo.CurrentCulture = culture;
+        Assert.DoesNotContain(Debug.Lines, l => l.Contains("Exception"));
+        Assert.Equal(1, GameDataManager.gameParam.dayNum);
     }
 }

@@ -35,7 +35,7 @@ public class MiniMapTests : TestWorld
         Assert.True(Open("level1/btn_fight1"));
         Assert.False(Open("level0/btn_fight1"));
 
-        // the last level's branch takes curLevel past the view: the error is logged and play goes on
+        // the last level's branch leaves curLevel on the last level
         foreach (var level in new[] { "level1", "level2" })
         {
             host.Run("click " + Levels + level + "/btn_fight1");
@@ -43,8 +43,7 @@ public class MiniMapTests : TestWorld
             host.Run("click " + Levels + level + "/branchs/branch0");
             host.Run("wait 2.1");
         }
-        Assert.Equal(3, GameDataManager.gameParam.curLevel);
-        Assert.Contains(Debug.Lines, l => l.Contains("KeyNotFoundException"));
-        host.Run("frames 1");
+        Assert.Equal(2, GameDataManager.gameParam.curLevel);
+        Assert.DoesNotContain(Debug.Lines, l => l.Contains("Exception"));
     }
 }

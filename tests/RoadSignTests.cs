@@ -48,6 +48,18 @@ public class RoadSignTests : TestWorld
     }
 
     [Fact]
+    public void SignDirection_IsThePositionOfThe2InItsString()
+    {
+        string data = CopyData();
+        string map = System.IO.Path.Combine(data, "Resources/Data/MapData/jsons/map0Json.json");
+        System.IO.File.WriteAllText(map, System.IO.File.ReadAllText(map).Replace("43,0,34,0,1,2010", "43,0,34,0,1,1020"));
+        Application.dataPath = data;
+        var host = StartBattle();
+        host.Run("wait 0.5");
+        Assert.Equal(DirState.Left, SignDir);
+    }
+
+    [Fact]
     public void EnemyUnits_WalkBackFromTheEndAndTakeARandomOpenFork()
     {
         var host = StartBattle();

@@ -27,6 +27,7 @@ namespace Unity.Collections
             set => array[index] = value;
         }
         public void Dispose() { array = null; }
+        public Unity.Jobs.JobHandle Dispose(Unity.Jobs.JobHandle inputDeps) { Dispose(); return inputDeps; }
         public T[] ToArray() => (T[])array.Clone();
         public void CopyFrom(T[] source) => Array.Copy(source, array, array.Length);
         public void CopyTo(T[] dest) => Array.Copy(array, dest, array.Length);
