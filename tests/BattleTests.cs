@@ -195,6 +195,27 @@ public class BattleTests : TestWorld
     }
 
     [Fact]
+    public void StillEffect_IsHiddenAfterItsFullTimeoutEachTimeItIsShown()
+    {
+        var go = new GameObject("Fx");
+        go.SetActive(false);
+        var particles = go.AddComponent<ParticleSystem>();
+        particles.loop = true;
+        particles.Play();
+        var fx = go.AddComponent<AutoDestructParticleSystem>();
+        fx.OnlyDeactivate = fx.KillWhenNotMove = true;
+        fx.KillTimeOut = 0.5f;
+        go.SetActive(true);
+        Engine.Run(0.6f);
+        Assert.False(go.activeSelf);
+        go.SetActive(true);
+        Engine.Run(0.2f);
+        Assert.True(go.activeSelf);
+        Engine.Run(0.4f);
+        Assert.False(go.activeSelf);
+    }
+
+    [Fact]
     public void Units_TargetTheNearestEnemyInSight()
     {
         var host = StartBattle();
