@@ -236,8 +236,8 @@ public class LevelSelect : MonoBehaviour
 
         //                                                                                    长度!!
         float length = Vector3.Distance(newTarget.position, oldTarget.position) / line.lossyScale.x;
-        // The width, in the line's own units, spans the distance between the two stages; a height of 10 keeps the road thin
-        // until it is marked as travelled.
+        // The width, in the line's own units, spans the distance between the two stages; a height
+        // of 10 keeps the road thin until it is marked as travelled.
         line.GetComponent<RectTransform>().sizeDelta = new Vector2(length, 10);
     }
     void Update()
