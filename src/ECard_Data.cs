@@ -136,7 +136,7 @@ public class ECard_Data : TTUIPage {
     private void SelectCardType(CardType cardType) {
         if(card.Modles==null)
             card.Modles = new List<object>();
-        switch((CardType)cardType) {
+        switch(cardType) {
             case CardType.Role:
                 card.Modles.Add(new RoleCard());
                 break;
@@ -222,7 +222,7 @@ public class ECard_Data : TTUIPage {
     private void SaveAndCreateLevelCards() {
         // Variants are only generated from the base card, quality 0 and star 0, since every
         // variant value is computed as base plus growth.
-        if((int)card.Quality == 0 && (int)card.Star == 0) {
+        if(card.Quality == QualityType.White && card.Star == StarType.x) {
             if(card.LevelParams.Count > 0) {
                 // For quality i, stars 0 through i+1 are generated. With three qualities that
                 // makes 2 + 3 + 4 = 9 cards. The cast to StarType assumes StarType has at least as
@@ -545,7 +545,6 @@ public class ECard_Data : TTUIPage {
                     if(model.GetType() == typeof(RoleCard)) {//角色模块
                         FieldInfo[] tFields = model.GetType().GetFields();
                         for(int k = 0; k < tFields.Length; k++) {
-                            Transform tmpTransform = contentTransform.GetChild(index + 1).GetChild(tmpIndex).GetChild(index2);
                             tFields[k].SetValue(model, GetDataByUIField(model, tFields[k], contentTransform.GetChild(index + 1).GetChild(tmpIndex).GetChild(index2),quality,star));
                             index2++;
                         }

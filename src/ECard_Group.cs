@@ -157,9 +157,9 @@ public class ECard_Group : TTUIPage
         {
             // This flips each toggle rather than setting it, so pressing it twice restores the
             // previous selection.
-            foreach (var VARIABLE in curGroupCardObjs)
+            foreach (var cardObj in curGroupCardObjs)
             {
-                VARIABLE.transform.Find("Toggle").GetComponent<Toggle>().isOn = !VARIABLE.transform.Find("Toggle").GetComponent<Toggle>().isOn;
+                cardObj.transform.Find("Toggle").GetComponent<Toggle>().isOn = !cardObj.transform.Find("Toggle").GetComponent<Toggle>().isOn;
             }
         }
     }
@@ -169,9 +169,9 @@ public class ECard_Group : TTUIPage
         if (str == "Add")
         {
             int count = 0;
-            foreach (var VARIABLE in allCardObjs)
+            foreach (var cardObj in allCardObjs)
             {
-                if (VARIABLE.transform.Find("Toggle").GetComponent<Toggle>().isOn)
+                if (cardObj.transform.Find("Toggle").GetComponent<Toggle>().isOn)
                 {
                     // Only the list is prepared here; the chosen card IDs go into CIDList when the
                     // group is saved, not now.
@@ -180,12 +180,12 @@ public class ECard_Group : TTUIPage
                         curCardGroup.CIDList = new List<string>();
                     }
 
-                    VARIABLE.transform.Find("Toggle").GetComponent<Toggle>().isOn = false;
+                    cardObj.transform.Find("Toggle").GetComponent<Toggle>().isOn = false;
                     count++;
                     // The copy keeps the card ID as its name, because saving reads the IDs back
                     // from the object names.
-                    GameObject obj = UnityEngine.Object.Instantiate(VARIABLE, Content_groupCard);
-                    obj.name = VARIABLE.name;
+                    GameObject obj = UnityEngine.Object.Instantiate(cardObj, Content_groupCard);
+                    obj.name = cardObj.name;
                     curGroupCardObjs.Add(obj);
                 }
             }
@@ -197,16 +197,16 @@ public class ECard_Group : TTUIPage
         }
         else if (str == "All")
         {
-            foreach (var VARIABLE in allCardObjs)
+            foreach (var cardObj in allCardObjs)
             {
-                VARIABLE.transform.Find("Toggle").GetComponent<Toggle>().isOn = true;
+                cardObj.transform.Find("Toggle").GetComponent<Toggle>().isOn = true;
             }
         }
         else if (str == "Clr")
         {
-            foreach (var VARIABLE in allCardObjs)
+            foreach (var cardObj in allCardObjs)
             {
-                VARIABLE.transform.Find("Toggle").GetComponent<Toggle>().isOn = false;
+                cardObj.transform.Find("Toggle").GetComponent<Toggle>().isOn = false;
             }
         }
     }
@@ -320,16 +320,16 @@ public class ECard_Group : TTUIPage
         var data = new Dictionary<string, Card>();
         if (isShowAllCard)
         {
-            foreach (var VARIABLE in Singleton<CardManager>.Instance.CardLib)
+            foreach (var typeCards in Singleton<CardManager>.Instance.CardLib)
             {
-                data = DictionaryExtension.MergeDictionary2<string, Card>(data, VARIABLE.Value);
+                data = DictionaryExtension.MergeDictionary2<string, Card>(data, typeCards.Value);
             }
         }
         else
         {
-            foreach (var VARIABLE in Singleton<CardManager>.Instance.CardLib)
+            foreach (var typeCards in Singleton<CardManager>.Instance.CardLib)
             {
-                foreach (var card in VARIABLE.Value)
+                foreach (var card in typeCards.Value)
                 {
                     // Each CID must split into at least four parts on CardManager.IDSplit, or the
                     // index 3 below throws.
@@ -346,9 +346,9 @@ public class ECard_Group : TTUIPage
         }
 
 
-        foreach (var VARIABLE in data)
+        foreach (var cardPair in data)
         {
-            var obj = CreateCardObj(VARIABLE.Value, Content_allCard);
+            var obj = CreateCardObj(cardPair.Value, Content_allCard);
 
             allCardObjs.Add(obj);
         }
@@ -436,9 +436,8 @@ public class ECard_Group : TTUIPage
                 drop.options.Clear();
                 foreach (var name in Enum.GetNames(field.FieldType))
                 {
-                    var text1 = Singleton<EditorStr>.Instance.Get(name);
                     var Option = new UnityEngine.UI.Dropdown.OptionData();
-                    Option.text = text1;
+                    Option.text = Singleton<EditorStr>.Instance.Get(name);
                     drop.options.Add(Option);
                 }
 

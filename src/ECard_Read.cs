@@ -148,7 +148,7 @@ public class ECard_Read : TTUIPage
                     go.transform.Find("InputField_9").GetComponent<InputField>().text = roleCard.MoveSpeed.ToString();
                     go.transform.Find("InputField_10").GetComponent<InputField>().text = roleCard.RoleNum.ToString();
                     break;
-                case MagicCard roleCard:
+                case MagicCard magicCard:
                     break;
             }
 
@@ -230,7 +230,7 @@ public class ECard_Read : TTUIPage
                 go.transform.Find("InputField_3").GetComponent<InputField>().text = card.Consume.ToString();
                 go.transform.Find("InputField_1").GetComponent<Image>().color = Color.green;
                 break;
-            case MagicCard roleCard:
+            case MagicCard magicCard:
                 break;
         }
     }
@@ -259,24 +259,24 @@ public class ECard_Read : TTUIPage
         // cardID of "15" rewrites the file with "15", while "9" leaves it unchanged. A missing
         // file is created holding this card's number.
         var cardID = card.CID.Split(CardManager.IDSplit)[1];
-        string path2 = Application.dataPath + "/Resources" + "/Data/CardData/" + "DefaultCardData" +
+        string defaultPath = Application.dataPath + "/Resources" + "/Data/CardData/" + "DefaultCardData" +
                        ".json";
-        if (File.Exists(path2))
+        if (File.Exists(defaultPath))
         {
             DefauleCardData defauleCardData =
-                JsonConvert.DeserializeObject<DefauleCardData>(File.ReadAllText(path2));
+                JsonConvert.DeserializeObject<DefauleCardData>(File.ReadAllText(defaultPath));
             if (defauleCardData.ID == null || int.Parse(cardID) > int.Parse(defauleCardData.ID))
             {
                 defauleCardData.ID = cardID;
-                File.WriteAllText(path2, JsonConvert.SerializeObject(defauleCardData));
+                File.WriteAllText(defaultPath, JsonConvert.SerializeObject(defauleCardData));
             }
         }
         else
         {
             DefauleCardData defauleCardData = new DefauleCardData();
             defauleCardData.ID = cardID;
-            File.Create(path2).Close();
-            File.WriteAllText(path2, JsonConvert.SerializeObject(defauleCardData));
+            File.Create(defaultPath).Close();
+            File.WriteAllText(defaultPath, JsonConvert.SerializeObject(defauleCardData));
         }
 
         Debug.Log("保存成功");

@@ -32,8 +32,8 @@ public class ECard_Show : TTUIPage
             // Resources.Load wants a path under Resources without an extension, so
             // "Assets/Resources/Icons/Hero.png" becomes "Icons/Hero". Only the file's extension is
             // cut, so a folder name may hold a dot.
-            string substring=System.IO.Path.ChangeExtension(card.IconPath.Replace("Assets/Resources/",""), null);
-            cardBig.Find("Head_Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(substring);
+            string iconPath=System.IO.Path.ChangeExtension(card.IconPath.Replace("Assets/Resources/",""), null);
+            cardBig.Find("Head_Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(iconPath);
             cardBig.Find("Spend_Text").GetComponent<Text>().text = card.Consume.ToString();
             cardBig.Find("Name_Text").GetComponent<Text>().text =card.CName;
             cardBig.Find("Info_Text").GetComponent<Text>().text = card.CTextDict;

@@ -294,7 +294,7 @@ public class EditMinniMap : MonoBehaviour
     /// Full load used by the open dialog. The 0.1s wait lets the Destroy calls in WaitLoad finish
     /// before the new icons are created.
     /// </summary>
-    private IEnumerator ReadData2(string openFilePath = "")
+    private IEnumerator WaitReadData(string openFilePath = "")
     {
         yield return new WaitForSeconds(.1f);
         LevelSelectData levelSelectData = ReadJson(openFilePath);
@@ -401,8 +401,7 @@ public class EditMinniMap : MonoBehaviour
         LevelSelectDataMessage = new LevelSelectData();
         LevelSelectDataMessage.levelBtnLists = new List<LevelBtnList>();
 
-        float temp1 = Content.GetComponent<RectTransform>().sizeDelta.y;
-        LevelSelectDataMessage.ScrollViewHeight = temp1;
+        LevelSelectDataMessage.ScrollViewHeight = Content.GetComponent<RectTransform>().sizeDelta.y;
         int iconIndex = 0;
         int levelIndex = 0;
         string target = "";
@@ -502,7 +501,7 @@ public class EditMinniMap : MonoBehaviour
             Destroy(Lines.GetChild(i).gameObject);
         }
 
-        StartCoroutine(ReadData2(fileName));
+        StartCoroutine(WaitReadData(fileName));
         yield return null;
     }
 

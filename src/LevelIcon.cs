@@ -24,11 +24,11 @@ public class LevelIcon : MonoBehaviour
     private void Awake()
     {
         isDown = false;
-        text_bianhao = transform.Find("texts/bianhao").transform;
-        text_target = transform.Find("texts/mubiao").transform;
+        text_bianhao = transform.Find("texts/bianhao");
+        text_target = transform.Find("texts/mubiao");
 
         text_bianhao.GetComponent<InputField>().onEndEdit.AddListener(EndValue);
-        text_target.GetComponent<InputField>().onEndEdit.AddListener(EndValue2);
+        text_target.GetComponent<InputField>().onEndEdit.AddListener(EndTargetValue);
     }
 
 
@@ -59,7 +59,7 @@ public class LevelIcon : MonoBehaviour
         Debug.Log("最终内容--" + value);
     }
 
-    public void EndValue2(string value)
+    public void EndTargetValue(string value)
     {
         targetStr = value;
         Debug.Log("最终内容--" + value);
