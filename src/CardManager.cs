@@ -274,10 +274,10 @@ public class CardManager : Singleton<CardManager>
             {
                 var cidData = GetCardIDInfo(card.Key);
                 if(cidData[CardIDType.Quality] != (int)qualityType || cidData [CardIDType.Star] != (int)starType) continue;
-                foreach (var variable in card.Value.Modles)
+                foreach (var model in card.Value.Modles)
                 {
-                    if(variable == null) continue;
-                    var rc = variable as RoleCard;
+                    if(model == null) continue;
+                    var rc = model as RoleCard;
                     if (rc != null && rc.roleType == tt)
                         return card.Value;
                 }
@@ -447,11 +447,11 @@ public class CardManager : Singleton<CardManager>
 
         // Only the first RoleCard model fills the stat texts, and cards without one keep the
         // prefab's texts. A null model entry throws at GetType.
-        foreach (var variable in card.Modles)
+        foreach (var model in card.Modles)
         {
-            if (variable.GetType() == typeof(RoleCard))
+            if (model.GetType() == typeof(RoleCard))
             {
-                var v = (RoleCard)variable;
+                var v = (RoleCard)model;
                 cardBig.Find("DataNode/Damage_Text").GetComponent<Text>().text = v.Damage.ToString();
                 cardBig.Find("DataNode/Defense_Text").GetComponent<Text>().text = v.AttackSpeed.ToString();
                 cardBig.Find("DataNode/HP_Text").GetComponent<Text>().text = v.HP.ToString();
@@ -554,13 +554,13 @@ public class CardManager : Singleton<CardManager>
 
         if (fristType != CardType.Role)
         {
-            List<string> guns = new List<string>();
+            List<string> firstTypeCards = new List<string>();
             List<string> other = new List<string>();
             for (int i = 0; i < cards.Count; i++)
             {
                 if (GetCardIDInfo(cards[i], CardIDType.Type) == (int)fristType)
                 {
-                    guns.Add(cards[i]);
+                    firstTypeCards.Add(cards[i]);
                 }
                 else
                 {
@@ -569,7 +569,7 @@ public class CardManager : Singleton<CardManager>
             }
             // The split keeps the sorted order inside each part. The list is refilled in place, so
             // the caller's own list reference sees the result.
-            var ordered = guns.Concat(other).ToList();
+            var ordered = firstTypeCards.Concat(other).ToList();
             cards.Clear();
             cards.AddRange(ordered);
         }

@@ -183,7 +183,6 @@ public class LevelSelect : MonoBehaviour
             {
                 for (int k = 0; k < Levels.childCount; k++)
                 {
-                    int tempIndex = Levels.GetChild(k).GetSiblingIndex();
                     string lineName1 = i.ToString() + "_" + k.ToString();
 
                     // Empty entries come from a trailing comma or an empty list and are skipped

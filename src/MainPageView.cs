@@ -55,7 +55,7 @@ public class MainPageView : MonoBehaviour, IBeginDragHandler, IEventSystemHandle
             m_Items[i] = m_Content.GetChild(i);
         }
         // Page step in normalized units. With only one child this divides by zero.
-        offsetPos = 1f / (float)(m_Items.Length - 1);
+        offsetPos = 1f / (m_Items.Length - 1);
     }
 
     public void OnBeginDrag(PointerEventData eventData)
@@ -119,20 +119,20 @@ public class MainPageView : MonoBehaviour, IBeginDragHandler, IEventSystemHandle
     /// </summary>
     public void SetPageIndex(int i, Action action = null)
     {
-        int num = i - 1;
-        if (num != CurPageIndex)
+        int pageIndex = i - 1;
+        if (pageIndex != CurPageIndex)
         {
-            if ((float)num * offsetPos >= 1f)
+            if (pageIndex * offsetPos >= 1f)
             {
                 curPos = 1f;
             }
-            else if ((float)num * offsetPos <= 0f)
+            else if (pageIndex * offsetPos <= 0f)
             {
                 curPos = 0f;
             }
             else
             {
-                curPos = (float)num * offsetPos;
+                curPos = pageIndex * offsetPos;
             }
             action?.Invoke();
         }

@@ -225,13 +225,13 @@ public class MiniMap : MonoBehaviour
                 target.GetComponent<CanvasGroup>().blocksRaycasts = false;
                 foreach (Transform child in target)
                     child.GetComponent<Image>().material = GrayMaterial;
-                // State 1 blocks further clicks until Test1 sets state 2 two seconds later.
+                // State 1 blocks further clicks until EnterLevel sets state 2 two seconds later.
                 GameDataManager.gameParam.OperationArr[GameDataManager.gameParam.curLevel][0] = 1;
 
 
 
                 //延时进入关卡并且头像创建身上
-                Invoke("Test1", 2f);
+                Invoke("EnterLevel", 2f);
 
                 Debug.Log(GameDataManager.gameParam.curLevel + "====curLevel=");
 
@@ -259,7 +259,7 @@ public class MiniMap : MonoBehaviour
                 GameDataManager.gameParam.OperationArr[GameDataManager.gameParam.curLevel][tempIndex] = 1;
 
                 this.tempIndex = tempIndex;
-                Invoke("Test2", 2f);
+                Invoke("FinishBranch", 2f);
 
 
 
@@ -275,14 +275,14 @@ public class MiniMap : MonoBehaviour
         }
     }
 
-    void Test1()
+    void EnterLevel()
     {
         GameDataManager.gameParam.OperationArr[GameDataManager.gameParam.curLevel][0] = 2;
         UpdateShow();
     }
 
     //select对话
-    void Test2()
+    void FinishBranch()
     {
 
 
