@@ -109,14 +109,14 @@ public class BulletControlSystem : SystemBase
 						switch (bulletData.BType)
 						{
 							case BulletMoveType.line:
-								translation.Value = lerp(bulletData.OrgPos, bulletData.TargetPos, (float)bulletData.curTime / bulletData.MaxTime);
+								translation.Value = lerp(bulletData.OrgPos, bulletData.TargetPos, bulletData.curTime / bulletData.MaxTime);
 								break;
 							case BulletMoveType.parabola:
 								// The control point is the midpoint raised by ShootRot on y. Its
 								// value is used as an arc height, not an angle.
 								float3 zone = (bulletData.OrgPos + bulletData.TargetPos) * 0.5f;
 								zone.y += bulletData.ShootRot;
-								translation.Value = Bezier(bulletData.OrgPos, zone, bulletData.TargetPos, (float)bulletData.curTime / bulletData.MaxTime);
+								translation.Value = Bezier(bulletData.OrgPos, zone, bulletData.TargetPos, bulletData.curTime / bulletData.MaxTime);
 								break;
 							case BulletMoveType.none:
 								break;

@@ -38,7 +38,7 @@ public partial class DOTS_RoleAndBuildHandler : SystemBase
         Entity entityRoleSpawnerData = EntityManager.CreateEntity();
         // PrefIndex must be a valid index into RolePrefEntities, or the lookup throws.
         EntityManager.AddComponentData(entityRoleSpawnerData, new RoleSpawnerData {
-            PrefEntity = Singleton<RoleAndBuildManager>.Instance.RolePrefEntities[(int)r.RParam.PrefIndex]
+            PrefEntity = Singleton<RoleAndBuildManager>.Instance.RolePrefEntities[r.RParam.PrefIndex]
            ,Num = r.Num
            ,Pos = pos
            ,spawnerType = spawnerType

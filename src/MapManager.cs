@@ -254,7 +254,6 @@ public class MapManager : Singleton<MapManager>
             string strData = data[9];
 
             Vector3 pos = GetPos(Index);
-            Vector3 pos1 = BlockXYZIndex(Index);
             buiData.Add(Index, new BuildCreateData()
             {
                 Index = Index,

@@ -46,7 +46,7 @@ public class Player
         get => _curPower;
     }
     #endregion
-    public Player(PlayeType type1)
+    public Player(PlayeType type)
     {
         _cardPosList = new List<Vector3>()
         {
@@ -61,7 +61,7 @@ public class Player
         _atkCardLib = new List<Card>();
         _sendCards = new List<Card>();
 
-        _playeType = type1;
+        _playeType = type;
     }
     /// <summary>
     /// 获取下一张要发的牌

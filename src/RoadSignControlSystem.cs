@@ -32,7 +32,6 @@ public class RoadSignControlSystem : SystemBase
 
         public void Execute(ArchetypeChunk chunk, int chunkIndex, int firstEntityIndex)
         {
-            var chunkRotations = chunk.GetNativeArray(RotationType);
             var chunkRoleDatas = chunk.GetNativeArray(RoleDataType);
             for (var i = 0; i < chunk.Count; i++)
             {
@@ -82,7 +81,7 @@ public class RoadSignControlSystem : SystemBase
                             {
                                 // The current direction drops back to "allowed" before the next
                                 // one is picked, so exactly one 50 remains afterwards.
-                                dirStr[i] = (byte)49;
+                                dirStr[i] = 49;
                                 if (i != dirStr.Length - 1)
                                 {
                                     // Search forward from the current slot first, so the sign

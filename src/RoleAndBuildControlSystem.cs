@@ -882,7 +882,7 @@ public partial class RoleAndBuildControlSystem : SystemBase
                                 // enemy ends at the start of road02 instead.
                                 if (roleData.RoadForkRandom_Enemy.Length >0)
                                 {
-                                    int fork = (int)roleData.RoadForkRandom_Enemy[0];
+                                    int fork = roleData.RoadForkRandom_Enemy[0];
                                     switch (fork)
                                     {
                                         case (int)DirState.Right + 48:

@@ -50,22 +50,22 @@ public class RoleAndBuildManager : Singleton<RoleAndBuildManager>
         BuildPrefDic = new List<GameObject>();
         MapPrefDic = new List<GameObject>();
         //加载角色
-        var Objs = Resources.LoadAll("Prefabs/Game/Role");
-        for (int i = 0; i < Objs.Length; i++)
+        var roleObjs = Resources.LoadAll("Prefabs/Game/Role");
+        for (int i = 0; i < roleObjs.Length; i++)
         {
-            RolePrefDic.Add(Objs[i] as GameObject);
+            RolePrefDic.Add(roleObjs[i] as GameObject);
         }
         //加载建筑
-        var Objs_2 = Resources.LoadAll("Prefabs/Game/Build");
-        for (int i = 0; i < Objs_2.Length; i++)
+        var buildObjs = Resources.LoadAll("Prefabs/Game/Build");
+        for (int i = 0; i < buildObjs.Length; i++)
         {
-            BuildPrefDic.Add(Objs_2[i] as GameObject);
+            BuildPrefDic.Add(buildObjs[i] as GameObject);
         }
         //加载地图
-        var Objs_3 = Resources.LoadAll("Prefabs/Map");
-        for (int i = 0; i < Objs_3.Length; i++)
+        var mapObjs = Resources.LoadAll("Prefabs/Map");
+        for (int i = 0; i < mapObjs.Length; i++)
         {
-            MapPrefDic.Add(Objs_3[i] as GameObject);
+            MapPrefDic.Add(mapObjs[i] as GameObject);
         }
         Debug.Log("读取角色和建筑预制体完毕");
         //加载dots数据
@@ -133,17 +133,17 @@ public class RoleAndBuildManager : Singleton<RoleAndBuildManager>
     private Role CardToRole(Card card, Vector3 pos, POR por)
     {
         Role role = new Role();
-        bool flag = false;
+        bool found = false;
         switch (por)
         {
             case POR.Player:
-                flag = curRoleData_Player.TryGetValue(card.CID, out role);
+                found = curRoleData_Player.TryGetValue(card.CID, out role);
                 break;
             case POR.Enemy:
-                flag = curRoleData_Enemy.TryGetValue(card.CID, out role);
+                found = curRoleData_Enemy.TryGetValue(card.CID, out role);
                 break;
         }
-        if (!flag)//找不到
+        if (!found)//找不到
         {
             role = new Role();
 
@@ -153,25 +153,25 @@ public class RoleAndBuildManager : Singleton<RoleAndBuildManager>
                 if (item == null) continue;
                 if (item is RoleCard) //参数卡
                 {
-                    var card1 = item as RoleCard;
-                    role.Num = card1.RoleNum;
-                    role.RParam.RType = card1.roleType;
+                    var roleCard = item as RoleCard;
+                    role.Num = roleCard.RoleNum;
+                    role.RParam.RType = roleCard.roleType;
                     role.RParam.Por = por;
-                    role.RParam.MoveSd = card1.MoveSpeed * MapManager.blockW;
-                    role.RParam.HP = card1.HP;
-                    role.RParam.Atk = card1.Damage;
-                    role.RParam.AtkRange = card1.AttackRange;
-                    role.RParam.EyeRange = card1.EyeRange;
-                    role.RParam.AtkSd = 1 / card1.AttackSpeed;
-                    role.RParam.Crt = card1.CritRate;
-                    role.RParam.Def = card1.Defense;
-                    role.RParam.AtkType = card1.bulletType;
-                    role.RParam.shootDelay = card1.shootDelay;
-                    role.RParam.shootGap = card1.shootGap;
+                    role.RParam.MoveSd = roleCard.MoveSpeed * MapManager.blockW;
+                    role.RParam.HP = roleCard.HP;
+                    role.RParam.Atk = roleCard.Damage;
+                    role.RParam.AtkRange = roleCard.AttackRange;
+                    role.RParam.EyeRange = roleCard.EyeRange;
+                    role.RParam.AtkSd = 1 / roleCard.AttackSpeed;
+                    role.RParam.Crt = roleCard.CritRate;
+                    role.RParam.Def = roleCard.Defense;
+                    role.RParam.AtkType = roleCard.bulletType;
+                    role.RParam.shootDelay = roleCard.shootDelay;
+                    role.RParam.shootGap = roleCard.shootGap;
 
                     role.Por = por;
 
-                    role.RParam.PrefIndex = Singleton<RoleAndBuildManager>.Instance.RolePrefNameIndex.IndexOf((FixedString32)card1.roleType);
+                    role.RParam.PrefIndex = Singleton<RoleAndBuildManager>.Instance.RolePrefNameIndex.IndexOf((FixedString32)roleCard.roleType);
                     var animconfig = Singleton<RoleAndBuildManager>.Instance.RolePrefDic[role.RParam.PrefIndex].GetComponent<AnimEXConfigAuthoring>();
                     role.RParam.Scale = Singleton<RoleAndBuildManager>.Instance.RolePrefDic[role.RParam.PrefIndex].transform.localScale.x;
 

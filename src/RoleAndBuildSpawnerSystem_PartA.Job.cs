@@ -35,7 +35,7 @@ public partial class RoleAndBuildSpawnerSystem_PartA
                 if (param.Por == POR.Enemy)
                 {
                     // AllRoadNums counts the main roads and the fork groups between them.
-                    roleData.RoadIndex = RoadIndex.road01 + math.max(0, (tempInt + 1) / 2 - 1);
+                    roleData.RoadIndex = RoadIndex.road01 + math.max(0, (allRoadNums + 1) / 2 - 1);
                     roleData.WaypointIndex = EnemyStartRoad - 1;
                 }
                 else

@@ -92,7 +92,7 @@ public partial class RoleAndBuildSpawnerSystem_PartA : SystemBase
                 waypointData = waypointData,
                 spPrefData = spPrefData,
                 EnemyStartRoad = MapManager.Road01Arr[MapManager.Road01Arr.Count - 1].Count,
-                tempInt = MapManager.AllRoadNums,
+                allRoadNums = MapManager.AllRoadNums,
                 tempRoadForkRandom_Enemy = tempRoadForkRandom_Enemy,
                 onRoleInitEventDotsTrigger = onRoleInitEventDotsTrigger,
             };
@@ -126,7 +126,7 @@ public partial class RoleAndBuildSpawnerSystem_PartA : SystemBase
         public Unity.Mathematics.Random random;
         public EntityCommandBuffer.ParallelWriter commandBuffer;
         public int EnemyStartRoad;
-        public int tempInt;
+        public int allRoadNums;
         public FixedString32 tempRoadForkRandom_Enemy;
         public DOTSEvents_SameFrame<RoleAndBuildSpawnerSystem_PartA.OnRoleInitEvent>.EventTrigger onRoleInitEventDotsTrigger;
     }
