@@ -119,7 +119,7 @@ public partial class DOTS_GameHandler
             int index = Singleton<RoleAndBuildManager>.Instance.RolePrefNameIndex.IndexOf(arg.roleType);
             if (index >= 0)
             {
-                var config = Singleton<RoleAndBuildManager>.Instance.RolePrefDic[index].GetComponent<AnimEXConfigAuthoring>();
+                var config = Singleton<RoleAndBuildManager>.Instance.RolePrefList[index].GetComponent<AnimEXConfigAuthoring>();
                 VFXManager.Instance.PlayVFX(config.DeathVFXName, (Vector3)(arg.pos + config.DeathOffset), quaternion.identity, config.DeathScale);
             }
             return;

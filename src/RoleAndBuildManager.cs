@@ -16,11 +16,11 @@ public class RoleAndBuildManager : Singleton<RoleAndBuildManager>
     private Dictionary<string, Role> curRoleData_Enemy;
 
     //读取的角色预制体
-    public List<GameObject> RolePrefDic;
+    public List<GameObject> RolePrefList;
     //读取的建筑预制体
-    public List<GameObject> BuildPrefDic;
+    public List<GameObject> BuildPrefList;
     //读取的预制体
-    public List<GameObject> MapPrefDic;
+    public List<GameObject> MapPrefList;
     //dots处理器
     private DOTS_RoleAndBuildHandler roleHandler;
     //管理者
@@ -46,26 +46,26 @@ public class RoleAndBuildManager : Singleton<RoleAndBuildManager>
 
         curRoleData_Player = new Dictionary<string, Role>();
         curRoleData_Enemy = new Dictionary<string, Role>();
-        RolePrefDic = new List<GameObject>();
-        BuildPrefDic = new List<GameObject>();
-        MapPrefDic = new List<GameObject>();
+        RolePrefList = new List<GameObject>();
+        BuildPrefList = new List<GameObject>();
+        MapPrefList = new List<GameObject>();
         //加载角色
         var roleObjs = Resources.LoadAll("Prefabs/Game/Role");
         for (int i = 0; i < roleObjs.Length; i++)
         {
-            RolePrefDic.Add(roleObjs[i] as GameObject);
+            RolePrefList.Add(roleObjs[i] as GameObject);
         }
         //加载建筑
         var buildObjs = Resources.LoadAll("Prefabs/Game/Build");
         for (int i = 0; i < buildObjs.Length; i++)
         {
-            BuildPrefDic.Add(buildObjs[i] as GameObject);
+            BuildPrefList.Add(buildObjs[i] as GameObject);
         }
         //加载地图
         var mapObjs = Resources.LoadAll("Prefabs/Map");
         for (int i = 0; i < mapObjs.Length; i++)
         {
-            MapPrefDic.Add(mapObjs[i] as GameObject);
+            MapPrefList.Add(mapObjs[i] as GameObject);
         }
         Debug.Log("读取角色和建筑预制体完毕");
         //加载dots数据
@@ -95,35 +95,35 @@ public class RoleAndBuildManager : Singleton<RoleAndBuildManager>
 
         roleHandler = World.DefaultGameObjectInjectionWorld.GetOrCreateSystem<DOTS_RoleAndBuildHandler>();
         //转换角色预制体
-        RolePrefNameIndex = new NativeArray<FixedString32>(RolePrefDic.Count, Allocator.Persistent);
-        RolePrefEntities = new NativeArray<Entity>(RolePrefDic.Count, Allocator.Persistent);
-        for (int i = 0; i < RolePrefDic.Count; i++)
+        RolePrefNameIndex = new NativeArray<FixedString32>(RolePrefList.Count, Allocator.Persistent);
+        RolePrefEntities = new NativeArray<Entity>(RolePrefList.Count, Allocator.Persistent);
+        for (int i = 0; i < RolePrefList.Count; i++)
         {
-            RolePrefNameIndex[i] = RolePrefDic[i].name;
+            RolePrefNameIndex[i] = RolePrefList[i].name;
             //添加进入一个dots的实体
-            RolePrefEntities[i] = GameObjectConversionUtility.ConvertGameObjectHierarchy(RolePrefDic[i], _settings);
+            RolePrefEntities[i] = GameObjectConversionUtility.ConvertGameObjectHierarchy(RolePrefList[i], _settings);
         }
         //转换建筑预制体
-        BuildPrefNameIndex = new NativeArray<FixedString32>(BuildPrefDic.Count, Allocator.Persistent);
-        BuildPrefEntities = new NativeArray<Entity>(BuildPrefDic.Count, Allocator.Persistent);
-        for (int i = 0; i < BuildPrefDic.Count; i++)
+        BuildPrefNameIndex = new NativeArray<FixedString32>(BuildPrefList.Count, Allocator.Persistent);
+        BuildPrefEntities = new NativeArray<Entity>(BuildPrefList.Count, Allocator.Persistent);
+        for (int i = 0; i < BuildPrefList.Count; i++)
         {
-            BuildPrefNameIndex[i] = BuildPrefDic[i].name;
+            BuildPrefNameIndex[i] = BuildPrefList[i].name;
             //添加进入一个dots的实体
-            BuildPrefEntities[i] = GameObjectConversionUtility.ConvertGameObjectHierarchy(BuildPrefDic[i], _settings);
+            BuildPrefEntities[i] = GameObjectConversionUtility.ConvertGameObjectHierarchy(BuildPrefList[i], _settings);
         }
         //地图预制体
-        MapPrefNameIndex = new NativeArray<int>(MapPrefDic.Count, Allocator.Persistent);
-        mapPrefEntities = new NativeArray<Entity>(MapPrefDic.Count, Allocator.Persistent);
+        MapPrefNameIndex = new NativeArray<int>(MapPrefList.Count, Allocator.Persistent);
+        mapPrefEntities = new NativeArray<Entity>(MapPrefList.Count, Allocator.Persistent);
 
-        for (int i = 0; i < MapPrefDic.Count; i++)
+        for (int i = 0; i < MapPrefList.Count; i++)
         {
             MapBlockType type;
-            if (Enum.TryParse(MapPrefDic[i].name, out type))
+            if (Enum.TryParse(MapPrefList[i].name, out type))
             {
                 MapPrefNameIndex[(int)type] = i;
                 //添加进入一个dots的实体
-                mapPrefEntities[(int)type] = GameObjectConversionUtility.ConvertGameObjectHierarchy(MapPrefDic[i], _settings);
+                mapPrefEntities[(int)type] = GameObjectConversionUtility.ConvertGameObjectHierarchy(MapPrefList[i], _settings);
             }
         }
     }
@@ -172,8 +172,8 @@ public class RoleAndBuildManager : Singleton<RoleAndBuildManager>
                     role.Por = por;
 
                     role.RParam.PrefIndex = Singleton<RoleAndBuildManager>.Instance.RolePrefNameIndex.IndexOf((FixedString32)roleCard.roleType);
-                    var animconfig = Singleton<RoleAndBuildManager>.Instance.RolePrefDic[role.RParam.PrefIndex].GetComponent<AnimEXConfigAuthoring>();
-                    role.RParam.Scale = Singleton<RoleAndBuildManager>.Instance.RolePrefDic[role.RParam.PrefIndex].transform.localScale.x;
+                    var animconfig = Singleton<RoleAndBuildManager>.Instance.RolePrefList[role.RParam.PrefIndex].GetComponent<AnimEXConfigAuthoring>();
+                    role.RParam.Scale = Singleton<RoleAndBuildManager>.Instance.RolePrefList[role.RParam.PrefIndex].transform.localScale.x;
 
                     role.RParam.Size = animconfig.Size;
                     role.RParam.IsOpenShadow = animconfig.OpenShadow;
