@@ -15,7 +15,7 @@ public class ECard_Data : TTUIPage {
     Transform cardTypeBox;
     Card card;//编辑的卡
     DefauleCardData defaultCardData;
-    List<string> roleTypeDic;
+    List<string> roleTypeList;
     public ECard_Data() : base(UIType.Normal, UIMode.NeedBack, UICollider.None) {
         uiPath = "PrefabsEditor/CardEditor/ECard_Data";
     }
@@ -112,19 +112,19 @@ public class ECard_Data : TTUIPage {
             UnityEngine.Debug.Log(defaultCardData.ID);
         }
 
-        if(roleTypeDic==null)
-            roleTypeDic = new List<string>();
-        roleTypeDic.Clear();
+        if(roleTypeList==null)
+            roleTypeList = new List<string>();
+        roleTypeList.Clear();
         // The roleType options are the names of the Role prefabs followed by the Build prefabs.
         // The saved value is looked up by its index in this list, so their order must match
         // between build and save.
         UnityEngine.Object[] roles = Resources.LoadAll("Prefabs/Game/Role");
         for(int i=0;i< roles.Length;i++) {
-            roleTypeDic.Add(roles[i].name);
+            roleTypeList.Add(roles[i].name);
         }
         UnityEngine.Object[] builds = Resources.LoadAll("Prefabs/Game/Build");
         for(int i = 0; i < builds.Length; i++) {
-            roleTypeDic.Add(builds[i].name);
+            roleTypeList.Add(builds[i].name);
         }
         CreateCardByData();
     }
@@ -442,18 +442,18 @@ public class ECard_Data : TTUIPage {
                 dropdown.gameObject.SetActive(true);
                 Dropdown dropdownCom = dropdown.GetComponent<Dropdown>();
                 dropdownCom.options.Clear();
-                for(int i = 0; i < roleTypeDic.Count; i++) {
-                    string tmpStr = Singleton<EditorStr>.Instance.Get(roleTypeDic[i]);
+                for(int i = 0; i < roleTypeList.Count; i++) {
+                    string tmpStr = Singleton<EditorStr>.Instance.Get(roleTypeList[i]);
                     Dropdown.OptionData model = new Dropdown.OptionData();
                     model.text = tmpStr;
                     dropdownCom.options.Add(model);
                 }
                 if(field.GetValue(data) != null) {
                     // A stored role name that is not in the list gives IndexOf -1.
-                    dropdownCom.value = roleTypeDic.IndexOf(field.GetValue(data).ToString());
+                    dropdownCom.value = roleTypeList.IndexOf(field.GetValue(data).ToString());
                 }
                 dropdownCom.onValueChanged.AddListener(delegate (int value) {
-                    UnityEngine.Debug.Log(value + ":" + roleTypeDic[value]);
+                    UnityEngine.Debug.Log(value + ":" + roleTypeList[value]);
                 });
             }
             //下拉框
@@ -608,7 +608,7 @@ public class ECard_Data : TTUIPage {
     private object GetDataByUIField(object curData,FieldInfo field ,Transform ts,int quality = 0,int star= 0) {
         //暂时特殊处理角色类名
         if(field.Name == "roleType") {
-            return roleTypeDic[ts.Find("Dropdown").GetComponent<Dropdown>().value];
+            return roleTypeList[ts.Find("Dropdown").GetComponent<Dropdown>().value];
         }
 
         if(field.FieldType.BaseType == typeof(Enum)) {
